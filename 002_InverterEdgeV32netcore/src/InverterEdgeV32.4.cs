@@ -1,0 +1,35 @@
+using System;
+using MethodLibrary;
+
+namespace InverterEdgeV32netcore
+{
+    public partial class InverterEdgeV32
+    {
+        public partial class Program
+        {
+            //启动EXE
+            public static void startEXE()
+            {
+                System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
+                sInfo.FileName = "AnalyzingMyDrive_V3.0.exe";
+
+                // The tool runs with the application's bin folder as its working directory.
+                string dirPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "bin";
+                sInfo.WorkingDirectory = dirPath;
+
+                try
+                {
+                    // This blocks the calling thread until the tool exits. Only Win32Exception is
+                    // caught and logged, so any other exception reaches the caller.
+                    System.Diagnostics.Process.Start(sInfo).WaitForExit();
+                }
+                catch (System.ComponentModel.Win32Exception err)
+                {
+                    var info = "系统找不到指定的文件。/r{0}" + err.ToString();
+                    logger.WriteLog(info);
+                    return;
+                }
+            }
+        }
+    }
+}
