@@ -1,19 +1,14 @@
 #define WAN     //使用外网
 #define ExclusiveTask
 
-using DataInterface;
-using AlibabaCloud.SDK.Dysmsapi20170525.Models;
-using AlibabaCloud.SDK.Dysmsapi20170525;
-using AlibabaCloud.TeaUtil.Models;
+using static InverterEdgeV32netcore.DataInterface;
 using Newtonsoft.Json;
-using Devcs = Device.Classes;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -21,21 +16,16 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Threading;
 using NPOI.Util;
-using MySqlX.XDevAPI.Relational;
 using System.Security.Policy;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
-using OpcUaHelper;
 using MQTTnet;
-using OPCUA.Device;
-using MethodLibrary;
-using Microsoft.EntityFrameworkCore;
+using static InverterEdgeV32netcore.MethodLibrary;
 using Microsoft.Playwright;
 using System.Net.Mail;
-using Communication;
 
 namespace InverterEdgeV32netcore
 {

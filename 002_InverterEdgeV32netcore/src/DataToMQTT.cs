@@ -8,13 +8,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using InverterEdgeV32;
+using static InverterEdgeV32netcore.InverterEdgeV32;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Subscribing;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
 using Timer = System.Timers.Timer;
@@ -136,7 +131,7 @@ namespace InverterEdgeV32netcore
                         {
                             if (mqttClient == null)
                             {
-                                var factory = new MqttFactory();
+                                var factory = new MqttClientFactory();
                                 mqttClient = factory.CreateMqttClient();
 
                                 // Broker settings are read only when a new client is made. They
@@ -164,7 +159,7 @@ namespace InverterEdgeV32netcore
                                     .Build();
 
                                 // 绑定连接事件，连接成功后订阅
-                                mqttClient.UseConnectedHandler(async e =>
+                                mqttClient.ConnectedAsync += async e =>
                                 {
                                     // Runs after every successful connect, reconnects included, so
                                     // the five subscriptions are repeated each time. The reading
@@ -178,10 +173,10 @@ namespace InverterEdgeV32netcore
                                     await mqttClient.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("DataRecord", MqttQualityOfServiceLevel.AtMostOnce).Build());
                                     publishmessage(data);
                                     return;
-                                });
+                                };
 
                                 // 绑定断开事件做重连
-                                mqttClient.UseDisconnectedHandler(async e =>
+                                mqttClient.DisconnectedAsync += async e =>
                                 {
                                     Program.logger.WriteLog("Disconnected from MQTT broker, reason: " + e.Reason);
 
@@ -231,7 +226,7 @@ namespace InverterEdgeV32netcore
                                         mqttClient = null;
                                     }
                                     return;
-                                });
+                                };
                             }
                         }
                         finally
@@ -382,7 +377,7 @@ namespace InverterEdgeV32netcore
                         var message = new MqttApplicationMessage
                         {
                             Topic = PublishTopic,
-                            Payload = Encoding.UTF8.GetBytes(jsonPayload),
+                            Payload = new System.Buffers.ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(jsonPayload)),
                             QualityOfServiceLevel = MqttQualityOfServiceLevel.AtLeastOnce,
                             Retain = false
                         };

@@ -4,17 +4,15 @@ using System.Numerics;
 
 namespace InverterEdgeV32netcore
 {
-    public class InverterEdgeV32
+    public partial class InverterEdgeV32
     {
-        public class Program
+        public partial class Program
 
         {
 
 
 
             public static MethodLibrary.Logger logger;
-            public static string[,] faultParameterNo;
-            public static string[,] alarmParameterNo;
             /// <summary>
             /// Returns eight strings describing the latest fault and alarm of one inverter. If the
             /// read fails or the condition below is not met, the entries stay null, and any

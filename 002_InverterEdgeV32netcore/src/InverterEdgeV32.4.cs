@@ -1,5 +1,5 @@
 using System;
-using MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 
 namespace InverterEdgeV32netcore
 {

@@ -5,7 +5,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text.Json;
-using MySql.Data.MySqlClient;
 
 namespace InverterEdgeV32netcore
 {
@@ -1222,6 +1221,98 @@ namespace InverterEdgeV32netcore
 
                 // Neither slot is ever null on return, because each switch has a default that
                 // assigns a value.
+                return output;
+            }
+            /// <summary>
+            /// 透過電機參數判斷電機資料
+            /// </summary>
+            /// <param name="motorvalue">電機參數字串陣列，順序同asset表第2行起：p300 p301 p304 p305 p307 p310 p311 p400</param>
+            /// <returns>string[4]，第0格電機類型，第1格額定電壓/電流，第2格額定功率/頻率/轉速，第3格編碼器類型</returns>
+            public static string[] MotorData(string[] motorvalue)
+            {
+                // Always four slots, because the callers copy slots 0 to 3 into asset columns 14
+                // to 17. A failed read gives an array of nulls (or no array), and then every slot
+                // is "-", like an unknown code in OrderNumber.
+                string[] output = new string[] { "-", "-", "-", "-" };
+                if (motorvalue == null || motorvalue.Length < 8 || motorvalue[0] == null)
+                {
+                    return output;
+                }
+                switch (motorvalue[0])
+                {
+                    case "0":
+                        output[0] = "无电机";
+                        break;
+                    case "1":
+                        output[0] = "异步电机";
+                        break;
+                    case "2":
+                        output[0] = "同步电机";
+                        break;
+                    default:
+                        output[0] = "电机类型" + motorvalue[0];
+                        break;
+                }
+                // A list motor also has its code number (p301), which is added in brackets.
+                if (motorvalue[1] != "0")
+                {
+                    output[0] = output[0] + "(" + motorvalue[1] + ")";
+                }
+                // The float values come already formatted as "0.00", so only the units are added,
+                // for example "400.00V/10.20A" and "5.50kW/50.00Hz/1450.00rpm".
+                output[1] = motorvalue[2] + "V/" + motorvalue[3] + "A";
+                output[2] = motorvalue[4] + "kW/" + motorvalue[5] + "Hz/" + motorvalue[6] + "rpm";
+                output[3] = motorvalue[7] == "0" ? "无编码器" : "编码器类型" + motorvalue[7];
+                return output;
+            }
+            /// <summary>
+            /// 透過DCM電機參數判斷電機資料
+            /// </summary>
+            /// <param name="motorvalue">DCM電機參數字串陣列，順序同DCMasset表：p50101 p50100 p50102 p400</param>
+            /// <returns>string[4]，第0格電機類型，第1格額定電樞電壓/電流，第2格額定勵磁電流，第3格編碼器類型</returns>
+            public static string[] DCMMotorData(string[] motorvalue)
+            {
+                // Same four columns as MotorData, so DCM rows line up with the other asset rows.
+                string[] output = new string[] { "-", "-", "-", "-" };
+                if (motorvalue == null || motorvalue.Length < 4 || motorvalue[0] == null)
+                {
+                    return output;
+                }
+                output[0] = "直流电机";
+                output[1] = motorvalue[0] + "V/" + motorvalue[1] + "A";
+                output[2] = "励磁" + motorvalue[2] + "A";
+                output[3] = motorvalue[3] == "0" ? "无编码器" : "编码器类型" + motorvalue[3];
+                return output;
+            }
+            /// <summary>
+            /// 透過訂貨號字串判斷V90設備型號
+            /// </summary>
+            /// <param name="ordernumbervalue">字串陣列：r203 r200（驅動對象2）及r964[1]，例如 ["137","5870","5403"]</param>
+            /// <returns>string[] ，第0格為設備型號，第1格為設備訂貨號</returns>
+            public static string[] V90OrderNumber(string[] ordernumbervalue)
+            {
+                // Slots 0 and 1 come from the OrderNumber tables. All V90 power units give the
+                // same part code, so the unit code in slot 2 (5403 PN, 5402 PTI) names the variant
+                // and, where the table has no real order number, the order number of the series
+                // with X for the rating digits it cannot tell.
+                string[] output = OrderNumber(ordernumbervalue);
+                switch (ordernumbervalue[2])
+                {
+                    case "5403":
+                        output[0] = "SINAMICS V90 PN";
+                        if (output[1] == "-" || output[1] == "未知V90系列所有情况")
+                        {
+                            output[1] = "6SL3210-5FXXX-XUFX";
+                        }
+                        break;
+                    case "5402":
+                        output[0] = "SINAMICS V90 PTI";
+                        if (output[1] == "-" || output[1] == "未知V90系列所有情况")
+                        {
+                            output[1] = "6SL3210-5FXXX-XUAX";
+                        }
+                        break;
+                }
                 return output;
             }
         }

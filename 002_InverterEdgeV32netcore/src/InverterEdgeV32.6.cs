@@ -1,20 +1,14 @@
 using MQTTnet;
-using MQTTnet.Client;
-using MySql.Data.MySqlClient;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Runtime.Serialization.Json;
 using System.Timers;
 using Console = System.Console;
-using Opc.Ua;
-using Opc.Ua.Configuration;
-using Opc.Ua.Client;
 using Newtonsoft.Json.Linq;
-using static InverterEdgeV32netcore.Modbus_RTU;
 using InverterEdgeV32netcore;
 using System.Diagnostics;
-using MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using System.Resources;
 
 namespace InverterEdgeV32netcore

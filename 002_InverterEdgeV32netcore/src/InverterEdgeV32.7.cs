@@ -10,10 +10,9 @@ using System.Text.Json.Serialization;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 using System.Collections.Concurrent;
-using MySql.Data.MySqlClient;
 using Dec;
 using System.Numerics;
-using static MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using System.Collections.Immutable;
 using System.Net.Mail;
 
@@ -270,7 +269,7 @@ namespace InverterEdgeV32netcore
                                                     // This writes 0 to 4700 index 0 and then pauses for
                                                     // tracedelayms, 50 ms, before the next unit.
                                                     MethodLibrary.WriteInverterParameterwithIndexbyS7(parameter[a].Client, source);
-                                                    Thread.Sleep(tracedelayms);
+                                                    System.Threading.Thread.Sleep(tracedelayms);
                                                 }
                                                 else if (Halarmtrigger1st && !(parameter[a].CUinfo.Contains("X")))
                                                 {
@@ -344,7 +343,7 @@ namespace InverterEdgeV32netcore
                                                             // The 1 s pause, and the 5 s pause below, block the
                                                             // whole polling thread, so no other unit in the
                                                             // group is read during that time.
-                                                            Thread.Sleep(1000);
+                                                            System.Threading.Thread.Sleep(1000);
                                                             triggeron = Trace1Active(parameter[a].Client, Convert.ToInt16(parameter[0].trace1.TraceInverterNo[Auxnumber[a]]), parameter[0].trace1.VectorType[Auxnumber[a]].ToString(), parameter[0].VectorName,parameter[0].HostIP, parameter[0].CUinfo);
                                                             logger.WriteLog("更改了电容trace，主线程激活trace" + triggeron.ToString());
                                                         }
@@ -356,7 +355,7 @@ namespace InverterEdgeV32netcore
                                                         logger.WriteLog("主线程trace的状态：" + result1.Readresult[0] + "," + parameter[a].VectorName + "," + parameter[a].HostIP + "," + Auxnumber[a].ToString() + ",电压" + DCvoltage);
                                                         if(Convert.ToSingle(DCvoltage) > 500)
                                                         {
-                                                            Thread.Sleep(5000);
+                                                            System.Threading.Thread.Sleep(5000);
                                                             triggeron = Trace1Active(parameter[a].Client, Convert.ToInt16(parameter[0].trace1.TraceInverterNo[Auxnumber[a]]), parameter[0].trace1.VectorType[Auxnumber[a]].ToString(), parameter[0].VectorName, parameter[0].HostIP, parameter[0].CUinfo);
                                                             logger.WriteLog("主线程激活trace" + triggeron.ToString());
                                                         }                                                        

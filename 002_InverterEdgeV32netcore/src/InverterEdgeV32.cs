@@ -1,9 +1,6 @@
 using Dec;
-using MethodLibrary;
-using MQTT;
-using MySql.Data.MySqlClient;
+using static InverterEdgeV32netcore.MethodLibrary;
 using Newtonsoft.Json;
-using OpcUaHelper;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -17,12 +14,7 @@ using System.Threading;
 using System.Timers;
 using Timer = System.Timers.Timer;
 using System.Reflection.PortableExecutable;
-using AlibabaCloud.OpenApiClient.Models;
-using AlibabaCloud.SDK.Dysmsapi20170525.Models;
-using AlibabaCloud.SDK.Dysmsapi20170525;
-using Tea;
 using System.ComponentModel.Design.Serialization;
-using Microsoft.EntityFrameworkCore.Internal;
 using Microsoft.Playwright;
 
 namespace InverterEdgeV32netcore

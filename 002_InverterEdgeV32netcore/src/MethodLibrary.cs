@@ -12,7 +12,7 @@ using System.Threading;
 
 using Dec;
 
-using InverterEdgeV32;
+using static InverterEdgeV32netcore.InverterEdgeV32;
 
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;

@@ -1,4 +1,4 @@
-using InverterEdgeV32;
+using static InverterEdgeV32netcore.InverterEdgeV32;
 using MySqlConnector;
 using System;
 using System.Collections;

@@ -1,10 +1,7 @@
 using System.Collections;
 using Microsoft.Playwright;
-using OpcUaHelper;
-using EventPublish;
+using static InverterEdgeV32netcore.EventPublish;
 using System.Net.Sockets;
-using OPCAccess;
-using Opc.Ua;
 using InverterEdgeV32netcore;
 using System.Data;
 using System.Diagnostics;

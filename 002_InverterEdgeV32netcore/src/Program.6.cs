@@ -5,12 +5,11 @@ using System.Collections;
 using System.Collections.Generic;
 
 using System.Data;
-using MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using System.Diagnostics;
 
 using System.Linq;
 using System.Runtime.InteropServices;
-using EnergyEyeLib;
 using System.Text.RegularExpressions;
 namespace InverterEdgeV32netcore
 {

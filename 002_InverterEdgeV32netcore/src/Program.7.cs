@@ -1,5 +1,3 @@
-using Opc.Ua;
-using Opc.Ua.Client;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,16 +10,12 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Net.Sockets;
-using InverterEdge;
-using OpcUaHelper;
 using System.Text.Json;
 using System.Xml;
-using MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using Dec;
 using MQTTnet.Protocol;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Options;
 using Newtonsoft.Json;
 
 namespace InverterEdgeV32netcore
@@ -39,6 +33,15 @@ namespace InverterEdgeV32netcore
             /// be received at once.
             /// </summary>
             public static int MaxCUnumber = 100;//系统最多星形点数--100同时最多同时接收数据数100
+            public static int CUnumber = MaxCUnumber;//实际星形点数（启动时按可连接的装置数设定）
+            public static int[] Auxnumber = new int[MaxCUnumber];//各装置trace1轮换轴序号
+            public static int[] Auxnumber2 = new int[MaxCUnumber];//各装置trace2轮换轴序号
+            public static string Currentday = "";//datarecord发送日期中的日
+            public static string LogPath;//日志路径（配置文件）
+            public static string KeyPath;//key文件路径（配置文件）
+            public static bool trylicense = false;//是否处于试用
+            public static double tryinterval = 24 * 60 * 60 * 1000;//试用计数周期（毫秒，一天）
+            public static Capacitor_V2._1.LicenseStatus LicenseStatus;//授权库返回的授权状态
 
             public static string SQLname = "inverteredge_v4_0_2";//数据库名
             public static bool V41= true;//是否为V41版本
@@ -935,7 +938,7 @@ namespace InverterEdgeV32netcore
                                 string json = JsonConvert.SerializeObject(root, Newtonsoft.Json.Formatting.Indented);
 
                                 //每条数据使用局部MQTT客户端
-                                MqttFactory factory = new MqttFactory();
+                                MqttClientFactory factory = new MqttClientFactory();
                                 IMqttClient localMqttClient = factory.CreateMqttClient();
                                 string host = "";
                                 int port = 0;
@@ -954,7 +957,7 @@ namespace InverterEdgeV32netcore
                                     userName = protocolTable.Rows[1][6].ToString();
                                     password = protocolTable.Rows[1][7].ToString();
                                 }
-                                IMqttClientOptions options = new MqttClientOptionsBuilder()
+                                MqttClientOptions options = new MqttClientOptionsBuilder()
                                     .WithTcpServer(host, port)
                                     .WithCredentials(userName, password)
                                     .Build();

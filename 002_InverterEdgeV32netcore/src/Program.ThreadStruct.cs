@@ -1,8 +1,5 @@
 using Capacitor_V2._1;
-using EventPublish;
-using MethodLibrary;
-using Microsoft.EntityFrameworkCore.Metadata;
-using Mysqlx.Crud;
+using static InverterEdgeV32netcore.EventPublish;
 using Newtonsoft.Json;
 using Sharp7;
 using System;
@@ -19,10 +16,9 @@ using System.Security.Permissions;
 using System.Text.Json;
 using System.Threading;
 using System.Timers;
-using static MethodLibrary.MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using static NPOI.HSSF.Util.HSSFColor;
 using static NPOI.SS.Formula.Functions.Rows;
-using static OPC_Alarm.OPC_AlarmClass;
 using static System.Net.WebRequestMethods;
 
 namespace InverterEdgeV32netcore
@@ -356,7 +352,7 @@ namespace InverterEdgeV32netcore
                         {
                             logger.WriteLog(ex.ToString() + "辅助线程1错误");
                             // After an error, waits five seconds before reopening the gate.
-                            Thread.Sleep(5000);
+                            System.Threading.Thread.Sleep(5000);
                             envent.Set();
                         }
                         finally

@@ -1,6 +1,3 @@
-using MySql.Data.MySqlClient;
-using PAT_AutoConfigTool;
-using PAT_Service;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,9 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
-using static MethodLibrary.MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using InverterEdgeV32netcore;
-using MethodLibrary;
 
 namespace InverterEdgeV32netcore
 {
@@ -117,7 +113,7 @@ namespace InverterEdgeV32netcore
                     int count = 0;
                     while (true)
                     {
-                        MethodLibrary.MethodLibrary.Delayms(5000);
+                        MethodLibrary.Delayms(5000);
                         // The flag is checked about every 101 × 5 s ≈ 505 s. The first check comes
                         // only after 102 delays, ≈ 510 s, because count starts at 0 and is
                         // compared before it is incremented.
@@ -254,10 +250,10 @@ namespace InverterEdgeV32netcore
 
 
                     //写4700，为0
-                    MethodLibrary.ReadWriteResult trace1s120M100 = MethodLibrary.MethodLibrary.WriteParamterbyS7(TraceS7client, paraMax[0]);
+                    MethodLibrary.ReadWriteResult trace1s120M100 = MethodLibrary.WriteParamterbyS7(TraceS7client, paraMax[0]);
                     logger.WriteLog("MMP00," + trace1s120M100.success.ToString());
                     //延时
-                    MethodLibrary.MethodLibrary.Delayms(5000);
+                    MethodLibrary.Delayms(5000);
 
 
                     //设置触发信号
@@ -288,7 +284,7 @@ namespace InverterEdgeV32netcore
                         para[i].ParameterValue = Convert.ToInt32(bool1 + digits + source, 2).ToString();//设置需要设定的Trace设置信号
                     }
                     //写信号，从trace1开始
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
 
                     MethodLibrary.ReadWriteResult trace1s120M1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
 
@@ -313,7 +309,7 @@ namespace InverterEdgeV32netcore
                         paraSetting[0].ParameterDataType = inverterTrace1SettingParameterNo[i, 1];
                         paraSetting[0].ParameterIndex = 0;
                         paraSetting[0].ParameterValue = inverterTrace1SettingParameterValue[i];
-                        MethodLibrary.MethodLibrary.Delayms(1000);
+                        MethodLibrary.Delayms(1000);
                         ReadWriteResult trace1s120M1200 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraSetting);
                         logger.WriteLog("MMp10," + paraSetting[0].ParameterNo + trace1s120M1200.success.ToString());
                     }
@@ -332,19 +328,19 @@ namespace InverterEdgeV32netcore
                     // 1024 + 3 = 140,183,555.
                     paraMaxtrace[0].ParameterValue = Convert.ToInt32(bool2 + digitsMM + sourceMM, 2).ToString();//设置需要设定的Trace设置信号
 
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     //写入配置数据背后激活
                     ReadWriteResult trace1s120M2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMaxtrace);
                     logger.WriteLog("MMtrace,11" + trace1s120M2000.success.ToString());
 
                     // 写入4700=1，触发Trace存储工作，如果S120触发则需要开始故障下录波,触发变量
                     paraMax[0].ParameterValue = "1";
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     //写信号，trace设置完成
                     MethodLibrary.ReadWriteResult trace1s120M3000 = WriteParamterbyS7(TraceS7client, paraMax[0]);
 
                     // 4705 is read only after this 5 s pause that follows the 4700=1 write.
-                    MethodLibrary.MethodLibrary.Delayms(5000);
+                    MethodLibrary.Delayms(5000);
 
                     //读设置结果4705,以大于1，完成设置，否则失败,当成4705的数值为1或2，则表示设置成功
                     MethodLibrary.ParameterStruct[] paraMax3 = new MethodLibrary.ParameterStruct[1];
@@ -375,7 +371,7 @@ namespace InverterEdgeV32netcore
                     paraMax[0].ParameterDataType = "i16";
                     paraMax[0].ParameterIndex = 0;
                     paraMax[0].ParameterValue = "0";
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     MethodLibrary.ReadWriteResult trace1ALM100 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
                     logger.WriteLog("LMP4700," + trace1ALM100.success.ToString());
                     MethodLibrary.ParameterStruct[] para = new MethodLibrary.ParameterStruct[inverterTrace1FaultTriggerLMParameterNo.Count()];
@@ -394,7 +390,7 @@ namespace InverterEdgeV32netcore
 
                     }
                     //写信号，从4730开始
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     MethodLibrary.ReadWriteResult trace1ALM1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
                     logger.WriteLog("LMP4730," + trace1ALM1000.success.ToString());
                     //写入配置数据背后激活
@@ -420,11 +416,11 @@ namespace InverterEdgeV32netcore
                     MethodLibrary.ReadWriteResult trace1ALM2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
                     logger.WriteLog("LMp4710," + trace1ALM2000.success.ToString());
                     paraMax[0].ParameterValue = "1";
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
 
                     //写信号，trace设置完成
                     MethodLibrary.ReadWriteResult trace1ALM3000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
-                    MethodLibrary.MethodLibrary.Delayms(5000);
+                    MethodLibrary.Delayms(5000);
 
                     ParameterStruct[] parabool = new ParameterStruct[1];
                     parabool[0] = new ParameterStruct();
@@ -454,7 +450,7 @@ namespace InverterEdgeV32netcore
                     paraMax[0].ParameterDataType = "i16";
                     paraMax[0].ParameterIndex = 0;
                     paraMax[0].ParameterValue = "0";
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     MethodLibrary.ReadWriteResult trace1ALM100 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
                     logger.WriteLog("LMP4700," + trace1ALM100.success.ToString());
                     string[] signalIndex = new string[] { "3661", "3662", "68", "3405" };
@@ -484,7 +480,7 @@ namespace InverterEdgeV32netcore
                         para[i].ParameterValue = Convert.ToString(0);
                     }
                     //写信号，从4730开始
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
                     MethodLibrary.ReadWriteResult trace1ALM1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
                     logger.WriteLog("LMP4730," + trace1ALM1000.success.ToString());
                     //写入配置数据背后激活
@@ -512,11 +508,11 @@ namespace InverterEdgeV32netcore
                     MethodLibrary.ReadWriteResult trace1ALM2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
                     logger.WriteLog("LMp4710," + trace1ALM2000.success.ToString());
                     paraMax[0].ParameterValue = "1";
-                    MethodLibrary.MethodLibrary.Delayms(1000);
+                    MethodLibrary.Delayms(1000);
 
                     //写信号，trace设置完成
                     MethodLibrary.ReadWriteResult trace1ALM3000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
-                    MethodLibrary.MethodLibrary.Delayms(5000);
+                    MethodLibrary.Delayms(5000);
 
                     ParameterStruct[] parabool = new ParameterStruct[1];
                     parabool[0] = new ParameterStruct();
@@ -585,7 +581,7 @@ namespace InverterEdgeV32netcore
                             para1[i].ParameterDataType = "float";
                             para1[i].ParameterIndex = j;
                         }
-                        trace1RealData1 = MethodLibrary.MethodLibrary.ReadInverterParameterwithIndexbyS7(InverterS7client, para1);
+                        trace1RealData1 = MethodLibrary.ReadInverterParameterwithIndexbyS7(InverterS7client, para1);
 
                         for (int i = 0; i < 8; i++)
                         {
