@@ -1062,7 +1062,9 @@ namespace InverterEdgeV4Core.Controllers
 
                     // Statistics are taken only for these named columns. A name missing from the
                     // table keeps index -1, and its line becomes "-,-,-".
-                    string[] targetColumns = { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
+                    string[] targetColumns = taskId == 14
+                        ? new[] { "进线频率r66", "实际功率r82", "实际无功电流r76", "直流母线电压r70", "实际电流r68", "输入电压r72", "U1_U2电压r3661", "U2_U3电压r3662" }
+                        : new[] { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
                     int[] columnIndexes = new int[targetColumns.Length];
 
                     for (int i = 0; i < targetColumns.Length; i++)
@@ -1153,12 +1155,13 @@ namespace InverterEdgeV4Core.Controllers
             if (!isSafeName(YearMonth))
                 return "no Data";
 
-            string titles, sqlText;
+            string titles, sqlText, sqlhead;
 
             switch (taskId)
             {
                 case 14:
-                    sqlText = "SELECT * FROM realdata_alm" + YearMonth;
+                    sqlhead = "realdata_alm" + YearMonth;
+                    sqlText = "SELECT * FROM " + sqlhead;
 
                     if (sysLan == 0)
                         titles = "Id;设备名称;变频器名称;日期;时间;进线频率r66;实际功率r82;实际无功电流r76;直流母线电压r70;实际电流r68;输入电压r72" +
@@ -1169,7 +1172,8 @@ namespace InverterEdgeV4Core.Controllers
                     break;
 
                 case 15:
-                    sqlText = "SELECT * FROM realdata" + YearMonth;
+                    sqlhead = "realdata" + YearMonth;
+                    sqlText = "SELECT * FROM " + sqlhead;
 
                     if (sysLan == 0)
                         titles = "Id;设备名称;变频器名称;日期;时间;速度给定r62;速度实际值r63;直流母线电压r70;转矩给定r79;实际电流r68;故障代码;励磁电流实际值r76" +
@@ -1195,7 +1199,8 @@ namespace InverterEdgeV4Core.Controllers
 
            
 
-            string record = $"{sqlText} WHERE 设备名称 = @axis1 AND 变频器名称 = @axis2 AND id > (  SELECT id FROM ( SELECT id, 故障代码  FROM {{sqlhead}}  WHERE 设备名称 = '{{dName}}' AND 变频器名称 = '{{aName}}' ORDER BY id DESC LIMIT 10000) AS recent_recordsWHERE 故障代码 LIKE '%fault%'ORDER BY id DESCLIMIT 1)ORDER BY idLIMIT 1000;  ";
+            // Rows after the axis's latest fault row (故障代码 "F<code>-...", "0" = none) among its last 10000 rows.
+            string record = $"{sqlText} WHERE 设备名称 = @axis1 AND 变频器名称 = @axis2 AND id > (  SELECT id FROM ( SELECT id, 故障代码  FROM {sqlhead}  WHERE 设备名称 = @axis1 AND 变频器名称 = @axis2 ORDER BY id DESC LIMIT 10000) AS recent_records WHERE 故障代码 LIKE 'F%' ORDER BY id DESC LIMIT 1) ORDER BY id LIMIT 1000;  ";
 
             try
             {
@@ -1289,9 +1294,11 @@ namespace InverterEdgeV4Core.Controllers
                         return "no Data";
                     }
 
-                    // With an empty column list the loops do nothing, so a query that finds rows
-                    // returns an empty string.
-                    string[] targetColumns = { };
+                    // Statistics are taken for the named columns of the table taskId selects
+                    // (14 infeedfaultrecord, 15 inverterfaultrecord), as in readTraceDataKPI.
+                    string[] targetColumns = taskId == 14
+                        ? new[] { "进线频率r66", "实际功率r82", "实际无功电流r76", "直流母线电压r70", "实际电流r68", "输入电压r72", "U1_U2电压r3661", "U2_U3电压r3662" }
+                        : new[] { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
                     int[] columnIndexes = new int[targetColumns.Length];
 
                     for (int i = 0; i < targetColumns.Length; i++)

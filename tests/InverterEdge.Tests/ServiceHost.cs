@@ -53,6 +53,11 @@ namespace InverterEdge.Tests
             var names = inverters.Concat(Enumerable.Repeat("", 6)).Take(6).ToArray();
             Exec("insert into inverterconfigfilter(设备名称,设备类型,IP地址,控制单元名称,整流单元名称,逆变器1名称,逆变器2名称,逆变器3名称,逆变器4名称,逆变器5名称,逆变器6名称,trace1轴名称,trace2轴名称,trace2速度,trace切换) values(@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9,@p10,'roll','roll','100','true')",
                 new object[] { name, family, ip, cu, infeed }.Concat(names).ToArray());
+            // inverterconfig holds the same devices (its shipped first row carries UpdateFlag).
+            string columns = "设备名称=@p0,设备类型=@p1,IP地址=@p2,控制单元名称=@p3,整流单元名称=@p4,逆变器1名称=@p5,逆变器2名称=@p6,逆变器3名称=@p7,逆变器4名称=@p8,逆变器5名称=@p9,逆变器6名称=@p10";
+            bool first = Rows("select Id from inverterconfig where Id=1 and 设备名称 is null").Rows.Count > 0;
+            Exec(first ? $"update inverterconfig set {columns} where Id=1" : $"insert into inverterconfig set {columns},UpdateFlag='0'",
+                new object[] { name, family, ip, cu, infeed }.Concat(names).ToArray());
         }
 
         public static void Trial() => Exec("insert into trylicense(tryflag,trycount) values('1','0')");
