@@ -64,7 +64,7 @@ CREATE TABLE realdata_blmtemp111 LIKE realdata_blm;
 
 -- eventrecord: written by EventToSQL (InverterEdgeV32.cs, 12 values in the V41 layout) and the offline
 -- event (InverterEdgeV32.7.cs, arrwarn) into eventrecordyyyy_MM and eventrecordtemp111; read by
--- GetAlarmFromEventRecord (filters 事件ID, 设备名称, 变频器名称; takes Rows[0][9]).
+-- GetAlarmFromEventRecord (filters 事件ID, 设备名称, 变频器名称; takes Rows[0][8] = 事件信息, the alarm count).
 CREATE TABLE eventrecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   设备名称 VARCHAR(255), 变频器名称 VARCHAR(255), 日期 VARCHAR(255), 时间 VARCHAR(255),

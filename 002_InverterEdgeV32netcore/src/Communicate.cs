@@ -231,9 +231,9 @@ namespace InverterEdgeV32netcore
                     int delete = 0;
                     for (int i = 0; i < NoPostAddress.Count; i++)
                     {
-                        // BLM values are assumed to follow the KPI, MOMO and ALM groups in the
+                        // BLM values are assumed to follow the KPI, MOMO, ALM and SLM groups in the
                         // variable table.
-                        Postdata.RemoveAt(Convert.ToInt16(NoPostAddress[i]) - kpi - momo - alm - delete);
+                        Postdata.RemoveAt(Convert.ToInt16(NoPostAddress[i]) - kpi - momo - alm - slm - delete);
                         delete++;
                     }
                 }
@@ -258,7 +258,7 @@ namespace InverterEdgeV32netcore
                     int delete = 0;
                     for (int i = 0; i < NoPostAddress.Count; i++)
                     {
-                        Postdata.RemoveAt(Convert.ToInt16(NoPostAddress[i]) - kpi - momo - alm - slm - delete);
+                        Postdata.RemoveAt(Convert.ToInt16(NoPostAddress[i]) - kpi - momo - alm - delete);
                         delete++;
                     }
                 }

@@ -146,9 +146,7 @@ namespace InverterEdgeV32netcore
                                     ServerPort = Convert.ToInt32(table.Rows[1][5]);
                                     ClientUsername = table.Rows[1][6].ToString();
                                     ClientPassword = table.Rows[1][7].ToString();
-                                    // The topic of the reading that created the client becomes the
-                                    // publish topic for every later payload, whatever topic those
-                                    // readings carry.
+                                    // The topic of the reading that created the client.
                                     PublishTopic = data.MQTTtopic;
                                 }
 
@@ -372,11 +370,11 @@ namespace InverterEdgeV32netcore
                     {
                         string jsonPayload = CoverttoJson(MessagetoServer);
 
-                        // Every payload goes to PublishTopic. The reading's own MQTTtopic only
-                        // chooses the key list in CoverttoJson.
+                        // Each payload goes to the reading's own topic, the one that also
+                        // chooses its key list in CoverttoJson.
                         var message = new MqttApplicationMessage
                         {
-                            Topic = PublishTopic,
+                            Topic = MessagetoServer.MQTTtopic,
                             Payload = new System.Buffers.ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(jsonPayload)),
                             QualityOfServiceLevel = MqttQualityOfServiceLevel.AtLeastOnce,
                             Retain = false

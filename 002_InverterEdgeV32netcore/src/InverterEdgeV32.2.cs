@@ -281,12 +281,13 @@ namespace InverterEdgeV32netcore
                                 // sampled codes. A match at sample k sits at index 8*k, so
                                 // HasFaultNo becomes 8*k - 8; for example, a match at k = 3 (index
                                 // 24) gives 16. With no match, it becomes 8 per counted code, or
-                                // one block fewer when sample 0 holds a code.
+                                // one block fewer when sample 0 holds a code. An empty sample is
+                                // never the known fault, so an empty summary does not match it.
                                 for (int k = 0; k <= FaultNo; k++)
                                 {
                                     if (FaultNo != 0)
                                     {
-                                        if (LastFault(Param[1][k].ParameterValue, FaultNo2111, Param[7][k].ParameterValue, Param[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
+                                        if (Param[1][k].ParameterValue != "0" && LastFault(Param[1][k].ParameterValue, FaultNo2111, Param[7][k].ParameterValue, Param[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
                                         {
                                             
                                             if (Param[1][k].ParameterIndex > 8)

@@ -429,12 +429,11 @@ namespace InverterEdgeV32netcore
                                                 }
                                                 else
                                                 {
-                                                    for (int b = 0; b < resultCU.Readresult.Count() - 1; b++)
+                                                    for (int b = 0; b < resultCU.Readresult.Count(); b++)
                                                     {
                                                         arr111.Add(resultCU.Readresult[b]);
                                                     }
                                                 }
-                                                arr111.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100).ToString("0.00"));
                                                 // This is a fixed placeholder that keeps the same
                                                 // column count as the other CU records.
                                                 arr111.Add("1.00");

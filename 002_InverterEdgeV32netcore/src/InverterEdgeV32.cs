@@ -171,15 +171,15 @@ namespace InverterEdgeV32netcore
                         }
                         if (r2EventToSQL.Alarmcode != "0" && r2EventToSQL.Faultcode == "0")
                         {
-                            // The count is looked up by the raw alarm reading, device and vector
+                            // The count is looked up by the alarm's event ID, device and vector
                             // name, in this month's table only. It is read before anything from
                             // this call is published.
                             int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, p.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
                             if (r2EventToSQL.Version)
                             {
                                 alarmCode = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
-                                // Both branches add one, so a -1 from the lookup is written as 0
-                                // and an earlier count of 3 as 4.
+                                // Both branches add one, so a first alarm (0 from the lookup) is
+                                // written as 1 and an earlier count of 3 as 4.
                                 if (alarmCodeCountSQL == -1)
                                 {
                                     alarmCodeCountSQL++;

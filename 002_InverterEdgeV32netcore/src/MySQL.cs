@@ -1325,20 +1325,21 @@ namespace InverterEdgeV32netcore
 
               
                 MySqlDataAdapter sda = new MySqlDataAdapter(select, mysqlConn);
-                sda.SelectCommand.Parameters.AddWithValue("@AlarmCode", AlarmCode);
+                // 事件ID holds the looked-up code ("A" + the digits of the reading), as EventToSQL stores it.
+                sda.SelectCommand.Parameters.AddWithValue("@AlarmCode", Program.V41 ? "A" + System.Text.RegularExpressions.Regex.Replace(AlarmCode, @"\D", "") : AlarmCode);
                 sda.SelectCommand.Parameters.AddWithValue("@Devicename", Devicename);
                 sda.SelectCommand.Parameters.AddWithValue("@Invertername", Invertername);
                 DataSet dtSet = new DataSet();
                 sda.Fill(dtSet);
                 if (dtSet.Tables[0].Rows.Count > 0)
                 {
-                    // Column index 9 of the newest matching row is taken as the count. The table
-                    // layout must keep that column at position 9.
-                    Alarm = Convert.ToInt32(dtSet.Tables[0].Rows[0][9].ToString());
+                    // Column index 8 (事件信息) of the newest matching row holds the count
+                    // EventToSQL stored; no earlier row counts 0.
+                    Alarm = Convert.ToInt32(dtSet.Tables[0].Rows[0][8].ToString());
                 }
                 else
                 {
-                    Alarm = -1;
+                    Alarm = 0;
 
                 }
                 mySqlConnection.Close();

@@ -189,10 +189,10 @@ namespace InverterEdgeV32netcore
                             bool nameMatch = string.Equals(inv.DeviceName?.Trim() ?? "", ar.DeviceName?.Trim() ?? "", StringComparison.OrdinalIgnoreCase);
                             if (nameMatch)
                             {
-                                string recordIp = ar.IpAddress?.Trim() ?? "";
+                                string recordIp = (ar.IpAddress?.Trim() ?? "").Split(':')[0].Trim();
                                 string configIp = inv.IpAddress?.Trim() ?? "";
-                                // Only the part before ':' is compared. Example: a configured
-                                // "host:102" matches a recorded "host".
+                                // Only the part before ':' is compared on both sides. Example: a
+                                // configured "host:102" matches a recorded "host:102" or "host".
                                 string configIpOnly = string.IsNullOrEmpty(configIp) ? "" : configIp.Split(':')[0].Trim();
                                 bool ipMatch = string.Equals(recordIp, configIpOnly, StringComparison.OrdinalIgnoreCase);
                                 if (ipMatch)
@@ -1066,6 +1066,7 @@ namespace InverterEdgeV32netcore
                                             DataToProtocolStruct.Update = true;
                                             DataToProtocolStruct.DeviceName = assetinfomysql.Rows[m1][1].ToString();
                                             DataToProtocolStruct.InverterName = assetinfomysql.Rows[m1][2].ToString();
+                                            EventPublish.DataToProtocols(DataToProtocolStruct);
                                             HaveAssetdata = true;
 
                                         }

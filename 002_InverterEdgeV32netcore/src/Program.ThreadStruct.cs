@@ -280,7 +280,7 @@ namespace InverterEdgeV32netcore
                                             // type "S120MM", and it uses the speed from column 14.
                                             if (data[j][0].trace1.VectorType[Auxnumber[j]].ToString() == "S120MM")
                                             {
-                                                Trace2Active(data[j][0].trace2.TraceS7Client, Convert.ToInt16(data[j][0].trace2.TraceInverterNo[Auxnumber2[j]]), data[j][0].VectorName[Auxnumber2[j]].ToString(), VectorRoll_slow[j]);
+                                                Trace2Active(data[j][0].trace2.TraceS7Client, Convert.ToInt16(data[j][0].trace2.TraceInverterNo[Auxnumber2[j]]), data[j][0].trace2.VectorType[Auxnumber2[j]].ToString(), VectorRoll_slow[j]);
                                                 logger.WriteLog("trace2设置，" + Auxnumber2[j].ToString() + "," + data[j][0].trace2.VectorName[Auxnumber2[j]].ToString()
                                                     + "，自定义速度：" + VectorRoll_slow[j]);
 
@@ -563,6 +563,7 @@ namespace InverterEdgeV32netcore
                                 {
                                     userDefinedStruct[i].UserCU[j].UserS7Client.client = new S7Client();
                                     userDefinedStruct[i].UserCU[j].UserS7Client.s7multivar = new S7MultiVar(userDefinedStruct[i].UserCU[j].UserS7Client.client);
+                                    userDefinedStruct[i].UserCU[j].UserS7Client.s7Drvmutivar = new S7DrvMultiVar(userDefinedStruct[i].UserCU[j].UserS7Client.client);
                                     userDefinedStruct[i].UserCU[j].CUName = strings1[j].ToString(); //遍历叠加重复的,cu的名称
 
                                     for (int g = 0; g < dt_All.Rows.Count; g++)
@@ -574,7 +575,7 @@ namespace InverterEdgeV32netcore
                                         // connects with rack 0 and slot 0.
                                         if (strings1[j] == dt_All.Rows[g][3].ToString()) //在所有信息中找到了cu信息dt
                                         {
-                                            userDefinedStruct[i].UserCU[j].CUIP = dt_All.Rows[g][2].ToString(); //dt中的cuIP
+                                            userDefinedStruct[i].UserCU[j].CUIP = dt_All.Rows[g][2].ToString().Trim().Split(':')[0]; //dt中的cuIP
                                             userDefinedStruct[i].UserCU[j].UserS7Client.client.ConnectTo(userDefinedStruct[i].UserCU[j].CUIP, 0, 0);
                                         }
                                     }

@@ -129,7 +129,7 @@ namespace InverterEdgeV32netcore
                             {
                                 // Both database calls come before the restart, because both
                                 // platform paths end this process and nothing after them runs.
-                                MySQL.UpdateLifeDays(SQLname, SQLInverterConfig, "UpdateFlag", "id", "0");
+                                MySQL.UpdateLifeDays(SQLname, SQLInverterConfig, "UpdateFlag", "1", "0");
                                 MySQL.TruncateTable(SQLname, SQLAsset);
                                 boolValue = true;
                                 logger.WriteLog("配置发生变化");
@@ -137,7 +137,7 @@ namespace InverterEdgeV32netcore
                                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                                 {
                                     // 在Linux上停止服务
-                                    Process.Start(Path.Combine(Environment.CurrentDirectory, "InverterEdgeNetCore.dll"));
+                                    Process.Start("dotnet", Environment.GetCommandLineArgs());
                                     // Kill ends the process at once, so on Linux the S7 clients
                                     // are not disconnected first as they are on Windows.
                                     Process.GetCurrentProcess().Kill();
