@@ -200,6 +200,8 @@ namespace Sharp7
                 }
                 else
                 {
+                    // One request to a drive takes a few milliseconds on the wire.
+                    Thread.Sleep(2);
                     results = store.Run(ip, items, write);
                     if (results == null)
                     {

@@ -122,15 +122,6 @@ namespace InverterEdge.Tests
             Assert.Contains("断线重新连接127.0.0.1", service.Log());
         }
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         /// <summary>The platform: a local HTTP listener that keeps every form post it receives.</summary>
         private sealed class FormListener : IDisposable
         {
@@ -172,7 +163,7 @@ namespace InverterEdge.Tests
             InService(slm, 2);
             Drives.Set(slm, 2, "70", 600.0);
             drives.Save();
-            int port = FreePort();
+            int port = ServiceProcess.FreePort();
             TestDb.Exec("update protocoloptions set 是否启用='1', 地址=@p0, 端口='EQP1' where 协议名称='HTTP'", $"http://127.0.0.1:{port}/");
             // protocolpost: group by group (KPI, MOMO, ALM, SLM, BLM), each in the order of its table's values.
             var variables = new[] { ("MOMO", "Status", "0"), ("MOMO", "Fault", "0"), ("MOMO", "Alarm", "0"), ("MOMO", "Ctrl", "0"), ("MOMO", "StatusWord", "0"),
@@ -194,36 +185,6 @@ namespace InverterEdge.Tests
             Assert.Equal("{\"data\":[{\"eqpId\":\"EQP1\",\"dev1_MM1Udc\":\"480.00\",\"dev1_MM1Iact\":\"50.00\"}]}", post.plc);
             Assert.Equal("{\"data\":[{\"eqpId\":\"EQP1\",\"dev1_ALM1Status\":\"0\"}]}", platform.Posts.First(p => p.plc.Contains("dev1_ALM1")).plc);
             Assert.Equal("{\"data\":[{\"eqpId\":\"EQP1\",\"dev2_SLM2Status\":\"0\",\"dev2_SLM2Udc\":\"600.00\"}]}", platform.Posts.First(p => p.plc.Contains("dev2_SLM2")).plc);
-        }
-
-        /// <summary>Debian's mosquitto as a child process on a free 127.0.0.1 port, ended by its id.</summary>
-        private sealed class Broker : IDisposable
-        {
-            public readonly int Port = FreePort();
-            private Process process;
-
-            public Broker() => Start();
-
-            public void Start()
-            {
-                var psi = new ProcessStartInfo("mosquitto") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                psi.ArgumentList.Add("-p");
-                psi.ArgumentList.Add(Port.ToString());
-                process = Process.Start(psi);
-                process.OutputDataReceived += (s, e) => { };
-                process.ErrorDataReceived += (s, e) => { };
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
-                Assert.True(ServiceProcess.WaitFor(() => { try { using var c = new TcpClient("127.0.0.1", Port); return true; } catch (SocketException) { return false; } }, 10));
-            }
-
-            public void Stop()
-            {
-                try { Process.GetProcessById(process.Id).Kill(); process.WaitForExit(5000); } catch (ArgumentException) { } catch (InvalidOperationException) { }
-                process.Dispose();
-            }
-
-            public void Dispose() => Stop();
         }
 
         /// <summary>An MQTTnet 5 client subscribed to the real-data topics; keeps (topic, payload).</summary>

@@ -1,5 +1,7 @@
 using System.Data;
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using MySqlConnector;
 using Newtonsoft.Json.Linq;
@@ -185,10 +187,49 @@ namespace InverterEdge.Tests
             return false;
         }
 
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
         public void Dispose()
         {
             try { Process.GetProcessById(proc.Id).Kill(entireProcessTree: true); proc.WaitForExit(5000); } catch (ArgumentException) { } catch (InvalidOperationException) { }
             proc.Dispose();
         }
+    }
+
+    /// <summary>Debian's mosquitto as a child process on a free 127.0.0.1 port, ended by its id.</summary>
+    public sealed class Broker : IDisposable
+    {
+        public readonly int Port = ServiceProcess.FreePort();
+        private Process process;
+
+        public Broker() => Start();
+
+        public void Start()
+        {
+            var psi = new ProcessStartInfo(File.Exists("/usr/sbin/mosquitto") ? "/usr/sbin/mosquitto" : "mosquitto") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.ArgumentList.Add("-p");
+            psi.ArgumentList.Add(Port.ToString());
+            process = Process.Start(psi);
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            Assert.True(ServiceProcess.WaitFor(() => { try { using var c = new TcpClient("127.0.0.1", Port); return true; } catch (SocketException) { return false; } }, 10));
+        }
+
+        public void Stop()
+        {
+            try { Process.GetProcessById(process.Id).Kill(); process.WaitForExit(5000); } catch (ArgumentException) { } catch (InvalidOperationException) { }
+            process.Dispose();
+        }
+
+        public void Dispose() => Stop();
     }
 }

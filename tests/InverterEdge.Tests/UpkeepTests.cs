@@ -204,41 +204,5 @@ namespace InverterEdge.Tests
                 Service.trylicense = false;
             }
         }
-
-        /// <summary>Debian's mosquitto on a free 127.0.0.1 port, ended by its process id.</summary>
-        private sealed class Broker : IDisposable
-        {
-            public readonly int Port;
-            private readonly Process proc;
-
-            public Broker()
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                string conf = Path.Combine(Directory.CreateTempSubdirectory("mosquitto-").FullName, "mosquitto.conf");
-                File.WriteAllText(conf, $"listener {Port} 127.0.0.1\nallow_anonymous true\n");
-                var psi = new ProcessStartInfo(File.Exists("/usr/sbin/mosquitto") ? "/usr/sbin/mosquitto" : "mosquitto") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                psi.ArgumentList.Add("-c");
-                psi.ArgumentList.Add(conf);
-                proc = Process.Start(psi);
-                proc.OutputDataReceived += (s, e) => { };
-                proc.ErrorDataReceived += (s, e) => { };
-                proc.BeginOutputReadLine();
-                proc.BeginErrorReadLine();
-                Assert.True(ServiceProcess.WaitFor(() =>
-                {
-                    try { using var client = new TcpClient("127.0.0.1", Port); return true; }
-                    catch (SocketException) { return false; }
-                }, 10), "mosquitto did not start");
-            }
-
-            public void Dispose()
-            {
-                try { proc.Kill(); proc.WaitForExit(5000); } catch (InvalidOperationException) { }
-                proc.Dispose();
-            }
-        }
     }
 }
