@@ -39,7 +39,7 @@ namespace InverterEdge.Tests
         private static void Start(Drives drives)
         {
             Environment.SetEnvironmentVariable("S7_DRIVES_FILE", drives.Path);
-            Service.LoadSettings(ServiceProcess.WriteSettings(Directory.CreateTempSubdirectory().FullName));
+            Service.LoadSettings(ServiceProcess.WriteSettings(TestDb.NewDir()));
             Service.ReadNumberInfo();
         }
 

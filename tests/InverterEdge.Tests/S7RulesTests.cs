@@ -12,7 +12,7 @@ namespace InverterEdge.Tests
         {
             drives.Save();
             Environment.SetEnvironmentVariable("S7_DRIVES_FILE", drives.Path);
-            Service.logger ??= new Logger(Path.Combine(Path.GetTempPath(), "s7log"));
+            Service.logger ??= new Logger(Path.Combine(TestDb.Temp, "s7log"));
             var s7 = new S7Struct { client = new Sharp7.S7Client() };
             result = s7.client.ConnectTo(ip, 0, 0);
             s7.s7multivar = new Sharp7.S7MultiVar(s7.client);

@@ -14,6 +14,18 @@ namespace InverterEdge.Tests
     {
         public const string Conn = "server=127.0.0.1;port=3306;user=edge;password=edge;database=inverteredge_v4_0_2;";
 
+        /// <summary>A folder for this test run's files, removed when the run ends.</summary>
+        public static readonly string Temp = MakeTemp();
+
+        private static string MakeTemp()
+        {
+            string dir = Directory.CreateTempSubdirectory("inverteredge-tests-").FullName;
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { } };
+            return dir;
+        }
+
+        public static string NewDir() => Directory.CreateDirectory(Path.Combine(Temp, Guid.NewGuid().ToString("N"))).FullName;
+
         public static string Root([CallerFilePath] string file = "") =>
             Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
 
@@ -72,7 +84,7 @@ namespace InverterEdge.Tests
     public class Drives
     {
         public readonly JObject Root = new JObject();
-        public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "drives-" + Guid.NewGuid().ToString("N") + ".json");
+        public readonly string Path = System.IO.Path.Combine(TestDb.Temp, "drives-" + Guid.NewGuid().ToString("N") + ".json");
 
         /// <summary>A drive: CU on object 1, then one object per (r0107 type, parameter table).</summary>
         public JObject Device(string ip, params (int type, string[,] table)[] objects)
@@ -136,7 +148,7 @@ namespace InverterEdge.Tests
     /// </summary>
     public sealed class ServiceProcess : IDisposable
     {
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "svc-" + Guid.NewGuid().ToString("N"));
+        public readonly string Dir = Path.Combine(TestDb.Temp, "svc-" + Guid.NewGuid().ToString("N"));
         private readonly Process proc;
 
         public ServiceProcess(Drives drives)

@@ -50,7 +50,7 @@ namespace InverterEdge.Tests
         {
             var drives = TwoDevices();
             Environment.SetEnvironmentVariable("S7_DRIVES_FILE", drives.Path);
-            Service.LoadSettings(ServiceProcess.WriteSettings(Directory.CreateTempSubdirectory().FullName));
+            Service.LoadSettings(ServiceProcess.WriteSettings(TestDb.NewDir()));
             Service.ReadNumberInfo();
 
             var row = Assert.Single(Service.DataToThread);

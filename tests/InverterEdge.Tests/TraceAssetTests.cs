@@ -18,7 +18,7 @@ namespace InverterEdge.Tests
         {
             drives.Save();
             Environment.SetEnvironmentVariable("S7_DRIVES_FILE", drives.Path);
-            Service.LoadSettings(ServiceProcess.WriteSettings(Directory.CreateTempSubdirectory().FullName));
+            Service.LoadSettings(ServiceProcess.WriteSettings(TestDb.NewDir()));
             Service.ReadNumberInfo();
         }
 

@@ -20,7 +20,7 @@ namespace InverterEdge.Tests
         /// <summary>Settings for in-process calls: test database, log in dir/log.</summary>
         private static string Settings()
         {
-            string dir = Directory.CreateTempSubdirectory("upkeep-").FullName;
+            string dir = TestDb.NewDir();
             Service.LoadSettings(ServiceProcess.WriteSettings(dir));
             return dir;
         }
