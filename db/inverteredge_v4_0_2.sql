@@ -236,12 +236,63 @@ CREATE TABLE protocolpost (
 );
 
 -- eventidinfo: status event texts, read by Eventr2 (Program.2.cs): Rows[i][1] code E02xx, [3], [5], [6],
--- [7], [8], [9], [10]. Ships empty.
+-- [7], [8], [9], [10]. Ships one row per code of the switch in Eventr2, with its Chinese and English text
+-- (事件等级 0 for a state, 事件类型 装置状态 / Device Status).
 CREATE TABLE eventidinfo (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   事件ID VARCHAR(255), 事件名称 VARCHAR(255), 事件等级 VARCHAR(255), 事件分类 VARCHAR(255),
   事件类型 VARCHAR(255), 事件类型EN VARCHAR(255), 事件描述 TEXT, 事件描述EN TEXT, 解决方法 TEXT, 解决方法EN TEXT
 );
+INSERT INTO eventidinfo (事件ID,事件名称,事件等级,事件分类,事件类型,事件类型EN,事件描述,事件描述EN,解决方法,解决方法EN) VALUES
+('E0200','运行','0','-','装置状态','Device Status','运行','Running','-','-'),
+('E0248','脉冲封锁','0','-','装置状态','Device Status','脉冲封锁','Inhabit','-','-'),
+('E0249','准备就绪','0','-','装置状态','Device Status','准备就绪','Ready','-','-'),
+('E0201','运行就绪','0','-','装置状态','Device Status','运行就绪','Ready','-','-'),
+('E0202','运行-将“使能设定值”设置为“1” (p1142-p1152)','0','-','装置状态','Device Status','运行-将“使能设定值”设置为“1” (p1142-p1152)','Operation - set (enable  setpoint) = 1 (p1142-p1152)','-','-'),
+('E0203','运行-将“使能速度控制”设置为“1” (p0856)','0','-','装置状态','Device Status','运行-将“使能速度控制”设置为“1” (p0856)','Operation - set (enable speed controller) = 1 (p0856)','-','-'),
+('E0204','运行-冻结斜波发生器-将“斜波发生器启动”设为“1” (p1141)','0','-','装置状态','Device Status','运行-冻结斜波发生器-将“斜波发生器启动”设为“1” (p1141)','Operation RFG frozen set (RFG start) = 1 (p1141)','-','-'),
+('E0205','运行-将“使能斜波发生器”设置为“1” (p1140)','0','-','装置状态','Device Status','运行-将“使能斜波发生器”设置为“1” (p1140)','Operation - set (enable RFG) = 1 (p1140)','-','-'),
+('E0206','运行-MotID-励磁或制动开启-SS2-STOP-C','0','-','装置状态','Device Status','运行-MotID-励磁或制动开启-SS2-STOP-C','Oper. - MotID excit running and/or  brake opens SS2 STOP C','-','-'),
+('E0207','运行-打开制动(p1215)','0','-','装置状态','Device Status','运行-打开制动(p1215)','Operation - open brake (p1215)','-','-'),
+('E0208','运行-通过信号将(ON/OFF1)=1 取消(OFF1)制动','0','-','装置状态','Device Status','运行-通过信号将(ON/OFF1)=1 取消(OFF1)制动','Operation - withdraw braking with OFF1 using (ON/OFF1) = 1','-','-'),
+('E0209','运行-只能通过OFF2中断OFF3制动','0','-','装置状态','Device Status','运行-只能通过OFF2中断OFF3制动','Operation - braking with OFF3 can only be interrupted with OFF2','-','-'),
+('E0210','运行-在故障时制动-消除故障原因-应答故障','0','-','装置状态','Device Status','运行-在故障时制动-消除故障原因-应答故障','Operation - brake on fault -remove fault- acknowledge','-','-'),
+('E0211','运行-电枢短路/直流制动生效(p1230,p1231)','0','-','装置状态','Device Status','运行-电枢短路/直流制动生效(p1230,p1231)','Operation - armature short-circ./DC brake act. (p1230, p1231)','-','-'),
+('E0212','等待启动','0','-','装置状态','Device Status','等待启动','Wait for run-up','-','-'),
+('E0213','运行就绪- 设置“使能运行” = “1” (p0852)','0','-','装置状态','Device Status','运行就绪- 设置“使能运行” = “1” (p0852)','Ready for operation - set (Enable operation) = 1 (p0852)','-','-'),
+('E0214','运行就绪- 正在去磁(p0347)','0','-','装置状态','Device Status','运行就绪- 正在去磁(p0347)','Ready for operation - de-magnetizing running (p0347)','-','-'),
+('E0215','运行就绪- 设置“供电运行” = “1” (p0864)','0','-','装置状态','Device Status','运行就绪- 设置“供电运行” = “1” (p0864)','Ready for operation - set (Infeed operation)=1 (p0864)','-','-'),
+('E0216','等待 Drive-CliQ 组件自动进行固件升级','0','-','装置状态','Device Status','等待 Drive-CliQ 组件自动进行固件升级','Wait for automatic FW update of DRIVE-CLiQ components','-','-'),
+('E0217','结束调试','0','-','装置状态','Device Status','结束调试','Commissioning tool download active','-','-'),
+('E0218','接通就绪-预充电正在进行(p0857)','0','-','装置状态','Device Status','接通就绪-预充电正在进行(p0857)','Ready for switching on - precharging running (p0857)','-','-'),
+('E0219','接通就绪-设置(ON/OFF1) = “0/1” (p0840)','0','-','装置状态','Device Status','接通就绪-设置(ON/OFF1) = “0/1” (p0840)','Ready for switching on - set (ON/OFF1) =0/1 (p0840)','-','-'),
+('E0220',' 接通就绪-设置(ON/OFF1) = “0/1” (p0840)','0','-','装置状态','Device Status',' 接通就绪-设置(ON/OFF1) = “0/1” (p0840)','Ready for switching on - set (ON/OFF1）=0/1 (p0840)','-','-'),
+('E0221',' 移除-复位拓扑结构的错误','0','-','装置状态','Device Status',' 移除-复位拓扑结构的错误','Remove/acknowledge topology error','-','-'),
+('E0222','执行初步调试','0','-','装置状态','Device Status','执行初步调试','Carry out first commissioning','-','-'),
+('E0223','接通禁止-执行初步调试(p0010)','0','-','装置状态','Device Status','接通禁止-执行初步调试(p0010)','Switching on inhibited - carry out first commissioning (p0010)','-','-'),
+('E0224','接通禁止-设置(ON/OFF1) = “0” (p0840)','0','-','装置状态','Device Status','接通禁止-设置(ON/OFF1) = “0” (p0840)',' Switching on inhibited - set （ON/OFF1 ）=0  (p0840)','-','-'),
+('E0225','接通禁止-设置(ON/OFF2) = “0” (p0844-p0845)','0','-','装置状态','Device Status','接通禁止-设置(ON/OFF2) = “0” (p0844-p0845)','Switching on inhibited - set (ON/OFF2)=1  (p0844-p0845)','-','-'),
+('E0226','接通禁止-设置(ON/OFF3) = “0” (p0848-p0849)','0','-','装置状态','Device Status','接通禁止-设置(ON/OFF3) = “0” (p0848-p0849)','Switching on inhibited - set (OC/OFF3)=1 (p0848-p0849)','-','-'),
+('E0227','接通禁止-给端子EP提供24V电压(硬件)','0','-','装置状态','Device Status','接通禁止-给端子EP提供24V电压(硬件)','Switching on inhibited - connect 24 V to terminal EP (hardware)','-','-'),
+('E0228','接通禁止-给STO端子提供24V电压(硬件)','0','-','装置状态','Device Status','接通禁止-给STO端子提供24V电压(硬件)','Switching on inhibited - supply STO terminal w/ 24 V (hardware)','-','-'),
+('E0229','接通禁止-消除故障原因-应答故障','0','-','装置状态','Device Status','接通禁止-消除故障原因-应答故障','Switching on inhibited - remove fault cause-acknowledge fault','-','-'),
+('E0230','接通禁止-结束调试模式(p0009-p0010)','0','-','装置状态','Device Status','接通禁止-结束调试模式(p0009-p0010)','Switching on inhibited - exit commissioning mode (p0009-p0010)','-','-'),
+('E0231','整流单元禁用/不可运行','0','-','装置状态','Device Status','整流单元禁用/不可运行','Infeed deactivated/not operational','-','-'),
+('E0232','驱动对象禁用 / 不可运行','0','-','装置状态','Device Status','驱动对象禁用 / 不可运行','Drive object deactivated/not operational','-','-'),
+('E0233','初始化','0','-','装置状态','Device Status','初始化','Initialization','-','-'),
+('E0234','准备就绪','0','-','装置状态','Device Status','准备就绪','Ready','-','-'),
+('E0235','正在复位','0','-','装置状态','Device Status','正在复位','Reset active','-','-'),
+('E0236','软件内部错误','0','-','装置状态','Device Status','软件内部错误','Internal software error','-','-'),
+('E0237','设定拓扑结构','0','-','装置状态','Device Status','设定拓扑结构','Specify topology','-','-'),
+('E0238','插入传动对象','0','-','装置状态','Device Status','插入传动对象','Insert drive object','-','-'),
+('E0239','删除传动对象','0','-','装置状态','Device Status','删除传动对象','Delete drive object','-','-'),
+('E0240','修改传动对象号','0','-','装置状态','Device Status','修改传动对象号','Change drive object number','-','-'),
+('E0241','修改组件号','0','-','装置状态','Device Status','修改组件号','Change component number','-','-'),
+('E0242','执行参数下载','0','-','装置状态','Device Status','执行参数下载','Run parameter download','-','-'),
+('E0243','删除组件','0','-','装置状态','Device Status','删除组件','Delete component','-','-'),
+('E0244','等待启动/子系统启动','0','-','装置状态','Device Status','等待启动/子系统启动','Wait for booting/partial booting','-','-'),
+('E0245','设备报告拓扑结构错误','0','-','装置状态','Device Status','设备报告拓扑结构错误',' Device signals a topology error','-','-'),
+('E0246','无法识别装置状态请查看r2','0','-','装置状态','Device Status','无法识别装置状态请查看r2','Unable to identify device status- please check r2','-','-');
 
 -- faultsolution (Chinese) / faultsolution_en (English): fault and alarm texts, read by EventFault and
 -- EventAlarm (Program.2.cs): Rows[i][1] code, [2] name, [4] explanation. Ship empty.

@@ -110,7 +110,6 @@ namespace InverterEdge.Tests
             drives.Save();
             TestDb.Exec("insert into faultsolution(故障代码,故障名称,故障类别,原因及处理) values('A7850','外部报警 1','报警','检查外部信号')");
             TestDb.Exec("insert into faultsolution_en(故障代码,故障名称,故障类别,原因及处理) values('A7850','External alarm 1','Alarm','Check the external signal')");
-            TestDb.Exec("insert into eventidinfo(事件ID,事件名称,事件等级,事件分类,事件类型,事件类型EN,事件描述,事件描述EN,解决方法,解决方法EN) values('E0200','运行','1','状态','装置状态','Device Status','运行中','Operation','-','-')");
             Start(drives);
             MySQL.CreatNewTableOneYear(Service.SQLEventDataSheetName);
 
@@ -119,7 +118,7 @@ namespace InverterEdge.Tests
             var rows = Strings(TestDb.Rows($"select 变频器名称, 日期, 事件类型, 事件类型EN, 事件ID, 事件信息, 事件等级, 事件描述, 事件描述EN from eventrecord{Month} order by Id"));
             Assert.Equal(new[] { "1", "2", "3" }, rows.Where(r => r[0] == "MM1").Select(r => r[5]));
             Assert.All(rows.Where(r => r[0] == "MM1"), r => Assert.Equal(new[] { "MM1", Today, "装置报警", "Device Alarm", "A7850", r[5], "2", "外部报警 1", "External alarm 1" }, r));
-            Assert.All(rows.Where(r => r[0] == "CU1"), r => Assert.Equal(new[] { "CU1", Today, "装置状态", "Device Status", "E0200", "0", "1", "运行中", "Operation" }, r));
+            Assert.All(rows.Where(r => r[0] == "CU1"), r => Assert.Equal(new[] { "CU1", Today, "装置状态", "Device Status", "E0200", "0", "0", "运行", "Running" }, r));
             Assert.Equal(6, rows.Length);
             Assert.True(ServiceProcess.WaitFor(() => TestDb.Rows("select * from eventrecordtemp111").Rows.Count == 6, 10));
         }
@@ -164,7 +163,6 @@ namespace InverterEdge.Tests
             SetFirst(mm, 2, "2131", 7860);
             SetFirst(mm, 2, "898", 1151);
             drives.Save();
-            TestDb.Exec("insert into eventidinfo(事件ID,事件名称,事件等级,事件分类,事件类型,事件类型EN,事件描述,事件描述EN,解决方法,解决方法EN) values('E0229','接通禁止','2','状态','装置状态','Device Status','接通禁止-应答故障','Switching on inhibited - acknowledge fault','-','-'),('E0200','运行','1','状态','装置状态','Device Status','运行中','Operation','-','-')");
             TestDb.Trial();
             string events = $"select 事件ID, 事件信息, 事件描述EN from eventrecord{Month} where 变频器名称='MM1' order by Id";
             using var service = new ServiceProcess(drives);
@@ -185,7 +183,7 @@ namespace InverterEdge.Tests
             drives.Save();
 
             Assert.True(ServiceProcess.WaitFor(() => TestDb.Rows(events).Rows.Count == 2 && TestDb.Rows("select * from faultrecord").Rows.Count == 2, 30), service.Log());
-            Assert.Equal(new[] { new[] { "E0229", "45", "Switching on inhibited - acknowledge fault" }, new[] { "E0200", "0", "Operation" } }, Strings(TestDb.Rows(events)));
+            Assert.Equal(new[] { new[] { "E0229", "45", "Switching on inhibited - remove fault cause-acknowledge fault" }, new[] { "E0200", "0", "Running" } }, Strings(TestDb.Rows(events)));
             Assert.Equal(new[] { new[] { "F7860", "1970/01/01 00:00:00", "0" }, new[] { "F7860", Today + " 10:02:30", "2.50" } },
                 Strings(TestDb.Rows("select data1, data4, data7 from faultrecord order by Id")));
             Assert.Equal("MM1|7860", string.Join("|", Strings(TestDb.Rows("select 变频器名称, 故障代码 from inforecord")).Single()));
