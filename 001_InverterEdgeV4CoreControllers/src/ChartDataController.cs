@@ -1062,9 +1062,7 @@ namespace InverterEdgeV4Core.Controllers
 
                     // Statistics are taken only for these named columns. A name missing from the
                     // table keeps index -1, and its line becomes "-,-,-".
-                    string[] targetColumns = taskId == 14
-                        ? new[] { "进线频率r66", "实际功率r82", "实际无功电流r76", "直流母线电压r70", "实际电流r68", "输入电压r72", "U1_U2电压r3661", "U2_U3电压r3662" }
-                        : new[] { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
+                    string[] targetColumns = kpiColumns(taskId);
                     int[] columnIndexes = new int[targetColumns.Length];
 
                     for (int i = 0; i < targetColumns.Length; i++)
@@ -1296,9 +1294,7 @@ namespace InverterEdgeV4Core.Controllers
 
                     // Statistics are taken for the named columns of the table taskId selects
                     // (14 infeedfaultrecord, 15 inverterfaultrecord), as in readTraceDataKPI.
-                    string[] targetColumns = taskId == 14
-                        ? new[] { "进线频率r66", "实际功率r82", "实际无功电流r76", "直流母线电压r70", "实际电流r68", "输入电压r72", "U1_U2电压r3661", "U2_U3电压r3662" }
-                        : new[] { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
+                    string[] targetColumns = kpiColumns(taskId);
                     int[] columnIndexes = new int[targetColumns.Length];
 
                     for (int i = 0; i < targetColumns.Length; i++)
@@ -2530,6 +2526,14 @@ namespace InverterEdgeV4Core.Controllers
             string temp = x1;
             x1 = x2;
             x2 = temp;
+        }
+
+        private static string[] kpiColumns(int taskId)
+        {
+            // The KPI columns of an infeed table (taskId 14) or an inverter table (otherwise).
+            return taskId == 14
+                ? new[] { "进线频率r66", "实际功率r82", "实际无功电流r76", "直流母线电压r70", "实际电流r68", "输入电压r72", "U1_U2电压r3661", "U2_U3电压r3662" }
+                : new[] { "速度给定r62", "速度实际值r63", "直流母线电压r70", "转矩给定r79", "实际电流r68", "励磁电流给定r75", "转矩电流给定r77" };
         }
 
         private static bool isSafeName(string name)
