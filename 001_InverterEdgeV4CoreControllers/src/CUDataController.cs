@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Hosting;
 using MySqlConnector;
@@ -41,7 +42,7 @@ namespace InverterEdgeV4Core.Controllers
 			string sql = "";
 			string sql_p1 = "SELECT MAX(data39),MAX(data34),MAX(data44),MAX(data49) FROM datarecord ";
 			String myConnStr = WebConStr.GetConnStr();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			Dictionary<string, string> sqlParams = new Dictionary<string, string>();
 
 			// Index 1 needs at least one ':' in axisName; any text after a second ':' is ignored.
@@ -122,7 +123,7 @@ namespace InverterEdgeV4Core.Controllers
 						// These dates are written into the SQL as quoted text, not bound as
 						// parameters, and are matched exactly against 日期.
 						str_ymdarr.Append("'");
-						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 						str_ymdarr.Append("'");
 						// The comma is left out only after the seventh day of the last week.
 						if (j != 6 || i != str_tweek.Length - 1) { str_ymdarr.Append(","); }
@@ -212,7 +213,7 @@ namespace InverterEdgeV4Core.Controllers
 			string sql_p2 = "";   //实时刷新当前正反转转速和当前温度， 及当前电机转速给View显示
 			string sql_p3 = "";   //实时刷新逆变单元散热器温度
 			String myConnStr = WebConStr.GetConnStr();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			Dictionary<string, string> sqlParams = new Dictionary<string, string>();
 
 			string[] str_axisName = axisname.Split(':');
@@ -282,7 +283,7 @@ namespace InverterEdgeV4Core.Controllers
 					for (j = 0; j < 7; j++)
 					{
 						str_ymdarr.Append("'");
-						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 						str_ymdarr.Append("'");
 						if (j != 6 || i != str_tweek.Length - 1) { str_ymdarr.Append(","); }
 					}
@@ -512,7 +513,7 @@ namespace InverterEdgeV4Core.Controllers
 					for (j = 0; j < 7; j++)
 					{
 						str_ymdarr.Append("'");
-						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 						str_ymdarr.Append("'");
 						if (j != 6 || i != str_tweek.Length - 1) { str_ymdarr.Append(","); }
 					}
@@ -525,7 +526,7 @@ namespace InverterEdgeV4Core.Controllers
 				return "Wrong filter";
 			}
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 
 			try
 			{
@@ -686,7 +687,7 @@ namespace InverterEdgeV4Core.Controllers
 					for (j = 0; j < 7; j++)
 					{
 						str_ymdarr.Append("'");
-						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 						str_ymdarr.Append("'");
 						if (j != 6 || i != str_tweek.Length - 1) { str_ymdarr.Append(","); }
 					}
@@ -699,7 +700,7 @@ namespace InverterEdgeV4Core.Controllers
 				return "Wrong filter";
 			}
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 
 			try
 			{
@@ -857,7 +858,7 @@ namespace InverterEdgeV4Core.Controllers
 					for (j = 0; j < 7; j++)
 					{
 						str_ymdarr.Append("'");
-						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+						str_ymdarr.Append(dt.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 						str_ymdarr.Append("'");
 						if (j != 6 || i != str_tweek.Length - 1) { str_ymdarr.Append(","); }
 					}
@@ -870,7 +871,7 @@ namespace InverterEdgeV4Core.Controllers
 				return "Wrong filter";
 			}
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 
 
 			try
@@ -961,7 +962,7 @@ namespace InverterEdgeV4Core.Controllers
 			string str_deviceName = str_axisName[1];
 
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 
 			// The prefix length is put into the SQL as a number while the prefix itself is bound,
 			// so the first l characters of each table name are compared to it. The schema name is
@@ -1050,7 +1051,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			string sql = "SELECT distinct 日期 FROM " + tableName + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType ORDER BY 日期 DESC";
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			myConn.Open();
 			MySqlDataAdapter mysqldataadapter = new MySqlDataAdapter(sql, myConn);
 			mysqldataadapter.SelectCommand.Parameters.AddWithValue("@lineName", str_lineName);
@@ -1090,7 +1091,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			string sql = "SELECT distinct 时间 FROM " + tableName + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 日期=@date AND 机械类型=@machineType ORDER BY 时间";
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			myConn.Open();
 			MySqlDataAdapter mysqldataadapter = new MySqlDataAdapter(sql, myConn);
 			mysqldataadapter.SelectCommand.Parameters.AddWithValue("@lineName", str_lineName);
@@ -1124,7 +1125,7 @@ namespace InverterEdgeV4Core.Controllers
 			string str_lineName = str_axisName[0];
 			string str_deviceName = str_axisName[1];
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			myConn.Open();
 			string sql = "select * from asset where 产线名称=@lineName and 设备名称=@deviceName and 机械类型=@machineType";
 			MySqlDataAdapter mysqldataadapter = new MySqlDataAdapter(sql, myConn);
@@ -1192,7 +1193,7 @@ namespace InverterEdgeV4Core.Controllers
 					return "no Data";
             }
 			String myConnStr = WebConStr.GetConnStr_DT();
-			MySqlConnection myConn = new MySqlConnection(myConnStr);
+			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			try
 			{
 				myConn.Open();

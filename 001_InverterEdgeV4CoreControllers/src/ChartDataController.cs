@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using System.Linq;
 using Microsoft.AspNetCore.Mvc;
@@ -33,7 +34,7 @@ namespace InverterEdgeV4Core.Controllers
             string taskType = axisType;
 
             string strConn = WebConStr.GetConnStr();
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             string sqlText = "";
             string columnNameStr = "";
@@ -277,7 +278,7 @@ namespace InverterEdgeV4Core.Controllers
             }
 
             columnNameStr = "SELECT Id,日期,时间,";
-            titles = "Id;日期;时间;";
+            titles = sysLan == 0 ? "Id;日期;时间;" : "Id;Date;Time;";
 
             string sourceTable = null;
             // Task ids map to table families: 10 is the blm tables, 11 the plain realdata tables,
@@ -375,7 +376,7 @@ namespace InverterEdgeV4Core.Controllers
             string axis2 = a1[1];
 
             string strConn = WebConStr.GetConnStr();
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             // The Id window is placed straight into the SQL text. The two names go in as
             // parameters.
@@ -439,7 +440,7 @@ namespace InverterEdgeV4Core.Controllers
 
             string taskType = axisType;
             string strConn = WebConStr.GetConnStr();
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
             string sqlText = "";
 
             // These queries read the fixed-column temp111 tables rather than the monthly tables.
@@ -586,7 +587,7 @@ namespace InverterEdgeV4Core.Controllers
             axis2 = a1[1];			
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             // The first and last Id of the day are taken over all axes in the table. The axis
             // filter is applied only in the third query, over that Id range.
@@ -776,7 +777,7 @@ namespace InverterEdgeV4Core.Controllers
             string axis2 = a1[1];
 
             string strConn = WebConStr.GetConnStr();
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             string sqlStr = $"{sourceTable} WHERE 设备名称=@axis1 AND 变频器名称=@axis2 AND Id BETWEEN {objOpenId} AND {objEndId} ORDER BY ID";
 
@@ -867,7 +868,7 @@ namespace InverterEdgeV4Core.Controllers
             axis2 = a1[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             // The BETWEEN bounds are the caller's ids, and at most 100000 rows are returned in Id
             // order.
@@ -960,7 +961,7 @@ namespace InverterEdgeV4Core.Controllers
             axis2 = a1[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             sqlText = sqlText + " WHERE 设备名称=@axis1 AND 变频器名称=@axis2" +
                 " AND Id BETWEEN " + openId + " AND " + endId + " ORDER BY ID LIMIT 100000";
@@ -1193,7 +1194,7 @@ namespace InverterEdgeV4Core.Controllers
             axis2 = a1[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
            
 
@@ -1385,7 +1386,7 @@ namespace InverterEdgeV4Core.Controllers
             string selectHead = "SELECT data1, data7 FROM faultrecord ";	
 
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
-            MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
             var arrayName1=arrayName.Split (':');
             string axis1 = arrayName1[0];
@@ -1476,7 +1477,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         yeartStr.Append("'");                        
-                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd"));
+                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         yeartStr.Append("'");
                         // A comma is skipped only after the seventh day of the last week.
                         if (j != 6 || i != weekArray.Length - 1)
@@ -1579,7 +1580,7 @@ namespace InverterEdgeV4Core.Controllers
             string strCmd = "";
             string selectHead = "SELECT 日期, data1, data7 FROM faultrecord ";	
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
-            MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
             var arrayName1 = arrayName.Split(':');
             string axis1 = arrayName1[0];
@@ -1656,7 +1657,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         yeartStr.Append("'");
-                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd"));
+                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         yeartStr.Append("'");
                         if (j != 6 || i != weekArray.Length - 1)
                         {
@@ -1785,7 +1786,7 @@ namespace InverterEdgeV4Core.Controllers
             string selectHead = "SELECT Id,设备名称,变频器名称,机械类型,日期,时间,data1,data2,data3,data4,data7 FROM faultrecord ";	
 
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
-            MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
             var arrayName1 = arrayName.Split(':');
             string axis1 = arrayName1[0];
@@ -1862,7 +1863,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         yeartStr.Append("'");
-                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd"));
+                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         yeartStr.Append("'");
                         if (j != 6 || i != weekArray.Length - 1)
                         {
@@ -1943,7 +1944,7 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();
 
             string strConn = WebConStr.GetConnStr();
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             try
             {
@@ -2077,7 +2078,7 @@ namespace InverterEdgeV4Core.Controllers
             string selectHead = "SELECT Id,设备名称,变频器名称,机械类型,日期,时间,data1,data2,data3,data4,data7 FROM faultrecord ";
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             var arrayName1 = arrayName.Split(':');
             string axis1 = arrayName1[0];
@@ -2205,7 +2206,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         yeartStr.Append("'");
-                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd"));
+                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         yeartStr.Append("'");
                         if (j != 6 || i != weekArray.Length - 1)
                         {
@@ -2355,7 +2356,7 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();	
             string sqlText	="";
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
-            MySqlConnection mySqlCon = new MySqlConnection(strConn);
+            using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
             var arrayName1 = arrayName.Split(':');
             string axis1 = arrayName1[0];
@@ -2430,7 +2431,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         yeartStr.Append("'");                        
-                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd"));
+                        yeartStr.Append(dateTime.AddDays(j).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         yeartStr.Append("'");
                         if(j!=6|| i!= weekArray.Length-1)
                         {

@@ -215,6 +215,22 @@ namespace InverterEdge.Tests
                 Get($"/ChartData/readTrend?taskId=22&axisName={Axis}&tYear=2024&tMonth=05&tWeek=0&sysLan=1"));
         }
 
+        /// <summary>A failing query hands its connection back: repeated errors open no new server connections.</summary>
+        [Fact]
+        public void FailedQueries_ReleaseTheirConnection()
+        {
+            static long Threads() { using var c = new MySqlConnection(WebHost.Db); c.Open(); return Convert.ToInt64(new MySqlCommand("SELECT COUNT(*) FROM information_schema.processlist WHERE user='edge'", c).ExecuteScalar()); }
+            Get($"/ChartData/readTraceData?taskId=15&axisName={Axis}&YearMonth=1999_01&openId=1&endId=2&sysLan=0");
+            Get($"/CUData/readVAE?taskChannel=14&axisName={Line}:{Dev}&tableName=wtnone1999_01&date=x&time=x&machineType=x&sysLan=0");
+            long before = Threads();
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Contains("doesn't exist", Get($"/ChartData/readTraceData?taskId=15&axisName={Axis}&YearMonth=1999_01&openId=1&endId=2&sysLan=0"));
+                Assert.Contains("doesn't exist", Get($"/CUData/readVAE?taskChannel=14&axisName={Line}:{Dev}&tableName=wtnone1999_01&date=x&time=x&machineType=x&sysLan=0"));
+            }
+            Assert.True(Threads() - before < 5);
+        }
+
         /// <summary>The input checks of the jobs: refused before any row is read.</summary>
         [Theory]
         [InlineData("/CUData/readGaugeData?axisName=wtDev:wtInv&tYear=0&tMonth=05&tWeek=0", "Wrong filter")]                  // W1 no year
