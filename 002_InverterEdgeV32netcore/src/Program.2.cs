@@ -304,7 +304,7 @@ namespace InverterEdgeV32netcore
                             gettodatalist[0] = "结束调试";
                             gettodatalist[1] = "Commissioning tool download active";
                         }
-                        if (DeviceType == "BLM" || DeviceType == "SLM" || DeviceType == "ALM" || DeviceType == "BLM_MV")
+                        else if (DeviceType == "BLM" || DeviceType == "SLM" || DeviceType == "ALM" || DeviceType == "BLM_MV")
                         {
                             feedbackReadvalue = "E0218";
                             gettodatalist[0] = "接通就绪-预充电正在进行(p0857)";

@@ -220,8 +220,8 @@ namespace InverterEdgeV32netcore
 
                                     Boolean Exitor = false;
                                     // A drive matches an existing row on column 1 = device name
-                                    // and column 2 = vector name. Every matching row triggers its
-                                    // own update call.
+                                    // and column 2 = vector name. The first matching row triggers
+                                    // the one update call.
                                     for (int Sqllistmaxrow = 0; Sqllistmaxrow < MySQLTable.Rows.Count; Sqllistmaxrow++)
                                     {
                                         if (MySQLTable.Rows[Sqllistmaxrow][1].ToString() == Fixparameters[i][j].DeviceName && MySQLTable.Rows[Sqllistmaxrow][2].ToString() == Fixparameters[i][j].VectorName)
@@ -269,11 +269,11 @@ namespace InverterEdgeV32netcore
                                             list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
                                             list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
 
-                                            // If a second existing row matches, the scaling of
-                                            // columns 12..20 runs again on values that were
-                                            // already scaled.
+                                            // The update reaches every row with this key, so
+                                            // the first match is enough and nothing is scaled twice.
                                             DataToProtocols(SQLParameterSQL);
                                             Exitor = true;
+                                            break;
                                         }
                                     }
                                     // An insert happens only when no existing row matched.
@@ -687,12 +687,13 @@ namespace InverterEdgeV32netcore
 
                                             // This multiplication by 1 runs after the P505 scaling
                                             // and still turns the columns back into default float
-                                            // strings. On a second matching row, the scaling of
-                                            // columns 12..20 repeats.
+                                            // strings. The update reaches every row with this key,
+                                            // so the first match is enough.
                                             list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(S200Sinamicsreadpreset1.Readresult[0])).ToString();
                                             list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(S200Sinamicsreadpreset1.Readresult[0])).ToString();
                                             DataToProtocols(SQLParameterSQL);
                                             Exitor = true;
+                                            break;
                                         }
                                     }
                                     if (!Exitor)

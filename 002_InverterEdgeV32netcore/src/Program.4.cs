@@ -628,7 +628,7 @@ namespace InverterEdgeV32netcore
                             }
                             string Answer2 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf2).Readresult);
                             // Only element 0 of NumberTemplate and NumberSN is filled in this
-                            // branch.
+                            // branch; every type-11 unit takes NumberTemplate[0].
                             NumberTemplate[0] = Answer2;
                             NumberSN[0] = Answer1[1];
                             int Num = 0;
@@ -660,7 +660,7 @@ namespace InverterEdgeV32netcore
                                     ReadWriteResult ReadWrite = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf2);
                                     string[] Answer2_1 = MotorData(ReadWrite.Readresult);
 
-                                    arrayCe[13] = NumberTemplate[j];
+                                    arrayCe[13] = NumberTemplate[0];
 
                                     if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                     {
@@ -706,6 +706,7 @@ namespace InverterEdgeV32netcore
                                             DataToProtocolStruct.InverterName = assetinfomysql.Rows[m1][2].ToString();
                                             EventPublish.DataToProtocols(DataToProtocolStruct);
                                             HaveAssetdata = true;
+                                            break;
 
                                         }
                                     }
@@ -863,6 +864,7 @@ namespace InverterEdgeV32netcore
                                     DataToProtocolStruct.InverterName = assetinfomysql.Rows[m][2].ToString();
                                     EventPublish.DataToProtocols(DataToProtocolStruct);
                                     HaveAssetdata = true;
+                                    break;
 
                                 }
                             }
@@ -1068,6 +1070,7 @@ namespace InverterEdgeV32netcore
                                             DataToProtocolStruct.InverterName = assetinfomysql.Rows[m1][2].ToString();
                                             EventPublish.DataToProtocols(DataToProtocolStruct);
                                             HaveAssetdata = true;
+                                            break;
 
                                         }
                                     }
@@ -1163,6 +1166,7 @@ namespace InverterEdgeV32netcore
                                             }
 
                                             HaveAssetdata = true;
+                                            break;
 
                                         }
                                     }
@@ -1241,6 +1245,7 @@ namespace InverterEdgeV32netcore
                                             }
 
                                             HaveAssetdata = true;
+                                            break;
 
                                         }
                                     }
@@ -1353,6 +1358,7 @@ namespace InverterEdgeV32netcore
                                             }
 
                                             HaveAssetdata = true;
+                                            break;
 
                                         }
                                     }

@@ -903,10 +903,9 @@ namespace InverterEdgeV32netcore
                     "CO2Intraday", "SavingCO2Intraday", "SavingPotenƟalIntraday",
                     "CurrentOverloadTimes", "TempOverloadTimes"
                 };
-                if (sendDate.Length >= 9)
+                if (sendDate.Length >= 10)
                 {
-                    // Characters 8 and 9 of a "yyyy-MM-dd" style date are the day of month. This
-                    // assumes the date string is at least 10 characters long.
+                    // Characters 8 and 9 of a "yyyy-MM-dd" style date are the day of month.
                     Currentday = sendDate.Substring(8, 2);
                     string tableName = "datarecord";
                     // One timestamp is taken per run and is shared by the root and every data

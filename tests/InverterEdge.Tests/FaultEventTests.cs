@@ -121,6 +121,9 @@ namespace InverterEdge.Tests
             Assert.All(rows.Where(r => r[0] == "CU1"), r => Assert.Equal(new[] { "CU1", Today, "装置状态", "Device Status", "E0200", "0", "0", "运行", "Running" }, r));
             Assert.Equal(6, rows.Length);
             Assert.True(ServiceProcess.WaitFor(() => TestDb.Rows("select * from eventrecordtemp111").Rows.Count == 6, 10));
+            // r0002 = 31 on a control unit: commissioning download, not the switch-on state.
+            var cu31 = Service.Eventr2(true, "S120CU", "31");
+            Assert.Equal(new[] { "E0217", "Commissioning tool download active" }, new[] { cu31[2], cu31[1] });
         }
 
         [Fact]
@@ -147,6 +150,14 @@ namespace InverterEdge.Tests
             Service.FixParameters(Service.DataToThread);
 
             Assert.Equal(new[] { "MM1", "99" }, Assert.Single(Strings(TestDb.Rows("select 变频器名称, data1 from inverterparameter"))));
+
+            // Two rows with the same key: p306 = 2 scales data11 once for both, not once per row.
+            SetFirst(device, 2, "306", 2);
+            drives.Save();
+            TestDb.Exec("insert into inverterparameter(设备名称, 变频器名称) values('dev1', 'MM1')");
+            Service.FixParameters(Service.DataToThread);
+
+            Assert.Equal(new[] { "20.5", "20.5" }, TestDb.Rows("select data11 from inverterparameter").AsEnumerable().Select(r => r[0].ToString()));
         }
 
         [Fact]
