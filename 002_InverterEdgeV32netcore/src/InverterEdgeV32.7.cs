@@ -120,6 +120,7 @@ namespace InverterEdgeV32netcore
                                 // based on that one client.
                                 if (parameter[0].Client.client.Connected)
                                 {
+                                    WarnningRecoveryCount = 0;
                                     //启动秒表 计时
                                     System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
                                     sw.Start();
@@ -218,23 +219,21 @@ namespace InverterEdgeV32netcore
                                                         arr111R[5] += result + ":";
                                                     }
                                                     // This strips the trailing ':' from the list. If the
-                                                    // very first code is "0", slot 5 is still "", and
-                                                    // Substring(0, -1) throws an
-                                                    // ArgumentOutOfRangeException that the catch logs.
-                                                    arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                    // very first code is "0", slot 5 stays "".
+                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                                 }
                                                 if (arr111[6].ToString() != "0")
                                                 {
                                                     // Non-zero alarm codes get an "A" prefix. For
                                                     // example, 2050 is stored as "A2050". The comparison
-                                                    // on line 206 reads arr111[6], which is the same
-                                                    // slot, so it sees the prefixed text and never
-                                                    // matches.
+                                                    // below reads arr111[6], which is the same slot, so
+                                                    // it compares the prefixed text.
                                                     arr111R[6] = ("A" + arr111R[6].ToString());
                                                 }
                                                 myClass.r2Data.r2status = arr111[4].ToString();
                                                 myClass.r2Data.DataToSQL = arr111R;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
+                                                myClass.MyValue = arr111[4].ToString();
                                                 ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                                 temp[0] = new ThreadParameterStruct[parameter.Count()];
                                                 // The new array created on the line above is
@@ -255,10 +254,8 @@ namespace InverterEdgeV32netcore
                                                 EventPublish.DataToProtocols(data1);
                                                 // This compares slot 6 after it has already been
                                                 // prefixed, because arr111 and arr111R share
-                                                // storage. The write branch is therefore reached
-                                                // only if slot 6 held exactly these strings, with no
-                                                // prefix.
-                                                if (arr111[6].ToString() == "2050" | arr111[6].ToString() == "2070")
+                                                // storage.
+                                                if (arr111[6].ToString() == "A2050" | arr111[6].ToString() == "A2070")
                                                 {
                                                     MethodLibrary.ParameterStruct[] source = new MethodLibrary.ParameterStruct[1];
                                                     source[0].ParameterValue = "0";
@@ -475,7 +472,7 @@ namespace InverterEdgeV32netcore
                                                         var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                         arr111R[5] += result + ":";
                                                     }
-                                                    arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                                 }
                                                 if (arr111[6].ToString() != "0")
                                                 {
@@ -484,6 +481,7 @@ namespace InverterEdgeV32netcore
                                                 myClass.r2Data.r2status = arr111[4].ToString();
                                                 myClass.r2Data.DataToSQL = arr111R;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
+                                                myClass.MyValue = arr111[4].ToString();
                                                 ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                                 temp[0] = new ThreadParameterStruct[parameter.Count()];
                                                 temp[0] = parameter;
@@ -567,7 +565,7 @@ namespace InverterEdgeV32netcore
                                                     var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -597,15 +595,14 @@ namespace InverterEdgeV32netcore
                                     {
                                         sourceCU = parameter[a].parameters;
                                         ReadWriteResult result = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceCU);
-                                        // Null results are logged and skipped, not added as
-                                        // placeholders. A partial failure shifts every later
-                                        // column left, so slot indexes such as 7 and 9 would point
-                                        // to other values.
+                                        // Null results are logged and stored as "0", so every
+                                        // later value keeps its slot index, such as 7 and 9.
                                         for (int b = 0; b < result.Readresult.Length; b++)
                                         {
                                             if (result.Readresult[b] == null)
                                             {
                                                 logger.WriteLog(result.log);
+                                                arr111.Add("0");
                                             }
                                             else
                                             {
@@ -655,7 +652,7 @@ namespace InverterEdgeV32netcore
                                                     var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result1 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -706,6 +703,7 @@ namespace InverterEdgeV32netcore
                                             if (result.Readresult[b] == null)
                                             {
                                                 logger.WriteLog(result.log);
+                                                arr111.Add("0");
                                             }
                                             else
                                             {
@@ -749,7 +747,7 @@ namespace InverterEdgeV32netcore
                                                     var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result1 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -853,7 +851,7 @@ namespace InverterEdgeV32netcore
                                                         var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                         arr111R[5] += result1 + ":";
                                                     }
-                                                    arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                                 }
                                                 if (arr111[6].ToString() != "0")
                                                 {
@@ -1052,7 +1050,7 @@ namespace InverterEdgeV32netcore
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -1248,7 +1246,7 @@ namespace InverterEdgeV32netcore
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -1459,7 +1457,7 @@ namespace InverterEdgeV32netcore
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
                                                     arr111R[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().Substring(0, arr111R[5].ToString().Length - 1);
+                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
                                             }
                                             if (arr111[6].ToString() != "0")
                                             {
@@ -1523,9 +1521,9 @@ namespace InverterEdgeV32netcore
                                 {
                                     WarnningRecoveryCount++;
                                     // The offline event is published only while the counter is
-                                    // below 100. The counter is never reset in this method, so
-                                    // after 99 offline passes only the reconnect and the delay
-                                    // still run.
+                                    // below 100. The counter goes back to 0 once the device is
+                                    // connected again, so after 99 offline passes of one outage
+                                    // only the reconnect and the delay still run.
                                     if (WarnningRecoveryCount < 100)
                                     {
                                         ArrayList arrwarn = new ArrayList { };

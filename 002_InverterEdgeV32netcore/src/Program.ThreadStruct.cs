@@ -394,7 +394,8 @@ namespace InverterEdgeV32netcore
                         time1 = time1.ToLocalTime();
                         // Works out the next month's table suffix from "yyyy_MM_dd".
                         // Substring(5,2) is the month. For example, "2024_05_10" gives month 5,
-                        // and the suffix becomes "2024_" + "06" = "2024_06".
+                        // and the suffix becomes "2024_" + "06" = "2024_06"; in December it is
+                        // January of the next year, "2025_01".
                         var serchtime4 = time1.ToString("yyyy_MM_dd");
                         var Nextmonth = Convert.ToInt32(serchtime4.Substring(5, 2)) + 1;
                         string nextmonthUpdate = "0";
@@ -403,7 +404,7 @@ namespace InverterEdgeV32netcore
                             nextmonthUpdate = serchtime4.Substring(0, 5) + Nextmonth.ToString("00");
                         }
                         else                        {
-                            nextmonthUpdate = serchtime4.Substring(0, 5) + "01";
+                            nextmonthUpdate = (Convert.ToInt32(serchtime4.Substring(0, 4)) + 1).ToString() + "_01";
                         }
 
                         //搜索sq数据库是否存在，不存在则添加
@@ -765,8 +766,8 @@ namespace InverterEdgeV32netcore
                         {
                             result[j] = new ReadWriteResult();
                             result[j] = ReadInverterParameterwithIndexbyS7(userDefinedStruct.UserCU[j].UserS7Client, userDefinedStruct.UserCU[j].parameters);
-                            // A CU whose read fails adds no values, so the values after it move
-                            // into its columns.
+                            // A CU whose read fails adds "0" for each of its values, so the values
+                            // after it keep their columns.
                             if (result[j].success)
                             {
                                 for (int i = 0; i < result[j].Readresult.Count(); i++) //i为参数个数
@@ -776,6 +777,10 @@ namespace InverterEdgeV32netcore
                                         DataForMySQL.Add(result[j].Readresult[i]);
                                     }
                                 }
+                            }
+                            else
+                            {
+                                DataForMySQL.AddRange(userDefinedStruct.UserCU[j].parameters.Where(p => !p.IsBool).Select(p => "0").ToArray());
                             }
                         }
 

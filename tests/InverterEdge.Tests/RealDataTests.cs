@@ -69,6 +69,8 @@ namespace InverterEdge.Tests
             Drives.Set(d, 3, "947", new JArray(7011, 0, 0, 0, 0, 0, 0, 0));
             Drives.Set(d, 3, "949", new JArray(26, 0, 0, 0, 0, 0, 0, 0));
             Drives.Set(d, 3, "2132", 7900);                         // alarm
+            Drives.Set(d, 1, "2132", 2050);                         // CU alarm A2050: the service writes p4700[0] = 0
+            Drives.Set(d, 1, "4700", new JArray(5, 5));
             foreach (var (p, v) in new[] { ("70", 80.0), ("62", 50.0), ("63", 40.0), ("68", 25.0), ("79", 10.0), ("80", 20.0), ("35", 45.0),
                 ("32", 75.5), ("76", 5.0), ("78", 7.5), ("207", 100.0), ("305", 125.0), ("1801", 4.0) })
                 Drives.Set(d, 3, p, v);
@@ -95,7 +97,8 @@ namespace InverterEdge.Tests
             var alm = Latest("realdata_alm" + Month, "ALM1");
             Assert.Equal(new[] { "0", "0", "0", "1151", "60209", "480.00", "750.00", "2.00", "1.20", "0", "6.00", "6.00", "1.00", "540.00" }, Values(alm));
             Assert.Equal(Values(alm), Values(Latest("realdata_almtemp111", "ALM1")));
-            Assert.Equal(new[] { "0", "0", "0", "45.23" }, Values(Latest("realdata_cu" + Month, "CU1")));
+            Assert.Equal(new[] { "0", "0", "A2050", "45.23" }, Values(Latest("realdata_cu" + Month, "CU1")));
+            Assert.True(ServiceProcess.WaitFor(() => (int)JObject.Parse(File.ReadAllText(drives.Path))["127.0.0.1"]["1"]["4700"][0] == 0, 10), service.Log());
         }
 
         [Fact]

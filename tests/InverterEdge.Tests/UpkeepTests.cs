@@ -110,6 +110,7 @@ namespace InverterEdge.Tests
         {
             TestDb.Reset();
             TestDb.Device("dev1", "S120", "127.0.0.1:102", "CU1", "ALM1", "MM1", "MM2");
+            TestDb.Device("dev2", "S120", "127.0.0.9", "CU9", "");   // offline: its CU can't be read
             var drives = new Drives();
             var device = drives.Device("127.0.0.1", (10, Service.ALMParamters), (11, Service.S120MMParamters), (11, Service.S120MMParamters));
             Drives.Set(device, 3, "8000", new JArray(0.0, 42.5));
@@ -118,6 +119,7 @@ namespace InverterEdge.Tests
             drives.Save();
             TestDb.Trial();
             const string row = "insert into userdataconfig(设备名称,变频器名称,参数名称,参数描述,控制单元名称,驱动对象号,参数号,参数索引,数据类型,单位,位) values('dev1','MM1',@p0,'',@p1,'3',@p2,@p3,@p4,'',@p5)";
+            TestDb.Exec(row, "spare", "CU9", "8000", "1", "Float", "");
             TestDb.Exec(row, "speed", "CU1", "8000", "1", "Float", "");
             TestDb.Exec(row, "count", "CU1", "8001", "0", "Int32", "");
             TestDb.Exec(row, "ready", "CU1", "8002", "0", "Bool", "2");
@@ -127,13 +129,23 @@ namespace InverterEdge.Tests
             Assert.True(ServiceProcess.WaitFor(() => TestDb.TableExists(table) && TestDb.Rows($"select Id from {table}").Rows.Count > 0, 90), service.Log());
             DataRow first = TestDb.Rows($"select * from {table} order by Id limit 1").Rows[0];
             Assert.Equal(new object[] { "dev1", "MM1", DateTime.Now.ToString("yyyy/MM/dd") }, new[] { first[1], first[2], first[3] });
-            // Numeric values first (data1..8, padded with "0"), then the bits (data9..16).
-            Assert.Equal(new[] { "42.50", "123456", "0", "0", "0", "0", "0", "0", "1", "0", "0", "0", "0", "0", "0", "0" },
+            // Numeric values first (data1..8, "0" for the CU that can't be read, padded with "0"), then the bits (data9..16).
+            Assert.Equal(new[] { "0", "42.50", "123456", "0", "0", "0", "0", "0", "1", "0", "0", "0", "0", "0", "0", "0" },
                 Enumerable.Range(1, 16).Select(i => first["data" + i].ToString()));
 
             // The recording goes on (the service did not stop at its first record).
             int count = TestDb.Rows($"select Id from {table}").Rows.Count;
             Assert.True(ServiceProcess.WaitFor(() => TestDb.Rows($"select Id from {table}").Rows.Count > count + 2, 20), service.Log());
+        }
+
+        [Fact]
+        public void MonthlyTablesOfTheNextMonthAreMadeAhead()
+        {
+            TestDb.Reset();
+            Settings();
+            TestDb.Exec($"create table realdata{DateTime.Now.Year}_01 like realdata");   // there all year
+            new Service.ThreadStruct().AuxThread2(null, null);
+            Assert.True(TestDb.TableExists("realdata" + DateTime.Now.AddMonths(1).ToString("yyyy_MM")));
         }
 
         [Fact]
