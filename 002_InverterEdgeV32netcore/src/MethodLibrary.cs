@@ -183,7 +183,7 @@ namespace InverterEdgeV32netcore
                 FileInfo fileInfo = new FileInfo(filePath);
                 if (fileInfo.Exists)
                 {
-                    FileStream file = fileInfo.OpenRead();
+                    using FileStream file = fileInfo.OpenRead();
                     //判断文件格式
                     switch (fileInfo.Extension)
                     {
@@ -409,6 +409,8 @@ namespace InverterEdgeV32netcore
             }
             catch (Exception ex)
             {
+                RWresult.result = 1;
+                RWresult.Readresult = Readresult;
                 Program.logger.WriteLog(@$"读参数错误" + ex.ToString() + "," + Paramters[0].ParameterNo);
             }
             return RWresult;
@@ -510,6 +512,8 @@ namespace InverterEdgeV32netcore
             }
             catch (Exception ex)
             {
+                RWresult.result = 1;
+                RWresult.Readresult = Readresult;
                 Program.logger.WriteLog(@$"读参数错误" + ex.ToString() + "," + ClientName.client?.ToString());
             }
             return RWresult;
@@ -633,6 +637,8 @@ namespace InverterEdgeV32netcore
             }
             catch (Exception ex)
             {
+                RWresult.result = 1;
+                RWresult.Readresult = Readresult;
                 Program.logger.WriteLog(@$"读参数错误" + ex.ToString() + "," + ClientName.client?.ToString());
             }
             return RWresult;
@@ -698,6 +704,7 @@ namespace InverterEdgeV32netcore
                         info = ClientName.client?.ToString() + "," + Paramters[0].ParameterNo + "," + Paramters[0].InverterNo.ToString() + "参数读写错误,函数ReadInverterParameterwithIndexbyS7";
                         result = 1;
                         RWresult[eachpara].log = info;
+                        RWresult[eachpara].result = result;
                         Program.logger.WriteLog(RWresult[eachpara].log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
                     }
                 }
@@ -1014,27 +1021,27 @@ namespace InverterEdgeV32netcore
         public static ReadWriteResult WriteParamterbyS7(S7Struct ClientName, ParameterStruct Paramter)
         {
             ReadWriteResult RWresult = new ReadWriteResult();
-            byte[] Bytes = new byte[4];
+            byte[] Bytes = new byte[2];
             switch (Paramter.ParameterDataType)
             {
                 case "i16":
                 case "u16":
-                    Bytes = new byte[4];
+                    Bytes = new byte[2];
                     Sharp7.S7.SetIntAt(Bytes, 0, (short)Convert.ToInt32(Paramter.ParameterValue));
                     break;
                 case "i32":
                 case "u32":
-                    Bytes = new byte[8];
-                    Sharp7.S7.SetDIntAt(Bytes, 0, (short)Convert.ToInt32(Paramter.ParameterValue));
+                    Bytes = new byte[4];
+                    Sharp7.S7.SetDIntAt(Bytes, 0, (int)Convert.ToInt64(Paramter.ParameterValue));
                     break;
                 case "float":
-                    Bytes = new byte[16];
-                    Sharp7.S7.SetRealAt(Bytes, 0, Convert.ToInt32(Paramter.ParameterValue));
+                    Bytes = new byte[4];
+                    Sharp7.S7.SetRealAt(Bytes, 0, Convert.ToSingle(Paramter.ParameterValue));
                     break;
                 default:
                     break;
             }//写这段用到变频器PLC近似格式，存在CU上做好的模块最好使用smod模式
-            if (ClientName.client.DBWrite(Convert.ToInt16(Paramter.ParameterNo), (Paramter.InverterNo * 1024 + Paramter.ParameterIndex), 2, Bytes) == 0)
+            if (ClientName.client.DBWrite(Convert.ToInt16(Paramter.ParameterNo), (Paramter.InverterNo * 1024 + Paramter.ParameterIndex), Bytes.Length, Bytes) == 0)
             {
                 RWresult.success = true;
             }
@@ -1291,6 +1298,7 @@ namespace InverterEdgeV32netcore
         {
             TraceS7client.client = new S7Client();
             TraceS7client.s7multivar = new S7MultiVar(TraceS7client.client);
+            TraceS7client.s7Drvmutivar = new S7DrvMultiVar(TraceS7client.client);
             TraceS7client.client.ConnectTo("192.168.169.26", 0, 0);
             int Num;
             int totalTraceSignal = 5;
@@ -1525,6 +1533,7 @@ namespace InverterEdgeV32netcore
             {
                 Program.logger.WriteLog(@"trace设置错误：" + ex?.ToString());
             }
+            TraceS7client.client.Disconnect();
         }
         /// <summary>
         /// c#延时
@@ -1568,6 +1577,7 @@ namespace InverterEdgeV32netcore
         {
             TraceS7client.client = new S7Client();
             TraceS7client.s7multivar = new S7MultiVar(TraceS7client.client);
+            TraceS7client.s7Drvmutivar = new S7DrvMultiVar(TraceS7client.client);
             TraceS7client.client.ConnectTo("192.168.169.29", 0, 0);
             int Num;
             int totalTraceSignal = 1;
@@ -1792,6 +1802,7 @@ namespace InverterEdgeV32netcore
             {
                 Program.logger.WriteLog(@"采样时间设置错误，最大采样时间=" + maxrecordtime + "设置的时间是：" + Traceparamters.RecordTime);
             }
+            TraceS7client.client.Disconnect();
         }
 
         /// <summary>
@@ -1820,6 +1831,7 @@ namespace InverterEdgeV32netcore
                     value = CMD(restartCommand);
                 }
             }
+            processes = Process.GetProcessesByName("mysqld");
             if (value && processes.Length > 0)
             {
                 var process = processes[0];
@@ -1860,6 +1872,7 @@ namespace InverterEdgeV32netcore
                 Program.logger.WriteLog(error);
                 // 等待进程退出
                 p.WaitForExit();
+                int exitCode = p.ExitCode;
 
                 // 关闭进程
                 p.Close();
@@ -1867,7 +1880,7 @@ namespace InverterEdgeV32netcore
                 {
                     Program.logger.WriteLog(output);
                 }
-                if (p.ExitCode == 0)
+                if (exitCode == 0)
                 {
                     Program.logger.WriteLog("执行数据库成功！" + command);
                     return true;
@@ -1973,7 +1986,7 @@ namespace InverterEdgeV32netcore
                     double elapsedSeconds = (nowBeijing - config.BaseBeijingTime).TotalSeconds;
                     double calculatedRelativeDays = config.BaseRelativeDays + elapsedSeconds / 86400.0;
                     double calculatedRelativeSeconds = config.BaseRelativeSeconds + elapsedSeconds;
-                    double driftRate = (currentRelativeDays * 86400 + currentRelativeSeconds - calculatedRelativeSeconds) / elapsedSeconds;
+                    double driftRate = ((currentRelativeDays - config.BaseRelativeDays) * 86400 + currentRelativeSeconds - calculatedRelativeSeconds) / elapsedSeconds;
 
                     var record = new CalibrationRecord
                     {

@@ -44,6 +44,10 @@ namespace InverterEdge.Tests
             var write = WriteInverterParameterwithIndexbyS7(s7, new[] { P("10", "i16", value: "321"), P("14", "float", value: "7.25") });
             Assert.True(write.success);
             Assert.Equal(new[] { "321", "7.25" }, ReadInverterParameterwithIndexbyS7(s7, new[] { P("10", "i16"), P("14", "float") }).Readresult);
+
+            Assert.True(WriteParamterbyS7(s7, P("12", "i32", 1, value: "70000")).success);
+            Assert.True(WriteParamterbyS7(s7, P("14", "float", value: "2.5")).success);
+            Assert.Equal(new[] { "70000", "2.50" }, ReadInverterParameterwithIndexbyS7(s7, new[] { P("12", "i32", 1), P("14", "float") }).Readresult);
         }
 
         [Fact]
@@ -58,6 +62,7 @@ namespace InverterEdge.Tests
             var block = Service.ReadInverterParameterMaxbyS7Single(s7, P("4790", "float"), 1, 3);
             Assert.True(block.success);
             Assert.Equal(new[] { 2.5, 3.5, 4.5 }, block.Readresult.Select(double.Parse));
+            Assert.Equal(1, ReadInverterParameterMaxbyS7(s7, new[] { P("4791", "float") }, 2)[0].result);
         }
 
         [Fact]
@@ -69,6 +74,39 @@ namespace InverterEdge.Tests
             Assert.NotEqual(0, connect);
             Assert.False(s7.client.Connected);
             Assert.False(ReadInverterParameterwithIndexbyS7(s7, new[] { P("2", "i16") }).success);
+            var unset = ReadInverterParameterwithIndexbyS7(new S7Struct(), new[] { P("2", "i16") });
+            Assert.Equal(1, unset.result);
+            Assert.NotNull(unset.Readresult);
+        }
+
+        [Fact]
+        public void Trace1FunctionReadsThroughItsOwnConnection()
+        {
+            var drives = new Drives();
+            var device = new JObject();
+            drives.Root["192.168.169.26"] = device;
+            Drives.Set(device, 1, "4720", 4.0);
+            Drives.Set(device, 1, "4723", 4.0);
+            Connect(drives, "192.168.169.26", out _);
+
+            Trace1Function(new S7Struct(), new Trace { Pretrigger = "100" });
+            var cu = JObject.Parse(File.ReadAllText(drives.Path))["192.168.169.26"]["1"];
+            Assert.Equal(8, (int)cu["4710"]);
+            Assert.Equal(100.0, (double)cu["4722"]);
+        }
+
+        [Fact]
+        public void TimeCalibrationCountsTheBaseDays()
+        {
+            Service.logger ??= new Logger(Path.Combine(TestDb.Temp, "s7log"));
+            File.Delete("time_config.json");
+            var converter = new TimeConverter();
+            converter.CalibrateTime(100, 1000);
+            Thread.Sleep(1000);
+            converter.CalibrateTime(100, 1001);
+            Assert.InRange(converter.GetCalibrationRecords().Last().DriftRate, -0.5, 0.5);
+            File.Delete("time_config.json");
+            File.Delete("calibration_log.json");
         }
     }
 }
