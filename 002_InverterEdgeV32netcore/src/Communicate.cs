@@ -37,7 +37,7 @@ namespace InverterEdgeV32netcore
         public static event myDelegate myEvent;
         public static bool MQTTstart = false;
         public static bool OfflineExist = false;
-        public static ArrayList offlinedata = new ArrayList();
+        public static ArrayList offlinedata = ArrayList.Synchronized(new ArrayList());
         public static bool Online = false;
         public static bool test = false;
         /// <summary>
@@ -318,7 +318,7 @@ namespace InverterEdgeV32netcore
             }
             catch (Exception e)
             {
-                InverterEdgeV32.Program.logger.WriteLog("发送有误," + String.Join(",", (string[])NoPostAddress.ToArray(typeof(string))) + e.ToString() + "," + data.SQLTabelname + "，变量内容，" + String.Join(",", (string[])PostAddress.ToArray(typeof(string))) + e.ToString());
+                InverterEdgeV32.Program.logger.WriteLog("发送有误," + String.Join(",", NoPostAddress.ToArray()) + e.ToString() + "," + data.SQLTabelname + "，变量内容，" + String.Join(",", (string[])PostAddress.ToArray(typeof(string))) + e.ToString());
                 // When the failure happens before dic is filled, an empty dictionary is still
                 // queued for resending.
                 offlinedata.Add(dic);
@@ -351,7 +351,7 @@ namespace InverterEdgeV32netcore
                 ServicePointManager.DefaultConnectionLimit = 200;
                 httpWebRequest.KeepAlive = false;
                 httpWebRequest.ProtocolVersion = HttpVersion.Version10;
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.GetEncoding("gb2312"));
+                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), new UTF8Encoding(false));
                 streamWriter.Write(postDataStr);
                 streamWriter.Close();
                 //是否离线，通过接收的数据
@@ -397,13 +397,11 @@ namespace InverterEdgeV32netcore
                 //拼接POST请求中的参数
                 StringBuilder builder = new StringBuilder();
                 int i = 0;
-                // Keys and values are joined without URL encoding, so a value containing '&' or
-                // '=' changes the form fields.
                 foreach (var item in dic)
                 {
                     if (i > 0)
                         builder.Append("&");
-                    builder.AppendFormat("{0}={1}", item.Key, item.Value);
+                    builder.AppendFormat("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value));
                     i++;
                 }
                 //将请求参数转换为字节流
@@ -419,6 +417,7 @@ namespace InverterEdgeV32netcore
                 try
                 {
                     HttpWebResponse webResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                    webResponse.Close();
                     // Online only reflects the most recent post. Offline resending in GetBack
                     // starts only while it is true.
                     Online = true;
@@ -437,9 +436,10 @@ namespace InverterEdgeV32netcore
             }
             catch (Exception e)
             {
-                // Errors before the response, such as when the request stream cannot be opened,
-                // are only logged and the data is not queued.
+                // Errors before the response, such as a URL that is not set yet, queue the data
+                // like a failed response, so a resend moves it to the end of the queue.
                 InverterEdgeV32.Program.logger.WriteLog("写post出错," + dic.ToString() + " 出错原因：" + e.ToString());
+                offlinedata.Add(dic);
             }
             return result;
         }

@@ -106,8 +106,8 @@ namespace InverterEdgeV32netcore
             }
             
             /// <summary>
-            /// Holds only the latest reading per device and inverter key. A newer reading for the
-            /// same key replaces the older one, so each timer interval sends at most one message
+            /// Holds only the latest reading per topic, device and inverter key. A newer reading for
+            /// the same key replaces the older one, so each timer interval sends at most one message
             /// per key.
             /// </summary>
             private static readonly ConcurrentDictionary<string, EventPublish.DataToProtocol> _messageCache = new();
@@ -161,7 +161,9 @@ namespace InverterEdgeV32netcore
                                 {
                                     // Runs after every successful connect, reconnects included, so
                                     // the five subscriptions are repeated each time. The reading
-                                    // cached here is the one captured when the client was created.
+                                    // captured when the client was created is cached only while no
+                                    // send timer runs yet, so a reconnect does not bring it back over
+                                    // newer readings.
                                     Program.logger.WriteLog("Connected to MQTT broker.");
 
                                     await mqttClient.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("Realdata_ALM", MqttQualityOfServiceLevel.AtMostOnce).Build());
@@ -169,7 +171,7 @@ namespace InverterEdgeV32netcore
                                     await mqttClient.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("Realdata_SLM", MqttQualityOfServiceLevel.AtMostOnce).Build());
                                     await mqttClient.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("Realdata_MM", MqttQualityOfServiceLevel.AtMostOnce).Build());
                                     await mqttClient.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("DataRecord", MqttQualityOfServiceLevel.AtMostOnce).Build());
-                                    publishmessage(data);
+                                    if (!_timerInitialized) publishmessage(data);
                                     return;
                                 };
 
@@ -201,8 +203,18 @@ namespace InverterEdgeV32netcore
                                                 .Build();
 
                                             // A successful connect fires the connected handler
-                                            // again.
-                                            await mqttClient.ConnectAsync(reconnectOptions);
+                                            // again. SendData connects under the same lock, and a
+                                            // client it has connected meanwhile is kept as it is.
+                                            await mqttLock.WaitAsync();
+                                            try
+                                            {
+                                                if (!mqttClient.IsConnected)
+                                                    await mqttClient.ConnectAsync(reconnectOptions);
+                                            }
+                                            finally
+                                            {
+                                                mqttLock.Release();
+                                            }
 
                                             Program.logger.WriteLog("Reconnected successfully.");
                                             reconnectSuccess = true;
@@ -278,6 +290,7 @@ namespace InverterEdgeV32netcore
                 {
                     // The current reading is lost if the error came before it was cached.
                     Program.logger.WriteLog("MQTT error: " + e.Message);
+                    mqttClient?.Dispose();
                     mqttClient = null;
                 }
             }
@@ -331,10 +344,9 @@ namespace InverterEdgeV32netcore
                         }
                     }
                 }
-                // At least two values are needed because the first two form the cache key, for
-                // example "CR3" and "1" give "CR3_1". The topic is not part of the key, so a
-                // DataRecord reading and a Realdata reading for the same pair replace each other
-                // within one interval.
+                // At least two values are needed because the first two form the cache key with
+                // the topic, for example "Realdata_MM", "CR3" and "1" give "Realdata_MM_CR3_1", so
+                // readings of different topics for the same pair do not replace each other.
                 if (MessagetoServer == null || MessagetoServer.Datatopost == null || MessagetoServer.Datatopost.Length < 2)
                 {
                     // 无效数据，直接返回
@@ -342,14 +354,14 @@ namespace InverterEdgeV32netcore
                 }
                  // 构造唯一key，例如：CR3_1机组的MM数据
 
-                string key = MessagetoServer.Datatopost[0] + "_" + MessagetoServer.Datatopost[1];
+                string key = MessagetoServer.MQTTtopic + "_" + MessagetoServer.Datatopost[0] + "_" + MessagetoServer.Datatopost[1];
                 
 
                 // 替换或新增缓存中的数据
                 _messageCache[key] = MessagetoServer;
             }
             /// <summary>
-            /// Copies the cache and then clears it, so each cached reading is sent at most once.
+            /// Takes each reading out of the cache, so each cached reading is sent at most once.
             /// Readings arriving later wait for the next tick.
             /// </summary>
             private static void OnTimerElapsed(object sender, ElapsedEventArgs e)
@@ -359,11 +371,10 @@ namespace InverterEdgeV32netcore
 
                 foreach (var kvp in _messageCache)
                 {
-                    dataList.TryAdd(kvp.Key, kvp.Value);
+                    if (_messageCache.TryRemove(kvp.Key, out var value)) dataList.TryAdd(kvp.Key, value);
                 }
-                _messageCache.Clear();
 
-                foreach (var MessagetoServer in dataList.Values)
+                foreach (var (key, MessagetoServer) in dataList)
                 {
                     // DataRecord readings are removed from the cache here without being published.
                     if (MessagetoServer.MQTTtopic != "DataRecord")
@@ -381,12 +392,17 @@ namespace InverterEdgeV32netcore
                         };
                         
                         // When the client has been dropped, this interval's readings are
-                        // discarded, because the cache is already cleared.
+                        // discarded, because they are already taken out of the cache.
                         if (mqttClient != null)
                         {
                              // The tick does not wait for the broker; publishes for all entries
-                             // start back to back.
-                             mqttClient.PublishAsync(message);
+                             // start back to back. A failed publish puts its reading back unless a
+                             // newer one for its key has come in.
+                             Task.Run(() => mqttClient.PublishAsync(message)).ContinueWith(t =>
+                             {
+                                 Program.logger.WriteLog("MQTT error: " + t.Exception.GetBaseException().Message);
+                                 _messageCache.TryAdd(key, MessagetoServer);
+                             }, TaskContinuationOptions.OnlyOnFaulted);
 
                             
                         }

@@ -128,7 +128,7 @@ namespace InverterEdgeV32netcore
                     request.ProtocolVersion = HttpVersion.Version10; //强制采用Http1.0，从而在接收Response Header的时候就关闭Http连接
 
 
-                    StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.GetEncoding("gb2312"));
+                    StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                     writer.Write(postDataStr);
                     writer.Close();
                     var response = (HttpWebResponse)request.GetResponse();
@@ -179,7 +179,7 @@ namespace InverterEdgeV32netcore
                 {
                     if (i > 0)
                         builder.Append("&");
-                    builder.AppendFormat("{0}={1}", item.Key, item.Value);
+                    builder.AppendFormat("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value));
                     i++;
                 }
                 byte[] data = Encoding.UTF8.GetBytes(builder.ToString());

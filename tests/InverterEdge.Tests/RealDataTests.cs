@@ -142,9 +142,9 @@ namespace InverterEdge.Tests
                         HttpListenerContext context;
                         try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
                         string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                        // timestamp=yyyy-MM-dd HH:mm:ss&plc={...} (the service does not URL-encode)
-                        int plc = body.IndexOf("&plc=");
-                        Posts.Enqueue((context.Request.ContentType, DateTime.Parse(body.Substring(10, plc - 10)), body.Substring(plc + 5)));
+                        // timestamp=yyyy-MM-dd HH:mm:ss&plc={...}, read as a form
+                        var form = System.Web.HttpUtility.ParseQueryString(body);
+                        Posts.Enqueue((context.Request.ContentType, DateTime.Parse(form["timestamp"]), form["plc"]));
                         context.Response.StatusCode = 200;
                         context.Response.Close();
                     }
@@ -190,6 +190,17 @@ namespace InverterEdge.Tests
             Assert.Equal("{\"data\":[{\"eqpId\":\"EQP1\",\"dev2_SLM2Status\":\"0\",\"dev2_SLM2Udc\":\"600.00\"}]}", platform.Posts.First(p => p.plc.Contains("dev2_SLM2")).plc);
         }
 
+        [Fact]
+        public void FormPostThatFailsBeforeSendingKeepsItsDataQueued()
+        {
+            // A resend can run before the message's URL is set: the post must not drop its data.
+            Service.logger ??= new InverterEdgeV32netcore.MethodLibrary.Logger(TestDb.NewDir());
+            var publish = typeof(Service).Assembly.GetType("InverterEdgeV32netcore.EventPublish");
+            var dic = new Dictionary<string, string> { { "timestamp", "2024-05-01 10:00:00" }, { "plc", "{}" } };
+            publish.GetMethod("Post").Invoke(null, new object[] { null, dic });
+            Assert.True(((System.Collections.ArrayList)publish.GetField("offlinedata").GetValue(null)).Contains(dic));
+        }
+
         /// <summary>An MQTTnet 5 client subscribed to the real-data topics; keeps (topic, payload).</summary>
         private static async Task<IMqttClient> Subscribe(int port, ConcurrentQueue<(string topic, JObject payload)> received)
         {
@@ -232,6 +243,14 @@ namespace InverterEdge.Tests
             received.Clear();
             using var again = await Subscribe(broker.Port, received);
             Assert.True(ServiceProcess.WaitFor(() => Got("Realdata_MM", "MM1"), 40), service.Log());
+            // Once its reconnect attempts are over the service holds one connection (with "again" and this counter: 3).
+            var connected = new ConcurrentQueue<string>();
+            using var counter = new MqttClientFactory().CreateMqttClient();
+            counter.ApplicationMessageReceivedAsync += e => { connected.Enqueue(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
+            await counter.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", broker.Port).Build());
+            await counter.SubscribeAsync("$SYS/broker/clients/connected");
+            Thread.Sleep(25000);                                    // mosquitto counts every 10 s
+            Assert.Equal("3", connected.Last());
         }
 
         [Fact]
