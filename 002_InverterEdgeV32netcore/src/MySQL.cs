@@ -122,7 +122,7 @@ namespace InverterEdgeV32netcore
                 MySqlCommand mySqlCommand = new MySqlCommand("insert into " + sheetName + " ("+ myTableFieldNameListStr + ")values (" +
                     string.Join(",", insertValues.Select((value, index) => "@p" + index)) + ")", mySqlConnection);
                 for (int i = 0; i < insertValues.Length; i++)
-                    mySqlCommand.Parameters.AddWithValue("@p" + i, insertValues[i]);
+                    mySqlCommand.Parameters.AddWithValue("@p" + i, insertValues[i] == "null" ? DBNull.Value : insertValues[i]);
 
                 mySqlCommand.ExecuteNonQuery();
                 mySqlCommand.Dispose();
@@ -249,6 +249,10 @@ namespace InverterEdgeV32netcore
                 // alone does not mean the database is unusable.
                 Program.logger.WriteLog("第一次MySQL数据库密码修改失败：" + ex.Message);
                 
+            }
+            finally
+            {
+                mySqlConnection.Close();
             }
             return ret;
 
@@ -483,11 +487,9 @@ namespace InverterEdgeV32netcore
                         List<string> paramNames = new List<string>();
                         for (int i = 0; i < dt.Columns.Count; i++)
                         {
-                            // The name takes the row's last column value as a suffix. A value of 7
-                            // in the last column gives @param_0_7. That column must differ on
-                            // every row and hold only characters valid in a parameter name, or the
-                            // names collide.
-                            string paramName = $"@param_{i}_{row[dt.Columns.Count - 1]}";
+                            // The name takes the row's index as a suffix: column 0 of row 7
+                            // gives @param_0_7, so every name is unique.
+                            string paramName = $"@param_{i}_{dt.Rows.IndexOf(row)}";
                             paramNames.Add(paramName);
                             parameters.Add(new MySqlParameter(paramName, row[i]));
                         }
@@ -716,6 +718,7 @@ namespace InverterEdgeV32netcore
                             // occurs mid-way, rows from earlier commits stay, and the open batch
                             // is rolled back when the connection is disposed.
                             tx = mySqlConnection.BeginTransaction();
+                            cmd.Transaction = tx;
                         }
                     }
                 }
@@ -828,6 +831,7 @@ namespace InverterEdgeV32netcore
                         }
                         catch (Exception ex)
                         {
+                            mySqlConnection.Close();
                             Program.logger.WriteLog(ex + "备份数据库失败");
                         }
                     }
@@ -1787,7 +1791,7 @@ namespace InverterEdgeV32netcore
             {
                 mySqlConnection.Open();
                 //析出数据
-                string filePath = @"'c:\mysql\mysql.txt'";
+                string filePath = @"c:\\mysql\\mysql.txt";
                 // INTO OUTFILE and LOAD DATA INFILE read and write files on the database server's
                 // host, not on this process's machine.
                 MySqlCommand command1 = new MySqlCommand($"select * from {OldSheetname} into outfile '{filePath}'",

@@ -212,11 +212,11 @@ namespace InverterEdgeV32netcore
 
                     List<string> datatable = FilterTables(MySQL.GetAllTableName(Program.SQLname, tables).TableNames).Where(s => Regex.IsMatch(s, @"\d{4}_\d{2}$")).OrderBy(s => GetDateTimeFromSuffix(s)).ToList();
 
-                    if (soulong < alert)//小于阈值
+                    if (soulong >= 0 && soulong < alert)//小于阈值
                     {
                         logger.WriteLog($"数据库所在盘空间不足{alert}G");
                         int j = 0;
-                        while (soulong < alert)
+                        while (soulong >= 0 && soulong < alert)
                         {
                             if (datatable.Count > 0)
                             {
@@ -301,10 +301,10 @@ namespace InverterEdgeV32netcore
             /// 获取磁盘剩余空间
             /// </summary>
             /// <param name="str_HardDiskName">盘符，如→C</param>
-            /// <returns></returns>
+            /// <returns>剩余空间(G)，取不到时为-1</returns>
             public static long GetHardDiskSpace(string str_HardDiskName)
             {
-                long totalSize = 0;
+                long totalSize = -1;
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
                     str_HardDiskName = str_HardDiskName + ":\\";
@@ -328,7 +328,7 @@ namespace InverterEdgeV32netcore
             // 获取 /mnt/InverterEdge/20_log 路径下剩余磁盘空间 (单位: GB)
             public static long GetDiskFreeSpaceForLogDirectory()
             {
-                long freeSpace = 0;
+                long freeSpace = -1;
                 // 获取 /mnt/InverterEdge/20_log 的挂载点
                 string mountPoint = GetMountPoint("/mnt/InverterEdge/20_log");
 
@@ -478,7 +478,7 @@ namespace InverterEdgeV32netcore
             {
                 //定义一个FileInfo对象，是指与filePath所指向的文件相关联，以获取其大小
                 FileInfo fileInfo = new FileInfo(filePath);
-                return fileInfo.Length;
+                return fileInfo.Exists ? fileInfo.Length : 0;
             }
 
             #endregion

@@ -123,9 +123,9 @@ namespace InverterEdgeV32netcore
                             DataTable dataTable = MySQL.ReadDataFromSQL(SQLname, SQLInverterConfig);
 
                             // Column 15 of the first row holds the change flag, and "1" triggers
-                            // the restart. An empty result throws here, and the outer catch then
-                            // ends this loop for good while the worker threads keep running.
-                            if (dataTable.Rows[0][15].ToString() == "1")
+                            // the restart. An empty result (a failed read) is skipped until the
+                            // next check.
+                            if (dataTable.Rows.Count > 0 && dataTable.Rows[0][15].ToString() == "1")
                             {
                                 // Both database calls come before the restart, because both
                                 // platform paths end this process and nothing after them runs.
@@ -207,8 +207,7 @@ namespace InverterEdgeV32netcore
                 }
                 catch (Exception e)
                 {
-                    // Any exception in the loop, including a failed database read, ends the
-                    // monitoring loop and this method. Threads made with new Thread are foreground
+                    // Any exception in the loop ends the monitoring loop and this method. Threads made with new Thread are foreground
                     // by default, so the started workers keep the process alive.
                     logger.WriteLog(e.ToString() + "创建线程");
                 }
@@ -778,10 +777,9 @@ namespace InverterEdgeV32netcore
                             if (Paramters.ParameterDataType == "float")
                             {
                                 double num5 = BitConverter.ToSingle(result3, 0);
-                                // For example, 3F 80 00 00 reads as 1 and prints "1.0000". The
-                                // current culture sets the decimal separator, which can be a
-                                // comma.
-                                saveData[i] = num5.ToString("0.0000");
+                                // For example, 3F 80 00 00 reads as 1 and prints "1.0000", with a
+                                // point whatever the host culture.
+                                saveData[i] = num5.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                             }
 
 

@@ -254,6 +254,24 @@ namespace InverterEdge.Tests
         }
 
         [Fact]
+        public void EmptyItemIsStoredAsNullAndTableRowsEndingAlikeAreAllWritten()
+        {
+            TestDb.Reset();
+            Service.LoadSettings(ServiceProcess.WriteSettings(TestDb.NewDir()));
+            InverterEdgeV32netcore.MySQL.WriteInverterDataToMysql(Service.SQLname, "realdata_blmtemp111",
+                new System.Collections.ArrayList { "dev1", "BLM1", "2024/05/10", "10:00:00", "0", "", "0", "1", "2", "3" });
+            Assert.Equal(DBNull.Value, Latest("realdata_blmtemp111", "BLM1")["故障代码"]);
+
+            var table = new DataTable();
+            table.Columns.Add("变频器名称");
+            table.Columns.Add("日期");
+            table.Rows.Add("BLM1", "2024/05/10");
+            table.Rows.Add("BLM2", "2024/05/10");
+            InverterEdgeV32netcore.MySQL.WriteTableToSQL(Service.SQLname, "realdata_blm", table);
+            Assert.Equal(2, TestDb.Rows("select Id from realdata_blm").Rows.Count);
+        }
+
+        [Fact]
         public void EveryOtherDriveTypeWritesItsOwnRow()
         {
             TestDb.Reset();

@@ -59,10 +59,16 @@ namespace InverterEdge.Tests
             Drives.Set(device, 2, "4790", new JArray(1.5, 2.5, 3.5, 4.5));
             var s7 = Connect(drives, "127.0.0.1", out _);
 
-            var block = Service.ReadInverterParameterMaxbyS7Single(s7, P("4790", "float"), 1, 3);
-            Assert.True(block.success);
-            Assert.Equal(new[] { 2.5, 3.5, 4.5 }, block.Readresult.Select(double.Parse));
-            Assert.Equal(1, ReadInverterParameterMaxbyS7(s7, new[] { P("4791", "float") }, 2)[0].result);
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // decimal comma
+            try
+            {
+                var block = Service.ReadInverterParameterMaxbyS7Single(s7, P("4790", "float"), 1, 3);
+                Assert.True(block.success);
+                Assert.Equal(new[] { "2.5000", "3.5000", "4.5000" }, block.Readresult);
+                Assert.Equal(1, ReadInverterParameterMaxbyS7(s7, new[] { P("4791", "float") }, 2)[0].result);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

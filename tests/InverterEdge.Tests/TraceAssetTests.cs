@@ -37,6 +37,15 @@ namespace InverterEdge.Tests
             Enumerable.Range(first, count).Select(p => (long)cu[p.ToString()]).ToArray();
 
         [Fact]
+        public void BatchSqlStoresEveryRowPastItsCommitAt1500()
+        {
+            TestDb.Reset();
+            Service.LoadSettings(ServiceProcess.WriteSettings(TestDb.NewDir()));
+            InverterEdgeV32netcore.MySQL.BatchSQL(Service.SQLname, "currentrecord", Enumerable.Range(0, 1502).Select(i => $"dev1,MM1,2024/05/10,{i},1,2,3,4").ToList());
+            Assert.Equal(1502, TestDb.Rows("select Id from currentrecord").Rows.Count);
+        }
+
+        [Fact]
         public void Trace1ActiveWritesTheS120AxisTraceAndReportsTheDriveState()
         {
             TestDb.Reset();
@@ -139,7 +148,9 @@ namespace InverterEdge.Tests
                 first.Values.Select(r => r["物料编码"].ToString()));
             Assert.Equal(new[] { "T-DEV1-000000001", "T-DEV1-000000001", "T-DEV1-000000001", "T-DEV1-000000001", "T-DEV2-000000002", "T-DEV2-000000002" },
                 first.Values.Select(r => r["序列号"].ToString()));
-            Assert.All(first.Values, r => Assert.Equal(19, r.ItemArray.Skip(1).Count(v => v is string)));
+            // Unread fields hold "-"; empty configuration fields (服务请求, dev2's infeed) are NULL.
+            Assert.All(first.Values, r => Assert.Equal(DBNull.Value, r["服务请求"]));
+            Assert.Equal(new[] { 18, 18, 18, 18, 17, 17 }, first.Values.Select(r => r.ItemArray.Skip(1).Count(v => v is string)));
 
             // New CU and MM1 part on dev1, whose CU now reads r2 = 0 (serial kept from the record);
             // dev2 reads a new serial number.

@@ -54,9 +54,20 @@ namespace InverterEdge.Tests
 
             foreach (string table in new[] { "realdata" + Month, lastMonth, lastYearDecember, oldest, $"eventrecord{year - 2}_01" })
                 TestDb.Exec($"create table if not exists {table} like {System.Text.RegularExpressions.Regex.Replace(table, @"\d{4}_\d{2}$", "")}");
-            // The service's log disk (/mnt/InverterEdge/20_log) is absent here, which counts as 0 G free,
-            // below the 50 G threshold, so Backup drops past tables until none is left.
+            // The service's log disk (/mnt/InverterEdge/20_log) is absent here: its free space is unknown
+            // and Backup drops nothing.
             Service.Backup();
+            Assert.DoesNotContain("drop table", Log(dir));
+            Assert.True(TestDb.TableExists(lastMonth));
+
+            // A df that reports 10 blocks free (0 G), below the 50 G threshold: Backup drops past tables
+            // until none is left.
+            string bin = Directory.CreateDirectory(Path.Combine(dir, "bin")).FullName, path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(Path.Combine(bin, "df"), "#!/bin/sh\necho 'Filesystem 1024-blocks Used Available Capacity Mounted on'\necho '/dev/x 100 90 10 90% /'\n");
+            File.SetUnixFileMode(Path.Combine(bin, "df"), (UnixFileMode)0x1ED);
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try { Service.Backup(); }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
 
             string log = Log(dir);
             int[] order = new[] { oldest, lastYearDecember, lastMonth }.Select(t => log.IndexOf("drop table " + t)).ToArray();
