@@ -63,12 +63,12 @@ namespace InverterEdgeV32netcore
                 EventPublish.DataToProtocolStruct structObj = new EventPublish.DataToProtocolStruct();
                 EventPublish.DataToProtocolStruct structObj1 = new EventPublish.DataToProtocolStruct();
                 Stopwatch stopwatch = new Stopwatch();
-                string ARI="";
+                string[][] ARI = new string[Fault.Count()][];
                 try
                 {
                     for (int i = 0; i < Fault.Count(); i++)
                     {
-                        if (Fault[i][0].VectorType.Contains("S120") || Fault[i][0].VectorType.Contains("DCM"))
+                        if (Fault[i].Length != 0 && (Fault[i][0].VectorType.Contains("S120") || Fault[i][0].VectorType.Contains("DCM")))
                         {
                             // S120 and DCM drives get their clock synchronised before any history
                             // is read, so that the fault times read afterwards use the same clock.
@@ -79,6 +79,7 @@ namespace InverterEdgeV32netcore
                         decisionFaultNo2111[i] = new string[Fault[i].Count()];
                         decisionAlarmfunctionType[i] = new string[Fault[i].Count()];
                         decisionAlarmseverity2111[i] = new string[Fault[i].Count()];
+                        ARI[i] = new string[Fault[i].Count()];
                         for (int j = 0; j < Fault[i].Count(); j++)
                         {
                             bool SummaryChange = false;
@@ -114,10 +115,9 @@ namespace InverterEdgeV32netcore
                             string[] LastFaultValue = GetLastFaultValue(Fault[i][j].Client, Fault[i][j].parameters[0].InverterNo);
                             if (LastFaultValue[0] != null)
                             {
-                                // ARI keeps the eighth summary value of the last drive that
-                                // returned one. The alarm pass later writes it into the summary of
-                                // every drive it updates.
-                                ARI = LastFaultValue[7];
+                                // ARI keeps each drive's eighth summary value. The alarm pass
+                                // later writes it into that drive's summary when it updates it.
+                                ARI[i][j] = LastFaultValue[7];
                                 //故障数据写入SQL
                                 OpenRecord.Add(Fault[i][j].DeviceName);
                                 OpenRecord.Add(Fault[i][j].VectorName);
@@ -619,9 +619,9 @@ namespace InverterEdgeV32netcore
                                                 // Logs alarm parameters 3 and 7 with the stored
                                                 // fault number, joined by "_".
                                                 logger.WriteLog(result.Readresult[3] + "_" + result.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
-                                                if (ARI!="")
+                                                if (ARI[i][j]!="")
                                                 {
-                                                    OpenRecord.Add(ARI);
+                                                    OpenRecord.Add(ARI[i][j]);
                                                 }
                                                 else
                                                 {
@@ -771,9 +771,9 @@ namespace InverterEdgeV32netcore
                                                     OpenRecord.Add(result2.Readresult[7]);
                                                     OpenRecord.Add(dr[0].ItemArray[10].ToString());
                                                     logger.WriteLog(result2.Readresult[3]+ "_" + result2.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
-                                                    if (ARI != "")
+                                                    if (ARI[i][j] != "")
                                                     {
-                                                        OpenRecord.Add(ARI);
+                                                        OpenRecord.Add(ARI[i][j]);
                                                     }
                                                     else
                                                     {
@@ -784,6 +784,8 @@ namespace InverterEdgeV32netcore
                                                     structObj.SQLname = SQLname;
                                                     structObj.SQLTableName = SQLLastFaultSheetName;
                                                     structObj.DatatoMySQL = OpenRecord;
+                                                    structObj.DeviceName = Fault[i][j].DeviceName;
+                                                    structObj.InverterName = Fault[i][j].VectorName;
                                                     structObj.Update = true;
                                                     EventPublish.DataToProtocols(structObj);
                                                     OpenRecord.Clear();

@@ -345,7 +345,7 @@ namespace InverterEdgeV32netcore
             public static void SynchronizationInverterSystemTimeS120(MethodLibrary.S7Struct client)
             {
                 string ResultData = "同步时间";
-                DateTime d1 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 01, 01));
+                DateTime d1 = new DateTime(1970, 01, 01);
                 DateTime now = DateTime.Now.ToLocalTime();
                 // Whole days from local 1970-01-01 up to now.
                 uint days = Convert.ToUInt32(Math.Floor((now - d1).TotalDays));

@@ -21,7 +21,7 @@ namespace InverterEdgeV32netcore
                 {
                     // This blocks the calling thread until the tool exits. Only Win32Exception is
                     // caught and logged, so any other exception reaches the caller.
-                    System.Diagnostics.Process.Start(sInfo).WaitForExit();
+                    using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(sInfo)) process.WaitForExit();
                 }
                 catch (System.ComponentModel.Win32Exception err)
                 {

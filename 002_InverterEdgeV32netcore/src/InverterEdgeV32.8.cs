@@ -169,9 +169,10 @@ namespace InverterEdgeV32netcore
                     p.StandardInput.WriteLine(command);
                     p.StandardInput.WriteLine("exit");
 
-                    // Output is read to the end but discarded. Standard error is redirected yet
-                    // never read, so a command that writes enough to stderr can fill that pipe and
-                    // stall the process.
+                    // Output is read to the end but discarded. Standard error is drained in the
+                    // background meanwhile, so a command that writes much to stderr cannot fill
+                    // that pipe and stall the process.
+                    p.BeginErrorReadLine();
                     p.StandardOutput.ReadToEnd();//從输出流取得命令執行結果  
 
 

@@ -38,10 +38,10 @@ namespace InverterEdgeV32netcore
                 String md;
                 DateTime dateTime = DateTime.Now;
                 dateTime = dateTime.ToLocalTime();
-                date = dateTime.ToString("yyyy/MM/dd");
+                date = dateTime.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 // Keeps the first seven characters of the date, so yyyy/MM/dd gives the suffix
-                // yyyy_MM and there is one event table per month. The '/' in the format string is
-                // written as the current culture's date separator, and only '/' is replaced here.
+                // yyyy_MM and there is one event table per month. The invariant culture keeps the
+                // '/' whatever the current culture's date separator is.
                 md = date.ToString().Substring(0, 7).Replace("/", "_");
                 arraylist.Add(r2EventToSQL.Devicename);
                 arraylist.Add(r2EventToSQL.Vectorname);
@@ -544,7 +544,7 @@ namespace InverterEdgeV32netcore
                     // EventToSQL logs failures inside its own try. This handler catches a short
                     // DataToSQL or a null entry, and errors from the lines of EventToSQL before
                     // its try.
-                    logger.WriteLog("记录事件错误" + r2EventToSQL.DataToSQL[0].ToString() + "--" + r2EventToSQL.DataToSQL[1].ToString() + e);
+                    logger.WriteLog("记录事件错误" + string.Join("--", (r2EventToSQL.DataToSQL ?? new ArrayList()).ToArray().Take(2)) + e);
                 }
             }
         }

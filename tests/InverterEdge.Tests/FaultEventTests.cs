@@ -18,14 +18,15 @@ namespace InverterEdge.Tests
         private static readonly string Today = DateTime.Now.ToString("yyyy/MM/dd");
         private static readonly int Day = (int)(DateTime.Today - new DateTime(1970, 1, 1)).TotalDays;
 
-        /// <summary>dev1 (S120): CU1 on drive object 1, MM1 on 2; fault and alarm buffers empty (64 entries).</summary>
-        private static Drives OneDrive(out JObject device)
+        /// <summary>dev1 (S120): CU1 on drive object 1, MM1 on 2 (MM2 on 3 ...); fault and alarm buffers empty (64 entries).</summary>
+        private static Drives OneDrive(out JObject device, int inverters = 1)
         {
             TestDb.Reset();
-            TestDb.Device("dev1", "S120", "127.0.0.1", "CU1", "", "MM1");
+            string[] names = Enumerable.Range(1, inverters).Select(n => "MM" + n).ToArray();
+            TestDb.Device("dev1", "S120", "127.0.0.1", "CU1", "", names);
             var drives = new Drives();
-            device = drives.Device("127.0.0.1", (11, Service.S120MMParamters));
-            foreach (int drive in new[] { 1, 2 })
+            device = drives.Device("127.0.0.1", names.Select(n => (11, Service.S120MMParamters)).ToArray());
+            foreach (int drive in Enumerable.Range(1, inverters + 1))
                 for (int k = 0; k < Service.faultParameterNo.GetLength(0); k++)
                 {
                     Drives.Set(device, drive, Service.faultParameterNo[k, 0], JArray.FromObject(new int[64]));
@@ -100,6 +101,39 @@ namespace InverterEdge.Tests
             Assert.Equal(new[] { "A7850", "5", Today + " 10:05:00", Today + " 10:06:00", "1.00" }, rows[2]);
             Assert.Equal("7860|7850|2", string.Join("|", Strings(TestDb.Rows("select 故障代码, 报警代码, 故障计数 from inforecord")).Single()));
             Assert.True(ServiceProcess.WaitFor(() => TestDb.Rows("select * from faultrecordtemp111").Rows.Count == 3, 10));
+        }
+
+        [Fact]
+        public void AlarmSummaryOfEachDriveStaysInItsOwnRowAndDriveClockTakesLocalDay()
+        {
+            var drives = OneDrive(out var device, 2);
+            TestDb.Device("dev2", "S120", "127.0.0.1", "", ""); // no named drive
+            // MM1: alarm counter 1, A7850 among the actual alarms (index 0); MM2: counter 2, A7851 in the history (index 8).
+            foreach (var (drive, index, code) in new[] { (2, 0, 7850), (3, 8, 7851) })
+            {
+                SetAt(device, drive, "952", 0, 1);
+                SetAt(device, drive, "2111", 0, drive - 1);
+                foreach (var (p, v) in new[] { ("2122", code), ("2124", 5), ("2123", 36300000), ("2125", 36360000), ("2145", Day), ("2146", Day) })
+                    SetAt(device, drive, p, index, v);
+            }
+            drives.Save();
+            Start(drives);
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            // A zone whose date differs from the UTC date just now.
+            Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour < 12 ? "Etc/GMT+12" : "Etc/GMT-14");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Service.FaultAlarmRecord(Service.DataToThread);
+                Assert.Equal((DateTime.Today - new DateTime(1970, 1, 1)).Days, (int)JObject.Parse(File.ReadAllText(drives.Path))["127.0.0.1"]["1"]["3101"][1]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+
+            Assert.Equal(new[] { "MM1|7850|1", "MM2|7851|2" }, Strings(TestDb.Rows("select 变频器名称, 报警代码, 报警计数 from inforecord order by Id")).Select(r => string.Join("|", r)));
         }
 
         [Fact]
