@@ -123,7 +123,7 @@ namespace InverterEdgeV32netcore
                                 OpenRecord.Add(Fault[i][j].VectorName);
                                 // The OpenRecord timestamp is full date and time, while the
                                 // alarm-pass summaries below store only the time of day.
-                                OpenRecord.Add(string.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToLocalTime()));
+                                OpenRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToLocalTime()));
                                 // OpenRecord layout: device, drive, timestamp, the eight summary
                                 // values in slots 3 to 10, then two "0" fields, 13 entries in all.
                                 // The slot writes below depend on this order.
@@ -457,7 +457,7 @@ namespace InverterEdgeV32netcore
 
                                             FaultRecord.Add(Fault[i][j].DeviceName);
                                             FaultRecord.Add(Fault[i][j].VectorName);
-                                            FaultRecord.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                            FaultRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                             // Time of day with milliseconds appended, for example
                                             // "14:03:27 512ms". The milliseconds are not
                                             // zero-padded.
@@ -652,7 +652,7 @@ namespace InverterEdgeV32netcore
                                             {
                                                 CloseRecord.Add(Fault[i][j].DeviceName);
                                                 CloseRecord.Add(Fault[i][j].VectorName);
-                                                CloseRecord.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                                CloseRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                                 CloseRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
                                                 CloseRecord.Add("A" + result.Readresult[1]);
                                                 CloseRecord.Add(result.Readresult[2]);
@@ -715,7 +715,7 @@ namespace InverterEdgeV32netcore
                                                 {
                                                     CloseRecord.Add(Fault[i][j].DeviceName);
                                                     CloseRecord.Add(Fault[i][j].VectorName);
-                                                    CloseRecord.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                                    CloseRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                                     CloseRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
                                                     CloseRecord.Add("A" + result2.Readresult[1]);
                                                     CloseRecord.Add(result2.Readresult[2]);

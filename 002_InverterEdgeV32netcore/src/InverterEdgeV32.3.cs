@@ -245,7 +245,7 @@ namespace InverterEdgeV32netcore
                         dateTime1 = dateTime1.AddSeconds(-u6);
 
 
-                        faulttime[0] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss");
+                        faulttime[0] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         u2 = (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(gotimeday)) * 86400000 + Convert.ToInt64(Nowtime[0]) - Convert.ToInt64(gotimems);
                         u3 = (uint)(u2 / 86400000);
                         u4 = (uint)(u2 % 86400000 / 3600000);
@@ -257,7 +257,7 @@ namespace InverterEdgeV32netcore
                         dateTime1 = dateTime1.AddHours(-u4);
                         dateTime1 = dateTime1.AddMinutes(-u5);
                         dateTime1 = dateTime1.AddSeconds(-u6);
-                        faulttime[1] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss");
+                        faulttime[1] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -287,7 +287,7 @@ namespace InverterEdgeV32netcore
                         targetTimeComing = targetTimeComing.AddMinutes(millisecondsMinutesComing);
                         origin = targetTimeComing.AddSeconds(millisecondsSecondsComing);
                         // 输出结果
-                        faulttime[0] = origin.ToString("yyyy/MM/dd HH:mm:ss");
+                        faulttime[0] = origin.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
                         // 提供毫秒数
                         long millisecondsGo1 = long.Parse(gotimems) / 1000;
@@ -308,7 +308,7 @@ namespace InverterEdgeV32netcore
                         targetTimeComing = targetTimeComing.AddMinutes(millisecondsMinutesComing);
                         origin = targetTimeComing.AddSeconds(millisecondsSecondsComing);
                         // 输出结果
-                        faulttime[1] = origin.ToString("yyyy/MM/dd HH:mm:ss");
+                        faulttime[1] = origin.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         logger.WriteLog(faulttime[0] + faulttime[1] + "---" + DateTime.Now.ToString());
 
 

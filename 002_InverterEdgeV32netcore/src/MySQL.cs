@@ -1166,7 +1166,7 @@ namespace InverterEdgeV32netcore
             // slash. So the upper bound text matches the stored 日期 text only when that separator
             // is "/". FirstDay is converted outside the try, so a value that does not parse throws
             // to the caller.
-            var a2 = dt.AddDays(date.DelDays).ToString("yyyy/MM/dd");
+            var a2 = dt.AddDays(date.DelDays).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 
             try
             {

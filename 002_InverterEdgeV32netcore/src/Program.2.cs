@@ -129,7 +129,7 @@ namespace InverterEdgeV32netcore
                 {
                     dataToMysql.Add(DeviceName);
                     dataToMysql.Add(InverterName);
-                    dataToMysql.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+                    dataToMysql.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     // The timestamp is the host clock at the moment the sample is fetched.
                     // Milliseconds are not zero-padded, so 5 ms prints as "5ms". Each DateTime.Now
                     // call is separate, so the date and the time can disagree across midnight.
@@ -623,7 +623,7 @@ namespace InverterEdgeV32netcore
                             SendMysql.Add(EventToSQLAux[j][i].VectorName);
 
                             string Date = "";
-                            Date = DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"); ; ;//日期，防止数据库查询
+                            Date = DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture); ; ;//日期，防止数据库查询
                             string Uploadmonth = Date.ToString().Substring(0, 7).Replace("/", "_");//上传月份
                             SendMysql.Add(Date);                                           //时间  
                             SendMysql.Add(string.Format("{0:HH:mm:ss}", (DateTime.Now.ToLocalTime())) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");       //时间  

@@ -88,7 +88,7 @@ namespace InverterEdgeV32netcore
                                 MethodLibrary.ReadWriteResult MMreadresult = new MethodLibrary.ReadWriteResult();
                                 list.Add(Fixparameters[i][j].DeviceName);
                                 list.Add(Fixparameters[i][j].VectorName);
-                                list.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                list.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                 // G220 is also in this list. A G220 drive that heads its own group
                                 // therefore uses the hand-built two-slot preset result.
                                 if (Fixparameters[i][j].VectorType == "S120MM" || Fixparameters[i][j].VectorType == "G120" || Fixparameters[i][j].VectorType == "G150MM" || Fixparameters[i][j].VectorType == "G130MM" || Fixparameters[i][j].VectorType == "GL150MM" || Fixparameters[i][j].VectorType == "GM150MM" || Fixparameters[i][j].VectorType == "V90MM" || Fixparameters[i][j].VectorType == "G220")

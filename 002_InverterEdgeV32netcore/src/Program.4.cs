@@ -73,7 +73,7 @@ namespace InverterEdgeV32netcore
                                     // columns 1 and 2 of the asset table.
                                     ValueList.Add(configuration.Rows[(int)Deviceinfo[0][0].OfflineNO[i]][0]);
                                     ValueList.Add(configuration.Rows[(int)Deviceinfo[0][0].OfflineNO[i]][4 + j]);//ValueList[0]:TerminalNo ValueList[1]:InverterName
-                                    ValueList.Add(TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.Local).ToString("yyyy/MM/dd"));
+                                    ValueList.Add(TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.Local).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                     ValueList.Add(configuration.Rows[(int)Deviceinfo[0][0].OfflineNO[i]][2]);
                                     ValueList.Add(configuration.Rows[(int)Deviceinfo[0][0].OfflineNO[i]][3]);
                                     ValueList.Add(configuration.Rows[(int)Deviceinfo[0][0].OfflineNO[i]][4]);
@@ -238,7 +238,7 @@ namespace InverterEdgeV32netcore
                         {
                             DataMySQL.Add(configuration.Rows[i][0].ToString().Trim());//名称
                             DataMySQL.Add(configuration.Rows[i][5].ToString().Trim());//盘柜
-                            DataMySQL.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                            DataMySQL.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                             DataMySQL.Add(configuration.Rows[i][2].ToString().Trim());//IP
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
@@ -367,7 +367,7 @@ namespace InverterEdgeV32netcore
                         {
                             DataMySQL.Add(configuration.Rows[i][0].ToString().Trim());//名称
                             DataMySQL.Add(configuration.Rows[i][5].ToString().Trim());//盘柜
-                            DataMySQL.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                            DataMySQL.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                             DataMySQL.Add(configuration.Rows[i][2].ToString().Trim());//IP
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
@@ -446,7 +446,7 @@ namespace InverterEdgeV32netcore
                         {
                             DataMySQL.Add(configuration.Rows[i][0].ToString().Trim());//名称
                             DataMySQL.Add(configuration.Rows[i][5].ToString().Trim());//盘柜
-                            DataMySQL.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                            DataMySQL.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                             DataMySQL.Add(configuration.Rows[i][2].ToString().Trim());//IP
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
@@ -536,7 +536,7 @@ namespace InverterEdgeV32netcore
                             ///剩余的为名称 请求工厂置为0 则变为soft label 名称
                             string[] arrayCe = new string[FieldName.Count];
                             arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
-                            arrayCe[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
                             arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
                             arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
                             arrayCe[5] = configuration.Rows[i][4].ToString().Trim();
@@ -742,7 +742,7 @@ namespace InverterEdgeV32netcore
                             string[] arrayCe = new string[FieldName.Count];
                             arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
                             arrayCe[1] = configuration.Rows[i][5].ToString().Trim();
-                            arrayCe[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
                             arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
                             arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
                             arrayCe[5] = "-";
@@ -886,7 +886,7 @@ namespace InverterEdgeV32netcore
                         {
                             string[] arrayCe = new string[FieldName.Count];
                             arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
-                            arrayCe[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
                             arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
                             arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
                             arrayCe[5] = configuration.Rows[i][4].ToString().Trim();

@@ -877,7 +877,7 @@ namespace InverterEdgeV32netcore
                 string day;
                 DateTime t = DateTime.Now;
                 t = t.ToLocalTime();
-                day = t.ToString("yyyy/MM/dd").Substring(8, 2);
+                day = t.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(8, 2);
                 t = DateTime.Now;
                 t = t.ToLocalTime();
                 if (Convert.ToInt32(t.ToString("HH:ss:G").Substring(0, 2)) > 3)

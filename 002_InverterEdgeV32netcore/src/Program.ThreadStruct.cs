@@ -758,7 +758,7 @@ namespace InverterEdgeV32netcore
 
                         var time = DateTime.Now;
                         time = time.ToLocalTime();
-                        var time1 = time.ToString("yyyy/MM/dd");
+                        var time1 = time.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                         DataForMySQL.Add(time1);
                         DataForMySQL.Add(string.Format("{0:HH:mm:ss}", System.DateTime.Now.ToLocalTime()) + " " + System.DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
                         //获取数据

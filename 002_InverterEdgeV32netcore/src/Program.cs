@@ -564,7 +564,7 @@ namespace InverterEdgeV32netcore
                     {
                         datatoSQL1.Add(DeviceName);
                         datatoSQL1.Add(InverterName);
-                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         // The time is taken when the row is built, not when the drive recorded the
                         // sample. In a custom format, "/" and ":" become the current culture's
                         // separators. Milliseconds are not padded, so 7 ms prints as "7ms".
@@ -665,7 +665,7 @@ namespace InverterEdgeV32netcore
                     {
                         datatoSQL1.Add(DeviceName);
                         datatoSQL1.Add(InverterName);
-                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         datatoSQL1.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
 
                         for (int i = 0; i < 8; i++)
