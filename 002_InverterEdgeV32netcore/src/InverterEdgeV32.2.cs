@@ -79,7 +79,7 @@ namespace InverterEdgeV32netcore
                         decisionFaultNo2111[i] = new string[Fault[i].Count()];
                         decisionAlarmfunctionType[i] = new string[Fault[i].Count()];
                         decisionAlarmseverity2111[i] = new string[Fault[i].Count()];
-                        ARI[i] = new string[Fault[i].Count()];
+                        ARI[i] = Enumerable.Repeat("", Fault[i].Count()).ToArray();
                         for (int j = 0; j < Fault[i].Count(); j++)
                         {
                             bool SummaryChange = false;
