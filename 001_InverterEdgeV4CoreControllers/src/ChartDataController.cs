@@ -26,10 +26,9 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();
             string axis1 = "", axis2 = "";
             int i = 0;
-            string arrayName = axisName;
-            var a1 = arrayName.Split(':');
-            axis1 = a1[0];
-            axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            axis1 = axisParts[0];
+            axis2 = axisParts[1];
 
             string taskType = axisType;
 
@@ -369,11 +368,11 @@ namespace InverterEdgeV4Core.Controllers
             }
 
             var builder = new StringBuilder();
-            // axisName must hold a colon, as in device:inverter. Without one, reading a1[1] throws
+            // axisName must hold a colon, as in device:inverter. Without one, reading axisParts[1] throws
             // outside the try block.
-            var a1 = axisName.Split(':');
-            string axis1 = a1[0];
-            string axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             string strConn = WebConStr.GetConnStr();
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -433,10 +432,9 @@ namespace InverterEdgeV4Core.Controllers
             string axis1 = "";
             string axis2 = "";
 
-            string arrayName = axisName;
-            var a1 = arrayName.Split(':');
-            axis1 = a1[0];
-            axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            axis1 = axisParts[0];
+            axis2 = axisParts[1];
 
             string taskType = axisType;
             string strConn = WebConStr.GetConnStr();
@@ -581,10 +579,9 @@ namespace InverterEdgeV4Core.Controllers
 
             StringBuilder strBuilder	= new StringBuilder();
             string axis1="",axis2="";
-            string arrayName = axisName;
-            var a1 = arrayName.Split (':');
-            axis1 = a1[0]; 
-            axis2 = a1[1];			
+            var axisParts = axisName.Split (':');
+            axis1 = axisParts[0]; 
+            axis2 = axisParts[1];			
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -772,9 +769,9 @@ namespace InverterEdgeV4Core.Controllers
 
             var builder = new StringBuilder();
 
-            var a1 = axisName.Split(':');
-            string axis1 = a1[0];
-            string axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             string strConn = WebConStr.GetConnStr();
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -863,9 +860,9 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();
             string axis1 = "", axis2 = "";
 
-            var a1 = axisName.Split(':');
-            axis1 = a1[0];
-            axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            axis1 = axisParts[0];
+            axis2 = axisParts[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -956,9 +953,9 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();
             string axis1 = "", axis2 = "";
 
-            var a1 = axisName.Split(':');
-            axis1 = a1[0];
-            axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            axis1 = axisParts[0];
+            axis2 = axisParts[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -1189,9 +1186,9 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder strBuilder = new StringBuilder();
             string axis1 = "", axis2 = "";
 
-            var a1 = axisName.Split(':');
-            axis1 = a1[0];
-            axis2 = a1[1];
+            var axisParts = axisName.Split(':');
+            axis1 = axisParts[0];
+            axis2 = axisParts[1];
 
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串		
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
@@ -1377,7 +1374,6 @@ namespace InverterEdgeV4Core.Controllers
         [HttpGet]
         public string readFaultAllData(string axisName, string tYear, string tMonth, string tWeek) 
         {
-            string arrayName = axisName;
             string strYear = tYear;
             string strMonth = tMonth;
             string strWeek = tWeek;
@@ -1388,9 +1384,9 @@ namespace InverterEdgeV4Core.Controllers
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
             using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
-            var arrayName1=arrayName.Split (':');
-            string axis1 = arrayName1[0];
-            string axis2 = arrayName1[1];
+            var axisParts=axisName.Split (':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             List<MySqlParameter> sqlParams = new List<MySqlParameter>();
             sqlParams.Add(new MySqlParameter("@axis1", axis1));
@@ -1572,7 +1568,6 @@ namespace InverterEdgeV4Core.Controllers
         [HttpGet]
         public string readFaultByDay(string axisName, string tYear, string tMonth, string tWeek)
         {
-            string arrayName = axisName;
             string strYear = tYear;
             string strMonth = tMonth;
             string strWeek = tWeek;
@@ -1582,9 +1577,9 @@ namespace InverterEdgeV4Core.Controllers
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
             using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
-            var arrayName1 = arrayName.Split(':');
-            string axis1 = arrayName1[0];
-            string axis2 = arrayName1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             List<MySqlParameter> sqlParams = new List<MySqlParameter>();
             sqlParams.Add(new MySqlParameter("@axis1", axis1));
@@ -1777,7 +1772,6 @@ namespace InverterEdgeV4Core.Controllers
         [HttpGet]
         public string readFaultTable(string axisName, string tYear, string tMonth, string tWeek)
         {
-            string arrayName = axisName;
             string strYear = tYear;
             string strMonth = tMonth;
             string strWeek = tWeek;
@@ -1788,9 +1782,9 @@ namespace InverterEdgeV4Core.Controllers
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
             using MySqlConnection 	mySqlCon = new MySqlConnection(strConn);
 
-            var arrayName1 = arrayName.Split(':');
-            string axis1 = arrayName1[0];
-            string axis2 = arrayName1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             List<MySqlParameter> sqlParams = new List<MySqlParameter>();
             sqlParams.Add(new MySqlParameter("@axis1", axis1));
@@ -2067,7 +2061,6 @@ namespace InverterEdgeV4Core.Controllers
         [HttpGet]
         public string searchFaultRecords(string axisName, string tYear, string tMonth, string tWeek, string fCode)
         {
-            string arrayName = axisName;
             string strYear = tYear;
             string strMonth = tMonth;
             string strWeek = tWeek;
@@ -2080,9 +2073,9 @@ namespace InverterEdgeV4Core.Controllers
             string strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
-            var arrayName1 = arrayName.Split(':');
-            string axis1 = arrayName1[0];
-            string axis2 = arrayName1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
             string realCondition = null;
             StringBuilder faultCond = new StringBuilder();
 
@@ -2281,7 +2274,6 @@ namespace InverterEdgeV4Core.Controllers
         [HttpGet]
         public string readTrend(int taskId, string axisName, string tYear, string tMonth, string tWeek, int sysLan)
         {
-            string arrayName = axisName;
             string strYear = tYear;
             string strMonth = tMonth;
             string strWeek = tWeek;
@@ -2358,9 +2350,9 @@ namespace InverterEdgeV4Core.Controllers
             string 	strConn = WebConStr.GetConnStr();	//配置文件内写入数据库连接字符串
             using MySqlConnection mySqlCon = new MySqlConnection(strConn);
 
-            var arrayName1 = arrayName.Split(':');
-            string axis1 = arrayName1[0];
-            string axis2 = arrayName1[1];
+            var axisParts = axisName.Split(':');
+            string axis1 = axisParts[0];
+            string axis2 = axisParts[1];
 
             List<MySqlParameter> sqlParams = new List<MySqlParameter>();
             sqlParams.Add(new MySqlParameter("@axis1", axis1));
