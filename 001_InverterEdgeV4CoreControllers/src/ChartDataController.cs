@@ -185,8 +185,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -416,8 +415,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                builder.Append(exInfo);
+                builder.Append(ex.Message);
             }
             return builder.ToString();
         }
@@ -535,8 +533,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -812,8 +809,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                builder.Append(exInfo);
+                builder.Append(ex.Message);
             }
             return builder.ToString();
         }
@@ -907,8 +903,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -998,8 +993,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch(Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -1233,8 +1227,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -1558,8 +1551,7 @@ namespace InverterEdgeV4Core.Controllers
 
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }		
@@ -1914,8 +1906,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -2046,10 +2037,9 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
                 // The builder is cleared first so that partial JSON is never returned with the
                 // error text.
-                strBuilder.Clear().Append(exInfo);
+                strBuilder.Clear().Append(ex.Message);
             }
 
             return strBuilder.ToString();
@@ -2262,8 +2252,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
 
 
@@ -2499,8 +2488,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
-                string exInfo = ex.Message;
-                strBuilder.Append(exInfo);
+                strBuilder.Append(ex.Message);
             }
             return strBuilder.ToString();
         }
@@ -2510,8 +2498,7 @@ namespace InverterEdgeV4Core.Controllers
         {
             // The result has the form yyyy_MM and is appended to monthly table names such as
             // realdata_alm.
-            string strDateName = DateTime.Now.ToString("yyyy_MM");
-            return strDateName;
+            return DateTime.Now.ToString("yyyy_MM");
         }
 
         private void swapVar(ref string x1, ref string x2)	//this will swap the two strings for use
