@@ -221,14 +221,14 @@ namespace InverterEdgeV4Core.Controllers
             // The ids from openId to endId are split evenly across the hours, rounding up.
             // Example: openId 1000, endId 3400, hours 0..23 gives 2400 / 24 = 100 ids per hour.
             // tHour 5 then selects ids 1500..1600.
-            double pSum = Convert.ToDouble(sumOfIds) / Convert.ToDouble(endHour - openHour + 1);
-            int pCounter = Convert.ToInt32(Math.Ceiling(pSum));
+            double exactIdsPerHour = Convert.ToDouble(sumOfIds) / Convert.ToDouble(endHour - openHour + 1);
+            int idsPerHour = Convert.ToInt32(Math.Ceiling(exactIdsPerHour));
 
-            // BETWEEN includes both ends, so each window holds pCounter + 1 ids and shares its
+            // BETWEEN includes both ends, so each window holds idsPerHour + 1 ids and shares its
             // last id with the next hour's first. tHour is not checked against the hour range, so
             // an out-of-range hour yields ids outside openId..endId.
-            int objOpenId = openId + pCounter * (tHour - openHour);
-            int objEndId = objOpenId + pCounter;
+            int objOpenId = openId + idsPerHour * (tHour - openHour);
+            int objEndId = objOpenId + idsPerHour;
 
             string columnNameStr = "";
             string titles = "";
@@ -671,14 +671,14 @@ namespace InverterEdgeV4Core.Controllers
             if (sumOfIds < 0) 
                 return "Wrong Ids";
 
-            double pSum = Convert.ToDouble(sumOfIds) / Convert.ToDouble(endHour - openHour + 1);
-            int pCounter = Convert.ToInt32(Math.Ceiling(pSum));
+            double exactIdsPerHour = Convert.ToDouble(sumOfIds) / Convert.ToDouble(endHour - openHour + 1);
+            int idsPerHour = Convert.ToInt32(Math.Ceiling(exactIdsPerHour));
 
             // This uses the same hourly window arithmetic as readRealBigData1. For example, 2400
             // ids over 24 hours gives 100 per hour, and tHour 5 with openId 1000 gives ids
             // 1500..1600.
-            int objOpenId = openId + pCounter * (tHour - openHour);
-            int objEndId = objOpenId + pCounter;
+            int objOpenId = openId + idsPerHour * (tHour - openHour);
+            int objEndId = objOpenId + idsPerHour;
             string titles = "";
 
             ArrayList  numData = new ArrayList();
