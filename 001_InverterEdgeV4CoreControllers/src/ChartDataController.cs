@@ -1703,22 +1703,22 @@ namespace InverterEdgeV4Core.Controllers
                 for (int i = 0; i < datesKind; i++)
                 {
                     int j;
-                    double faultRow;
-                    string faultValue = "";
+                    double rowValue;
+                    string faultCode = "";
                     for (j = 0; j < rowCount; j++)
                     {
                         string rowDate = mySqlDs.Tables[0].Rows[j][0].ToString();
                         if (rowDate == datesBrief[i])
                         {
-                            faultValue = mySqlDs.Tables[0].Rows[j][1].ToString();
+                            faultCode = mySqlDs.Tables[0].Rows[j][1].ToString();
                             // The code always comes from the same result set as faultBrief, so
                             // IndexOf never returns -1.
-                            int faultColumn = Array.IndexOf(faultBrief, faultValue);
+                            int faultColumn = Array.IndexOf(faultBrief, faultCode);
 
-                            faultRow = Double.Parse(mySqlDs.Tables[0].Rows[j][2].ToString());
+                            rowValue = Double.Parse(mySqlDs.Tables[0].Rows[j][2].ToString());
                             // Example: two rows on one date for the same code with data7 1.5 and 2
                             // give a cell of 3.5.
-                            faultRes[i, faultColumn] += faultRow;
+                            faultRes[i, faultColumn] += rowValue;
                         }
                     }
                 }
