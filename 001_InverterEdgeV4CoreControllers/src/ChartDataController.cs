@@ -1878,7 +1878,7 @@ namespace InverterEdgeV4Core.Controllers
 
                 // These names map by position to the eleven selected columns. Changing the SELECT
                 // list needs the same change here, or the index overruns.
-                string[] rowArray = {"Id","DeviceName","AxisName","MachineType","FaultDate",
+                string[] jsonKeys = {"Id","DeviceName","AxisName","MachineType","FaultDate",
                                      "FaultTime","FaultCode","FaultValue","FaultUpTime","FaultDownTime","FaultDuration"};
 
                 ArrayList bannerReturn = new ArrayList();
@@ -1893,14 +1893,14 @@ namespace InverterEdgeV4Core.Controllers
 
                 for (int i = 0; i < rowCount; i++)//多行读取数据 
                 {
-                    Dictionary<string, object> mydict = new Dictionary<string, object>();
+                    Dictionary<string, object> rowDict = new Dictionary<string, object>();
                     for (int j = 0; j < clmCount; j++)
                     {
                         // All values are stored as strings, so the JSON holds every field,
                         // including Id, as a string.
-                        mydict.Add(rowArray[j], mySqlDs.Tables[0].Rows[i][j].ToString());
+                        rowDict.Add(jsonKeys[j], mySqlDs.Tables[0].Rows[i][j].ToString());
                     }
-                    bannerReturn.Add(mydict);
+                    bannerReturn.Add(rowDict);
                 }
                 strBuilder.Append(JsonConvert.SerializeObject(bannerReturn));
             }
@@ -1933,7 +1933,7 @@ namespace InverterEdgeV4Core.Controllers
 
             try
             {
-                string[] rowArray = { "Id", "DeviceName", "AxisName", "MachineType", "FaultDate",
+                string[] jsonKeys = { "Id", "DeviceName", "AxisName", "MachineType", "FaultDate",
                               "FaultTime", "FaultCode", "FaultValue" };
 
                 var bannerReturn = new ArrayList();
@@ -1986,17 +1986,17 @@ namespace InverterEdgeV4Core.Controllers
                         // is set to the constant "I".
                         for (int k = 0; k < 3; k++)
                         {
-                            rowDict.Add(rowArray[k], ds.Tables[0].Rows[0][k].ToString());
+                            rowDict.Add(jsonKeys[k], ds.Tables[0].Rows[0][k].ToString());
                         }
 
-                        rowDict.Add(rowArray[3], "I");
+                        rowDict.Add(jsonKeys[3], "I");
 
                         // With seven selected columns this copies 日期 and 时间 into FaultDate and
                         // FaultTime. The last two columns, the fault and alarm codes, are handled
                         // below.
                         for (int k = 3; k < clmCount - 2; k++)
                         {
-                            rowDict.Add(rowArray[k + 1], ds.Tables[0].Rows[0][k].ToString());
+                            rowDict.Add(jsonKeys[k + 1], ds.Tables[0].Rows[0][k].ToString());
                         }
 
                         // An alarm code other than "0" is joined to the fault code with a colon,
@@ -2026,8 +2026,8 @@ namespace InverterEdgeV4Core.Controllers
 
                         // With seven columns, clmCount - 1 and clmCount are 6 and 7, the FaultCode
                         // and FaultValue keys.
-                        rowDict.Add(rowArray[clmCount - 1], string.Join(",", codeArr));
-                        rowDict.Add(rowArray[clmCount], string.Join(",", descArr));
+                        rowDict.Add(jsonKeys[clmCount - 1], string.Join(",", codeArr));
+                        rowDict.Add(jsonKeys[clmCount], string.Join(",", descArr));
 
                         bannerReturn.Add(rowDict);
                     }
@@ -2226,7 +2226,7 @@ namespace InverterEdgeV4Core.Controllers
 
                 mySqlCon.Close();
 
-                string[] rowArray = {"Id","DeviceName","AxisName","MachineType","FaultDate", "FaultTime","FaultCode","FaultValue","FaultUpTime","FaultDownTime","FaultDuration"};
+                string[] jsonKeys = {"Id","DeviceName","AxisName","MachineType","FaultDate", "FaultTime","FaultCode","FaultValue","FaultUpTime","FaultDownTime","FaultDuration"};
 
                 ArrayList bannerReturn = new ArrayList();
 
@@ -2241,12 +2241,12 @@ namespace InverterEdgeV4Core.Controllers
 
                 for (int i = 0; i < rowCount; i++)//多行读取数据 
                 {
-                    Dictionary<string, object> mydict = new Dictionary<string, object>();
+                    Dictionary<string, object> rowDict = new Dictionary<string, object>();
                     for (int j = 0; j < clmCount; j++)
                     {
-                        mydict.Add(rowArray[j], mySqlDs.Tables[0].Rows[i][j].ToString());
+                        rowDict.Add(jsonKeys[j], mySqlDs.Tables[0].Rows[i][j].ToString());
                     }
-                    bannerReturn.Add(mydict);
+                    bannerReturn.Add(rowDict);
                 }
                 strBuilder.Append(JsonConvert.SerializeObject(bannerReturn));
             }
