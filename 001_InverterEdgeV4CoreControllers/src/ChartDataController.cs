@@ -1678,8 +1678,7 @@ namespace InverterEdgeV4Core.Controllers
                 string[] datesTotal = new string[rowCount];
                 for (int i = 0; i < rowCount; i++)
                 {
-                    string dateString = mySqlDs.Tables[0].Rows[i][0].ToString();
-                    datesTotal[i] = dateString;
+                    datesTotal[i] = mySqlDs.Tables[0].Rows[i][0].ToString();
                     faultTotal[i] = mySqlDs.Tables[0].Rows[i][1].ToString();
                 }
                 // Dates become rows and fault codes become columns, each in first-seen order. The
