@@ -169,12 +169,12 @@ namespace InverterEdgeV4Core.Controllers
 						}
                         else
                         {
-							double dd = double.Parse(dataset.Tables[0].Rows[0][k].ToString());
+							double value = double.Parse(dataset.Tables[0].Rows[0][k].ToString());
 							// Columns 2 and 3 (data44, data49) are fractions shown as percent,
 							// e.g. 0.12345 becomes 12.345 and is rounded to 12.35.
-							if (k >= 2 && k <= 3) { dd = dd * 100;   }   //磨损量和剩余寿命显示为百分占比 2,3
-							dd = Math.Round(dd, 2);
-							sb.Append(dd.ToString());
+							if (k >= 2 && k <= 3) { value = value * 100;   }   //磨损量和剩余寿命显示为百分占比 2,3
+							value = Math.Round(value, 2);
+							sb.Append(value.ToString());
 						}
 						if (k != column - 1) { sb.Append(";"); }
 					}
@@ -339,9 +339,9 @@ namespace InverterEdgeV4Core.Controllers
 						}
 						else
 						{
-							double dd = double.Parse(currentDataset.Tables[0].Rows[0][k].ToString());
-							dd = Math.Round(dd, 2);
-							sb.Append(dd.ToString());
+							double value = double.Parse(currentDataset.Tables[0].Rows[0][k].ToString());
+							value = Math.Round(value, 2);
+							sb.Append(value.ToString());
 						}
 						// Unlike the other blocks, each value here is followed by ';', including
 						// the last, which separates it from the heatsink block.
@@ -365,9 +365,9 @@ namespace InverterEdgeV4Core.Controllers
 					}
 					else
 					{
-						double dd = double.Parse(heatsinkDataset.Tables[0].Rows[0][0].ToString());
-						dd = Math.Round(dd, 2);
-						sb.Append(dd.ToString());
+						double value = double.Parse(heatsinkDataset.Tables[0].Rows[0][0].ToString());
+						value = Math.Round(value, 2);
+						sb.Append(value.ToString());
 					}
 					sb.Append(";");
 				}
@@ -397,9 +397,9 @@ namespace InverterEdgeV4Core.Controllers
 						}
 						else
 						{
-							double dd = double.Parse(extremesDataset.Tables[0].Rows[0][k].ToString());
-							dd = Math.Round(dd, 2);
-							sb.Append(dd.ToString());
+							double value = double.Parse(extremesDataset.Tables[0].Rows[0][k].ToString());
+							value = Math.Round(value, 2);
+							sb.Append(value.ToString());
 						}
 						if (k != extremesColumns - 1) { sb.Append(";"); }
 					}
@@ -567,9 +567,9 @@ namespace InverterEdgeV4Core.Controllers
 						ydata[j] = new string[row];
 						for (i = 0; i < row; i++)
 						{
-							double dd = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
-							dd = Math.Round(dd, 2);
-							ydata[j][i] = dd.ToString();
+							double value = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
+							value = Math.Round(value, 2);
+							ydata[j][i] = value.ToString();
 						}
 					}
 
@@ -737,9 +737,9 @@ namespace InverterEdgeV4Core.Controllers
 						ydata[j] = new string[row];
 						for (i = 0; i < row; i++)
 						{
-							double dd = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
-							dd = Math.Round(dd, 2);
-							ydata[j][i] = dd.ToString();
+							double value = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
+							value = Math.Round(value, 2);
+							ydata[j][i] = value.ToString();
 						}
 					}
 
@@ -909,9 +909,9 @@ namespace InverterEdgeV4Core.Controllers
 						ydata[j] = new string[row];
 						for (i = 0; i < row; i++)
 						{
-							double dd = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
-							dd = Math.Round(dd, 2);
-							ydata[j][i] = dd.ToString();
+							double value = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
+							value = Math.Round(value, 2);
+							ydata[j][i] = value.ToString();
 						}
 					}
 
@@ -1233,11 +1233,11 @@ namespace InverterEdgeV4Core.Controllers
 						ydata[j] = new string[row];
 						for (i = 0; i < row; i++)
 						{
-							double dd = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
+							double value = Convert.ToDouble(dataset.Tables[0].Rows[i][j + 1]);
 							// Spectrum values keep 5 decimals, where the trend series keep 2, e.g.
 							// 0.0001234 stays 0.00012 instead of rounding to 0.
-							dd = Math.Round(dd, 5);
-							ydata[j][i] = dd.ToString();
+							value = Math.Round(value, 5);
+							ydata[j][i] = value.ToString();
 						}
 					}
 
