@@ -182,8 +182,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
@@ -407,8 +406,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
@@ -585,8 +583,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
@@ -755,8 +752,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
@@ -927,8 +923,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
@@ -1025,8 +1020,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 
 			return sb.ToString();      //返回时间字符串
@@ -1252,8 +1246,7 @@ namespace InverterEdgeV4Core.Controllers
 			}
 			catch (Exception ex)
 			{
-				string st = ex.Message;
-				sb.Append(st);
+				sb.Append(ex.Message);
 			}
 			return sb.ToString();
 		}
