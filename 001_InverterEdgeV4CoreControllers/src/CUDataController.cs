@@ -947,8 +947,7 @@ namespace InverterEdgeV4Core.Controllers
 		[HttpGet]
 		public string readYearMonth(int taskId, string axisName, string tableNamePrefix)
         {  //指定表前缀下，查询所有有数据的 "YYYY/MM"
-			string tableName = tableNamePrefix;
-			int l = tableNamePrefix.Length;
+			int prefixLength = tableNamePrefix.Length;
 			StringBuilder sb = new StringBuilder();
 
 			//axisName  example:  line1:yfp1_1dong & line1:yfp1_1zhong & line1:yfp1_1xia
@@ -960,14 +959,14 @@ namespace InverterEdgeV4Core.Controllers
 			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 
 			// The prefix length is put into the SQL as a number while the prefix itself is bound,
-			// so the first l characters of each table name are compared to it. The schema name is
+			// so the first prefixLength characters of each table name are compared to it. The schema name is
 			// fixed.
-			string sql = "SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA='motoredge_v1' AND substr(TABLE_NAME,1," + l + ")=@prefix ORDER BY TABLE_NAME DESC";
+			string sql = "SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA='motoredge_v1' AND substr(TABLE_NAME,1," + prefixLength + ")=@prefix ORDER BY TABLE_NAME DESC";
 			try
             {
 				myConn.Open();
 				MySqlDataAdapter mysqldataadapter = new MySqlDataAdapter(sql, myConn);
-				mysqldataadapter.SelectCommand.Parameters.AddWithValue("@prefix", tableName);
+				mysqldataadapter.SelectCommand.Parameters.AddWithValue("@prefix", tableNamePrefix);
 				DataSet dataset = new DataSet();
 				mysqldataadapter.Fill(dataset);
 				myConn.Close();
@@ -980,15 +979,15 @@ namespace InverterEdgeV4Core.Controllers
 				}
 				else
 				{
-					int m,day=1;
+					int i,day=1;
 					string tb;
 					
 					DateTime dtNow = DateTime.Now;
 					DateTime dt;
 					int y, mm;
-					for (m = 0; m < row; m++)
+					for (i = 0; i < row; i++)
 					{
-						tb = dataset.Tables[0].Rows[m][0].ToString();
+						tb = dataset.Tables[0].Rows[i][0].ToString();
 						// The last 7 characters must be "yyyy_MM", or the parsing below throws and
 						// the message is returned.
 						tb = tb.Substring(tb.Length - 7);
@@ -1004,7 +1003,7 @@ namespace InverterEdgeV4Core.Controllers
 							sb.Append(tb);
 							// The separator depends on the row index, not on whether a later month
 							// was kept.
-							if (m != row - 1)
+							if (i != row - 1)
 							{
 								sb.Append(';');
 							}
