@@ -1151,7 +1151,7 @@ namespace InverterEdgeV4Core.Controllers
 		{
 			// The column index is sysLan: 0 gives the Chinese title and 1 the English. Any other
 			// value throws before the try block.
-			string[,] TableName = { { "振动速度频谱", "Vibration Velocity Spectrum" }, { "振动加速度频谱", "Vibration Acceleration Spectrum" }, { "振动加速度包络频谱", "Vibration Acceleration Envelope spectrum" } };
+			string[,] spectrumTitles = { { "振动速度频谱", "Vibration Velocity Spectrum" }, { "振动加速度频谱", "Vibration Acceleration Spectrum" }, { "振动加速度包络频谱", "Vibration Acceleration Envelope spectrum" } };
 			StringBuilder sb = new StringBuilder();
 
 			//axisName  example:  line1:yfp1_1dong & line1:yfp1_1zhong & line1:yfp1_1xia
@@ -1170,16 +1170,13 @@ namespace InverterEdgeV4Core.Controllers
 				case 14:   // RTP通道-振动速度频谱
 					// The translated title becomes the Y column alias, so it shows as the chart
 					// series name.
-					string sql1 = "SELECT X,Y as '" + TableName[0,sysLan] + "' FROM " + tableName;
-					sql = sql1 + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
+					sql = "SELECT X,Y as '" + spectrumTitles[0,sysLan] + "' FROM " + tableName + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
 					break;
 				case 15:   // RTP通道-加速度频谱
-					string sql2 = "SELECT X,Y as '" + TableName[1,sysLan] + "' FROM " + tableName;
-					sql = sql2 + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
+					sql = "SELECT X,Y as '" + spectrumTitles[1,sysLan] + "' FROM " + tableName + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
 					break;
 				case 16:   // RTP通道-加速度包络频谱
-					string sql3 = "SELECT X,Y as '" + TableName[2,sysLan] + "' FROM " + tableName;
-					sql = sql3 + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
+					sql = "SELECT X,Y as '" + spectrumTitles[2,sysLan] + "' FROM " + tableName + " WHERE 产线名称=@lineName AND 设备名称=@deviceName AND 机械类型=@machineType AND 日期 =@date AND 时间=@time";
 					break;
 				// An unknown taskChannel returns "no Data" without touching the database.
 				default:
