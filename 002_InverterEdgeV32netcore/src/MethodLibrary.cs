@@ -1056,43 +1056,43 @@ namespace InverterEdgeV32netcore
             string info = "";
             info = "同步时间";
 
-            DateTime dt16102870 = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1), TimeZoneInfo.FindSystemTimeZoneById("China Standard Time"));
+            DateTime epoch1970 = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1), TimeZoneInfo.FindSystemTimeZoneById("China Standard Time"));
             DateTime timenow = DateTime.Now.ToLocalTime();
-            uint day = Convert.ToUInt32(Math.Floor((timenow - dt16102870).TotalDays));// 转后类型同时获取更精确小数
+            uint day = Convert.ToUInt32(Math.Floor((timenow - epoch1970).TotalDays));// 转后类型同时获取更精确小数
             uint ms = Convert.ToUInt32((timenow.Hour * 3600 + timenow.Minute * 60 + timenow.Second) * 1000 + timenow.Millisecond);
 
-            ReadWriteResult RWresult1 = new ReadWriteResult();
+            ReadWriteResult readResult = new ReadWriteResult();
             ReadWriteResult RWresult = new ReadWriteResult();
             ParameterStruct[] Paramters = new ParameterStruct[1];
             //读参数3100，看是否是1，1的话写时间
-            ParameterStruct[] Paramters2 = new ParameterStruct[2];
+            ParameterStruct[] timeParameters = new ParameterStruct[2];
             Paramters[0].ParameterNo = "3100";
             Paramters[0].ParameterIndex = 0;
             Paramters[0].ParameterDataType = "u16";
             Paramters[0].InverterNo = 1;
             Paramters[0].ParameterValue = "1";
 
-            Paramters2[1].ParameterNo = "3101";//写
-            Paramters2[1].ParameterIndex = 0;
-            Paramters2[1].ParameterDataType = "u32";
-            Paramters2[1].InverterNo = 1;
-            Paramters2[1].ParameterValue = ms.ToString();
-            Paramters2[0].ParameterNo = "3101";
-            Paramters2[0].ParameterIndex = 1;
-            Paramters2[0].ParameterDataType = "u32";
-            Paramters2[0].InverterNo = 1;
-            Paramters2[0].ParameterValue = day.ToString();
-            RWresult1 = ReadInverterParameterwithIndexbyS7(ClientName, Paramters);//读参数3100，如果为1，则写入时间
-            if (RWresult1.Readresult[0] == "1")
+            timeParameters[1].ParameterNo = "3101";//写
+            timeParameters[1].ParameterIndex = 0;
+            timeParameters[1].ParameterDataType = "u32";
+            timeParameters[1].InverterNo = 1;
+            timeParameters[1].ParameterValue = ms.ToString();
+            timeParameters[0].ParameterNo = "3101";
+            timeParameters[0].ParameterIndex = 1;
+            timeParameters[0].ParameterDataType = "u32";
+            timeParameters[0].InverterNo = 1;
+            timeParameters[0].ParameterValue = day.ToString();
+            readResult = ReadInverterParameterwithIndexbyS7(ClientName, Paramters);//读参数3100，如果为1，则写入时间
+            if (readResult.Readresult[0] == "1")
             {
-                RWresult = WriteInverterParameterwithIndexbyS7(ClientName, Paramters2);
+                RWresult = WriteInverterParameterwithIndexbyS7(ClientName, timeParameters);
                 info = RWresult.log + "同步时间";
                 Program.logger.WriteLog(info);
             }
-            if (RWresult1.result != 0 || RWresult.result != 0)
+            if (readResult.result != 0 || RWresult.result != 0)
             {
-                RWresult1.log = "时间同步失败";
-                info = RWresult1.log;
+                readResult.log = "时间同步失败";
+                info = readResult.log;
                 Program.logger.WriteLog(info);
             }
         }
