@@ -1603,19 +1603,19 @@ namespace InverterEdgeV32netcore
             readingCU1[0].ParameterDataType = "i16";
             readingCU1[0].ParameterIndex = 1;
             ReadWriteResult read4210 = ReadInverterParameterwithIndexbyS7(TraceS7client, readingCU1);
-            ParameterStruct[] lisDate = new ParameterStruct[3];
-            lisDate[0].ParameterNo = "4711";
-            lisDate[0].ParameterDataType = "u32";
-            lisDate[0].ParameterIndex = 1;
+            ParameterStruct[] triggerSettings = new ParameterStruct[3];
+            triggerSettings[0].ParameterNo = "4711";
+            triggerSettings[0].ParameterDataType = "u32";
+            triggerSettings[0].ParameterIndex = 1;
             for (int i = 0; i < 3; i++)
             {
-                lisDate[i].InverterNo = 1;
-                lisDate[i].ParameterDataType = "u32";
-                lisDate[i].ParameterIndex = 1;
+                triggerSettings[i].InverterNo = 1;
+                triggerSettings[i].ParameterDataType = "u32";
+                triggerSettings[i].ParameterIndex = 1;
             }
-            lisDate[1].ParameterNo = "4715";
-            lisDate[2].ParameterNo = "4716";
-            ReadInverterParameterwithIndexbyS7(TraceS7client, lisDate);
+            triggerSettings[1].ParameterNo = "4715";
+            triggerSettings[2].ParameterNo = "4716";
+            ReadInverterParameterwithIndexbyS7(TraceS7client, triggerSettings);
             ParameterStruct[] TraceStoptoCU = new ParameterStruct[1];
 
             TraceStoptoCU[0].InverterNo = 1;
