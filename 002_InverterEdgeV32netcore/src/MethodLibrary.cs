@@ -734,39 +734,39 @@ namespace InverterEdgeV32netcore
                 int R = ClientName.client.ReadDrvArea(Paramters.InverterNo, Convert.ToInt32(Paramters.ParameterNo), StartIndex, indexnumber, 8, singlebytes);
                 if (R == 0)
                 {
-                    string[] singlerow = new string[indexnumber];
+                    string[] Readresult = new string[indexnumber];
                     result = 0;
                     success = true;
                     for (int i = 0; i < indexnumber; i++)
                     {
-                        byte[] singlerow2 = new byte[4];
+                        byte[] singlerow = new byte[4];
                         for (int eachbyte = 0; eachbyte < 4; eachbyte++)
                         {
-                            singlerow2[eachbyte] = singlebytes[eachbyte + 4 * i];
+                            singlerow[eachbyte] = singlebytes[eachbyte + 4 * i];
                         }
-                        Array.Reverse(singlerow2);
+                        Array.Reverse(singlerow);
                         if (Paramters.ParameterDataType == "i16")
                         {
-                            singlerow[i] = BitConverter.ToInt16(singlerow2, 0).ToString();
+                            Readresult[i] = BitConverter.ToInt16(singlerow, 0).ToString();
                         }
                         if (Paramters.ParameterDataType == "u16")
                         {
-                            singlerow[i] = BitConverter.ToUInt16(singlerow2, 0).ToString();
+                            Readresult[i] = BitConverter.ToUInt16(singlerow, 0).ToString();
                         }
                         if (Paramters.ParameterDataType == "i32")
                         {
-                            singlerow[i] = BitConverter.ToInt32(singlerow2, 0).ToString();
+                            Readresult[i] = BitConverter.ToInt32(singlerow, 0).ToString();
                         }
                         if (Paramters.ParameterDataType == "u32")
                         {
-                            singlerow[i] = BitConverter.ToUInt32(singlerow2, 0).ToString();
+                            Readresult[i] = BitConverter.ToUInt32(singlerow, 0).ToString();
                         }
                         if (Paramters.ParameterDataType == "float")
                         {
-                            singlerow[i] = ((double)(BitConverter.ToSingle(singlerow2, 0))).ToString("0.0000");
+                            Readresult[i] = ((double)(BitConverter.ToSingle(singlerow, 0))).ToString("0.0000");
                         }
                     }
-                    RWresult.Readresult = singlerow;
+                    RWresult.Readresult = Readresult;
                 }
                 else
                 {
