@@ -383,12 +383,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterno2 = new ArrayList();
+                    ArrayList parameterNoList = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterno2.Add(Paramters[i].ParameterNo);
+                        parameterNoList.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
@@ -486,12 +486,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterno2 = new ArrayList();
+                    ArrayList parameterNoList = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterno2.Add(Paramters[i].ParameterNo);
+                        parameterNoList.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
@@ -611,12 +611,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterno2 = new ArrayList();
+                    ArrayList parameterNoList = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterno2.Add(Paramters[i].ParameterNo);
+                        parameterNoList.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
