@@ -296,7 +296,7 @@ namespace InverterEdgeV32netcore
             ReadWriteResult RWresult = new ReadWriteResult();
             string info = @$"读参数{ClientName.ToString()}";
             RWresult.log = info;
-            int R;
+            int s7Result;
             int result;
 
             string[] Readresult = new string[Paramters.Count()];
@@ -330,7 +330,7 @@ namespace InverterEdgeV32netcore
                     }
                     ClientName.s7Drvmutivar.DrvAdd(Paramters[i].InverterNo, parameterno, datalen, Paramters[i].ParameterIndex, 1, ref Bytes[i]);
                 }
-                R = ClientName.s7Drvmutivar.ReadDrv();
+                s7Result = ClientName.s7Drvmutivar.ReadDrv();
                
                 bool success = false;
                 string status = ClientName.client.ErrorText(ClientName.s7Drvmutivar.Results[0]);
@@ -391,14 +391,14 @@ namespace InverterEdgeV32netcore
                     info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
-                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
+                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
                 }
                 for (int i = 0; i < Paramters.Count(); i++)
                 {
                     if (Readresult[i] == null)
                     {
                         result = 2;
-                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R;
+                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result;
                         RWresult.log = info;
                         success = false;
                     }
@@ -420,7 +420,7 @@ namespace InverterEdgeV32netcore
             ReadWriteResult RWresult = new ReadWriteResult();
             string info = @$"读参数{ClientName.ToString()}";
             RWresult.log = info;
-            int R;
+            int s7Result;
             int result;
             string[] Readresult = new string[Paramters.Count()];
             byte[][] Bytes = new byte[Paramters.Count()][];
@@ -434,7 +434,7 @@ namespace InverterEdgeV32netcore
                     parameterno = Convert.ToInt32(Paramters[i].ParameterNo);
                     ClientName.s7multivar.Add(132, 2, parameterno, Paramters[i].InverterNo * 1024 + Paramters[i].ParameterIndex, 4, ref Bytes[i]);
                 }
-                R = ClientName.s7multivar.Read();
+                s7Result = ClientName.s7multivar.Read();
                 bool success = false;
                 string status = ClientName.client.ErrorText(ClientName.s7multivar.Results[0]);
                 int errorCode = ClientName.s7multivar.Results[0];
@@ -494,14 +494,14 @@ namespace InverterEdgeV32netcore
                     info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
-                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
+                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
                 }
                 for (int i = 0; i < Paramters.Count(); i++)
                 {
                     if (Readresult[i] == null)
                     {
                         result = 2;
-                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R;
+                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result;
                         RWresult.log = info;
                         success = false;
                     }
@@ -523,7 +523,7 @@ namespace InverterEdgeV32netcore
             ReadWriteResult RWresult = new ReadWriteResult();
             string info = @$"读参数{ClientName.ToString()}";
             RWresult.log = info;
-            int R;
+            int s7Result;
             int result;
 
             string[] Readresult = new string[Paramters.Count()];
@@ -558,7 +558,7 @@ namespace InverterEdgeV32netcore
                     }
                     ClientName.s7Drvmutivar.DrvAdd(Paramters[i].InverterNo, parameterno, datalen, Paramters[i].ParameterIndex, 1, ref Bytes[i]);
                 }
-                R = ClientName.s7Drvmutivar.ReadDrv();
+                s7Result = ClientName.s7Drvmutivar.ReadDrv();
                
                 bool success = false;
                 string status = ClientName.client.ErrorText(ClientName.s7Drvmutivar.Results[0]);
@@ -619,14 +619,14 @@ namespace InverterEdgeV32netcore
                     info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
-                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
+                    Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
                 }
                 for (int i = 0; i < Paramters.Count(); i++)
                 {
                     if (Readresult[i] == null)
                     {
                         result = 2;
-                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R;
+                        info = @$"{Paramters}{parameterno}读取数据成功，但没有数值，检查数据类型的设置,S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result;
                         RWresult.log = info;
                         success = false;
                     }
@@ -659,8 +659,8 @@ namespace InverterEdgeV32netcore
                 {
                     Readresults[eachpara] = new string[indexnumber];
                     Readresult = new string[indexnumber];
-                    int R = ClientName.client.ReadDrvArea(1, Convert.ToInt32(Paramters[eachpara].ParameterNo), 0, indexnumber, 8, singlebytes);//0是抓到的参数存储byte位置
-                    if (R == 0)
+                    int s7Result = ClientName.client.ReadDrvArea(1, Convert.ToInt32(Paramters[eachpara].ParameterNo), 0, indexnumber, 8, singlebytes);//0是抓到的参数存储byte位置
+                    if (s7Result == 0)
                     {
                         result = 0;
                         success = true;
@@ -705,7 +705,7 @@ namespace InverterEdgeV32netcore
                         result = 1;
                         RWresult[eachpara].log = info;
                         RWresult[eachpara].result = result;
-                        Program.logger.WriteLog(RWresult[eachpara].log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + R);
+                        Program.logger.WriteLog(RWresult[eachpara].log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
                     }
                 }
             }
@@ -731,8 +731,8 @@ namespace InverterEdgeV32netcore
             byte[] singlebytes = new byte[indexnumber * 4];
             try
             {
-                int R = ClientName.client.ReadDrvArea(Paramters.InverterNo, Convert.ToInt32(Paramters.ParameterNo), StartIndex, indexnumber, 8, singlebytes);
-                if (R == 0)
+                int s7Result = ClientName.client.ReadDrvArea(Paramters.InverterNo, Convert.ToInt32(Paramters.ParameterNo), StartIndex, indexnumber, 8, singlebytes);
+                if (s7Result == 0)
                 {
                     string[] Readresult = new string[indexnumber];
                     result = 0;
@@ -772,7 +772,7 @@ namespace InverterEdgeV32netcore
                 {
                     success = false;
                     result = 1;
-                    Program.logger.WriteLog(@"批量读取参数失败，result值是：" + R.ToString() + ClientName.client.ErrorText(R) + "对象号：" + Paramters.InverterNo.ToString() + "参数号：" + Convert.ToInt32(Paramters.ParameterNo) + "数量，" + indexnumber.ToString());
+                    Program.logger.WriteLog(@"批量读取参数失败，result值是：" + s7Result.ToString() + ClientName.client.ErrorText(s7Result) + "对象号：" + Paramters.InverterNo.ToString() + "参数号：" + Convert.ToInt32(Paramters.ParameterNo) + "数量，" + indexnumber.ToString());
                 }
                 RWresult.success = success;
                 RWresult.result = result;
