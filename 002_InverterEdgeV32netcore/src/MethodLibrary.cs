@@ -978,11 +978,11 @@ namespace InverterEdgeV32netcore
             }
         }
 
-        private static bool ConvertValueToBuffer(ParameterStruct param, byte[] buffer, int wordLen)
+        private static bool ConvertValueToBuffer(ParameterStruct param, byte[] buffer, int s7DataType)
         {
             try
             {
-                switch (wordLen)
+                switch (s7DataType)
                 {
                     case 2:
                         // 尝试将字符串转换为 short (i16)
