@@ -1897,7 +1897,7 @@ namespace InverterEdgeV32netcore
                 return false;
             }
         }
-        public static DataTable FilterAndSortDataTable(DataTable dataTable, int x)
+        public static DataTable FilterAndSortDataTable(DataTable dataTable, int columnCount)
         {
             DataTable filteredTable = new DataTable();
             foreach (DataColumn column in dataTable.Columns)
@@ -1910,7 +1910,7 @@ namespace InverterEdgeV32netcore
                 bool hasValue = false;
                 for (int i = 4; i < 10; i++)
                 {
-                    if (row[i] != (object)DBNull.Value)
+                    if (row[i] != DBNull.Value)
                     {
                         hasValue = true;
                         break;
@@ -1921,10 +1921,10 @@ namespace InverterEdgeV32netcore
                     filteredTable.Rows.Add(row.ItemArray);
                 }
             }
-            if (x > 0 && x <= filteredTable.Columns.Count)
+            if (columnCount > 0 && columnCount <= filteredTable.Columns.Count)
             {
                 filteredTable.DefaultView.Sort = string.Join(",", filteredTable.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-                filteredTable = filteredTable.DefaultView.ToTable(false, filteredTable.Columns.Cast<DataColumn>().Take(x).Select(c => c.ColumnName).ToArray());
+                filteredTable = filteredTable.DefaultView.ToTable(false, filteredTable.Columns.Cast<DataColumn>().Take(columnCount).Select(c => c.ColumnName).ToArray());
             }
             return filteredTable;
         }
