@@ -124,38 +124,37 @@ namespace InverterEdgeV32netcore
         private static void DelLog(string path, int LogValidity)
         {
             System.IO.DirectoryInfo DirInfo = new DirectoryInfo(path);
-            ArrayList arraylist = new ArrayList();
+            ArrayList fileNames = new ArrayList();
             foreach (System.IO.FileInfo item in DirInfo.GetFiles())
             {
-                string name = item.Name;
-                arraylist.Add(name);
+                fileNames.Add(item.Name);
             }
-            if (arraylist.Count > LogValidity)
+            if (fileNames.Count > LogValidity)
             {
-                string[] FileNo = new string[arraylist.Count];
-                for (int i = 0; i < arraylist.Count; i++)
+                string[] fileDates = new string[fileNames.Count];
+                for (int i = 0; i < fileNames.Count; i++)
                 {
-                    FileNo[i] = arraylist[i].ToString().Substring(5, 8);
+                    fileDates[i] = fileNames[i].ToString().Substring(5, 8);
                 }
 
-                string[] FilelistD = (from x in FileNo orderby x descending select x).ToArray();
+                string[] fileDatesDesc = (from x in fileDates orderby x descending select x).ToArray();
 
-                string[] FilenameNo = new string[FilelistD.Count() - LogValidity];
+                string[] datesToDelete = new string[fileDatesDesc.Count() - LogValidity];
 
-                if (FilelistD.Count() >= LogValidity)
+                if (fileDatesDesc.Count() >= LogValidity)
                 {
-                    for (int i = LogValidity; i <= FilelistD.Count(); i++)
+                    for (int i = LogValidity; i <= fileDatesDesc.Count(); i++)
                     {
-                        for (int x = 0; x < FilenameNo.Count(); x++)
+                        for (int x = 0; x < datesToDelete.Count(); x++)
                         {
-                            FilenameNo[x] = FilelistD[i];
+                            datesToDelete[x] = fileDatesDesc[i];
                             i = i + 1;
                         }
                     }
                 }
-                for (int i = 0; i < FilenameNo.Count(); i++)
+                for (int i = 0; i < datesToDelete.Count(); i++)
                 {
-                    File.Delete(path + "//" + "Data_" + FilenameNo[i] + ".txt");
+                    File.Delete(path + "//" + "Data_" + datesToDelete[i] + ".txt");
                 }
             }
         }
