@@ -1934,10 +1934,8 @@ namespace InverterEdgeV32netcore
             if (!Directory.Exists(rtPath))
             {
                 Directory.CreateDirectory(rtPath);
-                string sourceFurPath = tpDir;
-                string desFurPath = rtPath;
-                string sourceFile = Path.Combine(sourceFurPath, fileName);
-                string desFile = Path.Combine(desFurPath, fileName);
+                string sourceFile = Path.Combine(tpDir, fileName);
+                string desFile = Path.Combine(rtPath, fileName);
                 File.Copy(sourceFile, desFile, false);
 
             }
@@ -1946,11 +1944,8 @@ namespace InverterEdgeV32netcore
                 //检查文件夹是否存在模板文件
                 if (!File.Exists(rtPath + "//" + fileName))
                 {
-                    string sourceFurPath = tpDir;
-                    string desFurPath = rtPath;
-
-                    string sourceFile = Path.Combine(sourceFurPath, fileName);
-                    string desFile = Path.Combine(desFurPath, fileName);
+                    string sourceFile = Path.Combine(tpDir, fileName);
+                    string desFile = Path.Combine(rtPath, fileName);
                     File.Copy(sourceFile, desFile, false);
                 }
             }
