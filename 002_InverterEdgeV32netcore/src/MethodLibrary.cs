@@ -174,7 +174,7 @@ namespace InverterEdgeV32netcore
             IWorkbook workBook = null;
 
             //选中具体sheet
-            ISheet sheet1;
+            ISheet sheet;
 
             DataTable dt = null;
             try
@@ -200,12 +200,12 @@ namespace InverterEdgeV32netcore
                 if (workBook != null)
                 {
                     //获取excel中指定的sheet
-                    sheet1 = workBook.GetSheetAt(sheetIndex);
+                    sheet = workBook.GetSheetAt(sheetIndex);
 
                     dt = new DataTable();
 
                     //获取第一行,第一行是定义的Column
-                    IRow row = sheet1.GetRow(0);
+                    IRow row = sheet.GetRow(0);
                     int cellCount = row.LastCellNum;
 
                     for (int j = row.FirstCellNum; j < cellCount; j++)
@@ -214,19 +214,19 @@ namespace InverterEdgeV32netcore
                         DataColumn column = new DataColumn(row.GetCell(j).StringCellValue);
                         dt.Columns.Add(column);
                     }
-                    for (int i = sheet1.FirstRowNum + 1; i <= sheet1.LastRowNum; i++)
+                    for (int i = sheet.FirstRowNum + 1; i <= sheet.LastRowNum; i++)
                     {
-                        IRow row1 = sheet1.GetRow(i);
+                        IRow excelRow = sheet.GetRow(i);
                         DataRow dataRow = dt.NewRow();
-                        for (int j = row1.FirstCellNum; j < cellCount; j++)
+                        for (int j = excelRow.FirstCellNum; j < cellCount; j++)
                         {
-                            if (row1.GetCell(j) == null)
+                            if (excelRow.GetCell(j) == null)
                             {
                                 dataRow[j] = ""; //如果excel中的该单元格没有值的时候，因为dataRow不允许为Null，如果不加以控制会出错。
                             }
                             else
                             {
-                                dataRow[j] = row1.GetCell(j).ToString();
+                                dataRow[j] = excelRow.GetCell(j).ToString();
                             }
                         }  //把每行的值循环添加到dataRow里。dataRow[0]第一列，dataRow[1]第二列...
 
@@ -248,7 +248,7 @@ namespace InverterEdgeV32netcore
                     dt.Dispose();
                 }
                 workBook = null;
-                sheet1 = null;
+                sheet = null;
             }
         }
 
