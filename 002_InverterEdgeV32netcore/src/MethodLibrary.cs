@@ -1251,28 +1251,28 @@ namespace InverterEdgeV32netcore
         /// 移除数组
         /// </summary>
         /// <param name="array"></param>
-        /// <param name="stringindex"></param>
+        /// <param name="item"></param>
         /// <returns></returns>
-        public string[] RemoveArray(string[] array, string stringindex)
+        public string[] RemoveArray(string[] array, string item)
         {
             List<string> list = new List<string>();
             for (int i = 0; i < array.Length; i++)
             {
                 list.Add(array[i].ToString());
             }
-            list.Remove(stringindex);
+            list.Remove(item);
             return list.ToArray();
         }
         /// <summary>
         /// 只能读两进制，比如只能是2的倍数，十进制
         /// </summary>
-        /// <param name="a">触发字节位，十进制数</param>
+        /// <param name="value">触发字节位，十进制数</param>
         /// <param name="index">设定第几个字节</param>
         /// <returns></returns>
-        public static int GetbitValue(int a, int index)
+        public static int GetbitValue(int value, int index)
         {
             //右移n位
-            string binStr = System.Convert.ToString(a >> index, 2);	//二进制字符串
+            string binStr = System.Convert.ToString(value >> index, 2);	//二进制字符串
             return System.Convert.ToInt16(binStr.Substring(binStr.Length - 1, 1));
         }
         public struct Trace
