@@ -1822,16 +1822,16 @@ namespace InverterEdgeV32netcore
             }
             CMD("net stop mysql"); //安全停止
             var restartCommand = "net start mysql";
-            var value = CMD(restartCommand);
+            var started = CMD(restartCommand);
             for (int i = 0; i < 3; i++)
             {
-                if (!value)
+                if (!started)
                 {
-                    value = CMD(restartCommand);
+                    started = CMD(restartCommand);
                 }
             }
             processes = Process.GetProcessesByName("mysqld");
-            if (value && processes.Length > 0)
+            if (started && processes.Length > 0)
             {
                 var process = processes[0];
                 var memorySizeAfterRestart = process.PrivateMemorySize64;
