@@ -99,8 +99,8 @@ namespace InverterEdgeV32netcore
                     {
                         while (rdr.Read())
                         {
-                            string sql2 = rdr.GetString(0);
-                            TableFieldNameList.Add(sql2);
+                            string columnName = rdr.GetString(0);
+                            TableFieldNameList.Add(columnName);
                         }
                     }
                     // The reader must be closed before the insert runs on this same connection,
@@ -590,8 +590,8 @@ namespace InverterEdgeV32netcore
                 {
                     while (rdr.Read())
                     {
-                        string sql = rdr.GetString(0);
-                        TableFieldNameList.Add(sql);
+                        string columnName = rdr.GetString(0);
+                        TableFieldNameList.Add(columnName);
                     }
                 }
                 rdr.Close();
@@ -650,7 +650,7 @@ namespace InverterEdgeV32netcore
         public static void BatchSQL(string SQLname, string SheetName, List<string> SQLStringList)
         {
             MySqlConnection mySqlConnection = new MySqlConnection($"server={SQLhost};port=3306;user={user};password={SQLpassword};database={SQLname};");
-            List<string> list1 = new List<string>();
+            List<string> fieldNames = new List<string>();
             MySqlCommand Selectcommand = new MySqlCommand("select COLUMN_NAME from information_schema.columns where table_name=@SheetName and table_schema=@SQLname " +
                "and COLUMN_NAME!='ID'" +
               "order by ordinal_position", mySqlConnection);
@@ -664,13 +664,13 @@ namespace InverterEdgeV32netcore
                 {
                     while (rdr.Read())
                     {
-                        string sql = rdr.GetString(0);
-                        list1.Add(sql);
+                        string columnName = rdr.GetString(0);
+                        fieldNames.Add(columnName);
                     }
                 }
                 rdr.Close();
 
-                string myTableFieldNameStr = string.Join(",", list1.ToArray()).Replace(",", "`,`");
+                string myTableFieldNameStr = string.Join(",", fieldNames.ToArray()).Replace(",", "`,`");
 
                 myTableFieldNameStr = myTableFieldNameStr.Replace(myTableFieldNameStr, "`" + myTableFieldNameStr);
 
