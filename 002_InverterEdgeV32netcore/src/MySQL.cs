@@ -695,10 +695,10 @@ namespace InverterEdgeV32netcore
 
                 for (int i = 0; i < sqlList.Count; i++)
                 {
-                    var mysql = sqlList[i].ToString();
-                    if (mysql.Trim().Length > 1)
+                    var insertSql = sqlList[i].ToString();
+                    if (insertSql.Trim().Length > 1)
                     {
-                        cmd.CommandText = mysql;
+                        cmd.CommandText = insertSql;
                         cmd.Parameters.Clear();
                         string[] values = SQLStringList[i].Split(',');
                         for (int j = 0; j < values.Length; j++)
@@ -726,8 +726,7 @@ namespace InverterEdgeV32netcore
             catch (Exception ex)
             {
                 mySqlConnection.Close();
-                var ra = ex.ToString() + SQLname + SheetName;
-                Program.logger.WriteLog("BatchSQL," + ra + "," + ex.ToString());
+                Program.logger.WriteLog("BatchSQL," + ex.ToString() + SQLname + SheetName + "," + ex.ToString());
             }
             finally
             {
