@@ -1052,7 +1052,7 @@ namespace InverterEdgeV32netcore
             MySQLReturnDate result = new MySQLReturnDate();
             MySqlConnection mySqlConnection = new MySqlConnection($"server={SQLhost};port=3306;user={user};password={SQLpassword};database={SQLname};");
             string mySC = "select distinct 日期 from " + sheetname + " order by 日期 desc";
-            List<string> mydata = new List<string>() { };
+            List<string> dates = new List<string>() { };
             try
             {
                 mySqlConnection.Open();
@@ -1061,24 +1061,24 @@ namespace InverterEdgeV32netcore
                 var myMySqlDataReader = mySqlCommand.ExecuteReader();
                 while (myMySqlDataReader.Read())
                 {
-                    mydata.Add(myMySqlDataReader["日期"].ToString());
+                    dates.Add(myMySqlDataReader["日期"].ToString());
                 }
 
                 // LastDay and FirstDay are set only when there are more than two distinct dates.
                 // Otherwise both stay null, Convert.ToDateTime turns null into DateTime.MinValue,
                 // and DateDiff is 0.
-                if (mydata.Count > 2)
+                if (dates.Count > 2)
                 {
-                    result.LastDay = mydata[0];
-                    result.FirstDay = mydata[mydata.Count - 1];
+                    result.LastDay = dates[0];
+                    result.FirstDay = dates[dates.Count - 1];
                 }
-                DateTime d1 = Convert.ToDateTime(result.LastDay);
-                DateTime d2 = Convert.ToDateTime(result.FirstDay);
-                TimeSpan d3 = d2.Subtract(d1);
+                DateTime lastDate = Convert.ToDateTime(result.LastDay);
+                DateTime firstDate = Convert.ToDateTime(result.FirstDay);
+                TimeSpan span = firstDate.Subtract(lastDate);
                 // Duration makes the day count non-negative whatever the order. Newest and oldest
                 // dates three days apart give 3.
-                d3 = d3.Duration();
-                result.DateDiff = d3.Days;
+                span = span.Duration();
+                result.DateDiff = span.Days;
 
                 mySqlConnection.Close();
             }
@@ -1115,7 +1115,7 @@ namespace InverterEdgeV32netcore
                 sda2.Fill(ds2);
                 if (ds2.Tables[0].Rows.Count > 0)
                 {
-                    var mySS2 = ds2.Tables[0].Rows[0][0].ToString();
+                    var lastDay = ds2.Tables[0].Rows[0][0].ToString();
 
                     MySqlDataAdapter sda1 = new MySqlDataAdapter(mySB, mysqlConn);
 
@@ -1125,15 +1125,15 @@ namespace InverterEdgeV32netcore
                     // DateDiff of 0.
                     if (ds2.Tables[0].Rows.Count > 1)
                     {
-                        var mySS1 = ds2.Tables[0].Rows[1][0].ToString();
+                        var firstDay = ds2.Tables[0].Rows[1][0].ToString();
 
-                        DateTime d1 = Convert.ToDateTime(mySS2);
-                        DateTime d2 = Convert.ToDateTime(mySS1);
-                        result.FirstDay = mySS1;
-                        result.LastDay = mySS2;
-                        TimeSpan d3 = d2.Subtract(d1);
-                        d3 = d3.Duration();
-                        result.DateDiff = d3.Days;
+                        DateTime lastDate = Convert.ToDateTime(lastDay);
+                        DateTime firstDate = Convert.ToDateTime(firstDay);
+                        result.FirstDay = firstDay;
+                        result.LastDay = lastDay;
+                        TimeSpan span = firstDate.Subtract(lastDate);
+                        span = span.Duration();
+                        result.DateDiff = span.Days;
                     }
                 }
                 mySqlConnection.Close();
@@ -1160,12 +1160,12 @@ namespace InverterEdgeV32netcore
         {
             bool ret = false;
             MySqlConnection mySqlConnection = new MySqlConnection($"server={SQLhost};port=3306;user={user};password={SQLpassword};database={SQLname};");
-            DateTime dt = Convert.ToDateTime(date.FirstDay);
+            DateTime firstDate = Convert.ToDateTime(date.FirstDay);
             // The slash in this format is the current culture's date separator, not a literal
             // slash. So the upper bound text matches the stored 日期 text only when that separator
             // is "/". FirstDay is converted outside the try, so a value that does not parse throws
             // to the caller.
-            var a2 = dt.AddDays(date.DelDays).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
+            var lastDay = firstDate.AddDays(date.DelDays).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 
             try
             {
@@ -1176,7 +1176,7 @@ namespace InverterEdgeV32netcore
                 mySqlConnection.Open();
                 MySqlCommand command = new MySqlCommand(mySC, mySqlConnection);
                 command.Parameters.AddWithValue("@firstDay", date.FirstDay);
-                command.Parameters.AddWithValue("@lastDay", a2);
+                command.Parameters.AddWithValue("@lastDay", lastDay);
                 // 600000 seconds is about 6.9 days, so in practice this delete waits until it
                 // finishes.
                 command.CommandTimeout = 600000;
