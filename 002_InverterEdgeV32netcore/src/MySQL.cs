@@ -782,7 +782,7 @@ namespace InverterEdgeV32netcore
                 string[] mySClist = new string[SQLRealDataList.Count()];
                 for (int i = 0; i < SQLRealDataList.Count(); i++)
                 {
-                    List<string> dataTables = new List<string>();
+                    List<string> dates = new List<string>();
                     mySClist[i] = "select distinct 日期 from " + SQLRealDataList[i] + " order by 日期 desc";
 
                     MySqlCommand mySqlCommand = new MySqlCommand(mySClist[i], mySqlConnection);
@@ -790,11 +790,11 @@ namespace InverterEdgeV32netcore
                     var myMySqlDataReader = mySqlCommand.ExecuteReader();
                     while (myMySqlDataReader.Read())
                     {
-                        dataTables.Add(myMySqlDataReader["日期"].ToString());
+                        dates.Add(myMySqlDataReader["日期"].ToString());
                     }
                     mySqlConnection.Close();
 
-                    if (dataTables.Count > 2)
+                    if (dates.Count > 2)
                     {
                         string backupsheetName = $"t_copy";
                         string oldsheetName = $"t_old";
@@ -810,8 +810,8 @@ namespace InverterEdgeV32netcore
                             mySqlConnection.Open();
                             var backupCmd1 = new MySqlCommand($"insert into {backupsheetName} select * from {sheetName} where 日期=@date0" +
                                 $" or 日期=@date1", mySqlConnection);
-                            backupCmd1.Parameters.AddWithValue("@date0", dataTables[0]);
-                            backupCmd1.Parameters.AddWithValue("@date1", dataTables[1]);
+                            backupCmd1.Parameters.AddWithValue("@date0", dates[0]);
+                            backupCmd1.Parameters.AddWithValue("@date1", dates[1]);
                             // 600 seconds, ten minutes, for the copy of two days of rows.
                             backupCmd1.CommandTimeout = 600;
                             backupCmd1.ExecuteNonQuery();
@@ -1610,11 +1610,11 @@ namespace InverterEdgeV32netcore
 
             // This is the cutoff name, SheetName plus the "yyyy_MM" of StayMonthNumber months ago.
             // Nothing is deleted unless a table with exactly this name exists.
-            var sheet_yyyy_MM_dd = SheetName + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy_MM_dd").Substring(0, 7);
+            var cutoffSheetName = SheetName + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy_MM_dd").Substring(0, 7);
 
             var getTableData = new GetTableData();
 
-            getTableData = GetAllTableName(Program.SQLname, sheet_yyyy_MM_dd);
+            getTableData = GetAllTableName(Program.SQLname, cutoffSheetName);
             if (getTableData.ContainSheetName)
             {
                 for (int i = 0; i < getTableData.TableNumber; i++)
@@ -1633,7 +1633,7 @@ namespace InverterEdgeV32netcore
                     // Tables are dropped in the order GetAllTableName lists them until the cutoff
                     // name is reached. That order must put older months first for only older
                     // tables to go.
-                    if (dataTablesName[i] == sheet_yyyy_MM_dd)
+                    if (dataTablesName[i] == cutoffSheetName)
                     {
                         break;
                     }
@@ -1660,28 +1660,28 @@ namespace InverterEdgeV32netcore
             try
             {
                 mySqlConnection.Open();
-                List<string> TableName = new List<string>();
+                List<string> tableNames = new List<string>();
                 string sql = "show tables";
                 MySqlCommand command = new MySqlCommand(sql, mySqlConnection);
                 MySqlDataReader rdr = command.ExecuteReader();
                 if (rdr.HasRows)
                 {
-                    TableName = new List<string>();
+                    tableNames = new List<string>();
                     while (rdr.Read())
                     {
-                        string sql1 = rdr.GetString(0);
+                        string tableName = rdr.GetString(0);
 
                         // The compare is exact and case-sensitive. On failure the struct comes
                         // back with ContainSheetName false, TableNumber 0 and TableNames null.
-                        if (sql1 == SheetName)
+                        if (tableName == SheetName)
                         {
                             getTableData.ContainSheetName = true;
                         }
-                        TableName.Add(sql1);
+                        tableNames.Add(tableName);
                     }
                 }
-                getTableData.TableNames = TableName;
-                getTableData.TableNumber = TableName.Count;
+                getTableData.TableNames = tableNames;
+                getTableData.TableNumber = tableNames.Count;
                 rdr.Close();
                 mySqlConnection.Close();
             }
@@ -1833,7 +1833,7 @@ namespace InverterEdgeV32netcore
         /// <returns></returns>
         public static List<string> GetRealdataDate(string SQLname, string SheetName)
         {
-            List<string> TableNames = new List<string>();
+            List<string> dates = new List<string>();
             MySqlConnection mySqlConnection = new MySqlConnection($"server={SQLhost};port=3306;user={user};password={SQLpassword};database={SQLname};");
 
             try
@@ -1845,11 +1845,11 @@ namespace InverterEdgeV32netcore
 
                 if (rdr.HasRows)
                 {
-                    TableNames = new List<string>();
+                    dates = new List<string>();
                     while (rdr.Read())
                     {
-                        string sql1 = rdr.GetString(0);
-                        TableNames.Add(sql1);
+                        string date = rdr.GetString(0);
+                        dates.Add(date);
                     }
                 }
                 mySqlConnection.Close();
@@ -1861,7 +1861,7 @@ namespace InverterEdgeV32netcore
              
             }
 
-            return TableNames;
+            return dates;
         }
         /// <summary>
         /// 删除表格
