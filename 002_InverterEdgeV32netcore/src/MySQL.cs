@@ -274,18 +274,18 @@ namespace InverterEdgeV32netcore
             // The string passes through docker exec and then sh -c. The escaped quotes keep the -e
             // statement as one argument for mysql. This changes 'root'@'localhost', which MySQL
             // treats as an account separate from the 'root'@'%' changed in ChangePassword.
-            string command0 = $"exec {dockerContainerName} sh -c \"mysql -uroot -p{mysqladminPassword} -e \\\"ALTER USER 'root'@'localhost' IDENTIFIED BY '{mysqlsiemensPassword}';\\\"\"";
+            string changePasswordCommand = $"exec {dockerContainerName} sh -c \"mysql -uroot -p{mysqladminPassword} -e \\\"ALTER USER 'root'@'localhost' IDENTIFIED BY '{mysqlsiemensPassword}';\\\"\"";
       
             try
             {
                 // 修改密码
-                 RunDockerCommand(dockerCommand, command0);
+                 RunDockerCommand(dockerCommand, changePasswordCommand);
                 Program.logger.WriteLog("修改数据库密码成功");
 
-                string command1 = $"cp ./111.sql {dockerContainerName}:{mysqlDumpFile}";
+                string copyDumpCommand = $"cp ./111.sql {dockerContainerName}:{mysqlDumpFile}";
                 // RunDockerCommand does not look at the exit code. ret reflects only whether both
                 // docker processes could be started and waited on.
-                RunDockerCommand(dockerCommand, command1);
+                RunDockerCommand(dockerCommand, copyDumpCommand);
                 Program.logger.WriteLog("导入数据库成功");
                 ret = true;
             }
@@ -1793,16 +1793,16 @@ namespace InverterEdgeV32netcore
                 string filePath = @"c:\\mysql\\mysql.txt";
                 // INTO OUTFILE and LOAD DATA INFILE read and write files on the database server's
                 // host, not on this process's machine.
-                MySqlCommand command1 = new MySqlCommand($"select * from {OldSheetname} into outfile '{filePath}'",
+                MySqlCommand exportCommand = new MySqlCommand($"select * from {OldSheetname} into outfile '{filePath}'",
                mySqlConnection);
-                command1.CommandTimeout = 600000;
-                command1.ExecuteNonQuery();
+                exportCommand.CommandTimeout = 600000;
+                exportCommand.ExecuteNonQuery();
 
                 //导入数据
-                MySqlCommand command2 = new MySqlCommand($"load data infile '{filePath}' into table {Sheetname}",
+                MySqlCommand importCommand = new MySqlCommand($"load data infile '{filePath}' into table {Sheetname}",
               mySqlConnection);
-                command2.CommandTimeout = 600000;
-                command2.ExecuteNonQuery();
+                importCommand.CommandTimeout = 600000;
+                importCommand.ExecuteNonQuery();
                 mySqlConnection.Close();
 
             }
