@@ -31,15 +31,15 @@ namespace InverterEdgeV32netcore
                     // data is expected to be a ThreadParameterStruct array. Any other type throws
                     // InvalidCastException before the loop starts.
                     ThreadParameterStruct[] parameter = (ThreadParameterStruct[])data;
-                    // arr111R2 holds one r2 per unit, and these per-unit trackers are sized to the
+                    // r2PerUnit holds one r2 per unit, and these per-unit trackers are sized to the
                     // number of units. Their index a must match parameter's index.
-                    ArrayList[] arr111R2 = new ArrayList[parameter.Count()];             
+                    ArrayList[] r2PerUnit = new ArrayList[parameter.Count()];             
                     bool triggeron = false;
                     string DCvoltage = "100";
                     int WarnningRecoveryCount = 0;
                     for (int a = 0; a < parameter.Count(); a++)
                     {
-                        arr111R2[a] = new ArrayList {
+                        r2PerUnit[a] = new ArrayList {
                             parameter[a].r2
                         };
                     }
@@ -109,7 +109,7 @@ namespace InverterEdgeV32netcore
                         // Each pass waits on envent. It is set once at startup, on line 93, so the
                         // first pass runs at once.
                         envent.WaitOne();
-                        ArrayList arr111 = new ArrayList { };
+                        ArrayList dataRow = new ArrayList { };
                         EventPublish.DataToProtocolStruct data1 = new EventPublish.DataToProtocolStruct { } ;
                         try
                         {
@@ -125,16 +125,16 @@ namespace InverterEdgeV32netcore
                                     System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
                                     sw.Start();
                                     MethodLibrary.ParameterStruct[] sourceCU = new MethodLibrary.ParameterStruct[parameter[a].parameters.Count()];
-                                    arr111.Add(parameter[a].DeviceName);
-                                    arr111.Add(parameter[a].VectorName);
+                                    dataRow.Add(parameter[a].DeviceName);
+                                    dataRow.Add(parameter[a].VectorName);
                                     DateTime deviceTime = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, appTimeZone);
                                     string ToDatebase = deviceTime.ToString("yyyy_MM_dd");
                                     // The first seven characters of yyyy_MM_dd give a year_month
                                     // suffix, so each month's records go into their own table. For
                                     // example, "2024_05".
                                     string ToDatebaseMuch = ToDatebase.Substring(0, 7);
-                                    arr111.Add(ToDatebase.Replace("_", "/"));
-                                    arr111.Add(deviceTime.ToString("HH:mm:ss") + " " + deviceTime.Millisecond.ToString() + "ms");
+                                    dataRow.Add(ToDatebase.Replace("_", "/"));
+                                    dataRow.Add(deviceTime.ToString("HH:mm:ss") + " " + deviceTime.Millisecond.ToString() + "ms");
                                     if (parameter[a].VectorType == "S120CU" | parameter[a].VectorType == "G130CU" |
 
                                         parameter[a].VectorType == "G150CU" | parameter[a].VectorType == "V90CU" | parameter[a].VectorType == "G120" | parameter[a].VectorType == "DCMCU")
@@ -156,29 +156,29 @@ namespace InverterEdgeV32netcore
                                                     // For example, a raw 4523 becomes "45.23".
                                                     for (int b = 0; b < resultCU.Readresult.Count() - 1; b++)
                                                     {
-                                                        arr111.Add(resultCU.Readresult[b]);
+                                                        dataRow.Add(resultCU.Readresult[b]);
                                                     }
                                                 }
                                                 // This line runs even when the read failed. If
                                                 // Readresult[0] was null, the last slot is normally
                                                 // null as well, Convert.ToSingle(null) gives 0, and
                                                 // "0.00" is added to a record that has only four
-                                                // fields. The arr111[5] access below then throws,
+                                                // fields. The dataRow[5] access below then throws,
                                                 // and the catch clears the list.
-                                                arr111.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100).ToString("0.00"));
-                                                ArrayList arr111R = new ArrayList();
-                                                // arr111R is the same list object as arr111, not a
-                                                // copy, so every edit made through arr111R below
+                                                dataRow.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100).ToString("0.00"));
+                                                ArrayList formattedRow = new ArrayList();
+                                                // formattedRow is the same list object as dataRow, not a
+                                                // copy, so every edit made through formattedRow below
                                                 // also changes the record that is published as
-                                                // arr111.
-                                                arr111R = arr111;
+                                                // dataRow.
+                                                formattedRow = dataRow;
                                                 // Slot 5 holds the fault count or code from the CU
                                                 // read. Any value other than "0" makes it be
                                                 // replaced by a colon-separated list of fault
                                                 // entries.
-                                                if (arr111[5].ToString() != "0")
+                                                if (dataRow[5].ToString() != "0")
                                                 {
-                                                    arr111R[5] = "";
+                                                    formattedRow[5] = "";
                                                     MethodLibrary.ParameterStruct[] DID = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
@@ -216,24 +216,24 @@ namespace InverterEdgeV32netcore
                                                         string decimaly = CUStatus_INF.Readresult[i];
                                                         string hexv = Convert.ToString((int.Parse(CUStatus_INF.Readresult[i])), 16).ToUpper();
                                                         var result = $"{("F" + CUStatus.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        arr111R[5] += result + ":";
+                                                        formattedRow[5] += result + ":";
                                                     }
                                                     // This strips the trailing ':' from the list. If the
                                                     // very first code is "0", slot 5 stays "".
-                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                    formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                                 }
-                                                if (arr111[6].ToString() != "0")
+                                                if (dataRow[6].ToString() != "0")
                                                 {
                                                     // Non-zero alarm codes get an "A" prefix. For
                                                     // example, 2050 is stored as "A2050". The comparison
-                                                    // below reads arr111[6], which is the same slot, so
+                                                    // below reads dataRow[6], which is the same slot, so
                                                     // it compares the prefixed text.
-                                                    arr111R[6] = ("A" + arr111R[6].ToString());
+                                                    formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass.r2Data.r2status = arr111[4].ToString();
-                                                myClass.r2Data.DataToSQL = arr111R;
+                                                myClass.r2Data.r2status = dataRow[4].ToString();
+                                                myClass.r2Data.DataToSQL = formattedRow;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass.MyValue = arr111[4].ToString();
+                                                myClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                                 temp[0] = new ThreadParameterStruct[parameter.Count()];
                                                 // The new array created on the line above is
@@ -245,17 +245,17 @@ namespace InverterEdgeV32netcore
                                                 // the FaultClass event. The r2Data snapshot has to
                                                 // be assigned first so the handler sees this group's
                                                 // parameters.
-                                                FaultClassCU.MyValue = arr111[5].ToString();
+                                                FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
                                                 data1.SQLname = SQLname;
                                                 data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                data1.DatatoMySQL = arr111;
+                                                data1.DatatoMySQL = dataRow;
                                                 data1.Update = false;
                                                 EventPublish.DataToProtocols(data1);
                                                 // This compares slot 6 after it has already been
-                                                // prefixed, because arr111 and arr111R share
+                                                // prefixed, because dataRow and formattedRow share
                                                 // storage.
-                                                if (arr111[6].ToString() == "A2050" | arr111[6].ToString() == "A2070")
+                                                if (dataRow[6].ToString() == "A2050" | dataRow[6].ToString() == "A2070")
                                                 {
                                                     MethodLibrary.ParameterStruct[] source = new MethodLibrary.ParameterStruct[1];
                                                     source[0].ParameterValue = "0";
@@ -383,15 +383,15 @@ namespace InverterEdgeV32netcore
                                                         logger.WriteLog("停止trace" + writeresult.success.ToString());
                                                     }
                                                 }
-                                                // Clearing here matters because arr111 is reused by
+                                                // Clearing here matters because dataRow is reused by
                                                 // every later type check in the same pass.
-                                                arr111.Clear();
+                                                dataRow.Clear();
                                             }
                                         }
                                         catch (Exception ex2)
                                         {
                                             logger.WriteLog("读写CU参数有误1" + ex2.ToString());
-                                            arr111.Clear();
+                                            dataRow.Clear();
                                         }
                                     }
 
@@ -428,20 +428,20 @@ namespace InverterEdgeV32netcore
                                                 {
                                                     for (int b = 0; b < resultCU.Readresult.Count(); b++)
                                                     {
-                                                        arr111.Add(resultCU.Readresult[b]);
+                                                        dataRow.Add(resultCU.Readresult[b]);
                                                     }
                                                 }
                                                 // This is a fixed placeholder that keeps the same
                                                 // column count as the other CU records.
-                                                arr111.Add("1.00");
-                                                ArrayList arr111R = new ArrayList();
-                                                // arr111R and arr111 are the same list here too, so
+                                                dataRow.Add("1.00");
+                                                ArrayList formattedRow = new ArrayList();
+                                                // formattedRow and dataRow are the same list here too, so
                                                 // the F and A reformatting of slots 5 and 6 is what
                                                 // gets published.
-                                                arr111R = arr111;
-                                                if (arr111[5].ToString() != "0")
+                                                formattedRow = dataRow;
+                                                if (dataRow[5].ToString() != "0")
                                                 {
-                                                    arr111R[5] = "";
+                                                    formattedRow[5] = "";
                                                     MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
@@ -470,36 +470,36 @@ namespace InverterEdgeV32netcore
                                                         string decimaly = CUStatus_INFR.Readresult[i];
                                                         string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                         var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        arr111R[5] += result + ":";
+                                                        formattedRow[5] += result + ":";
                                                     }
-                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                    formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                                 }
-                                                if (arr111[6].ToString() != "0")
+                                                if (dataRow[6].ToString() != "0")
                                                 {
-                                                    arr111R[6] = ("A" + arr111R[6].ToString());
+                                                    formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass.r2Data.r2status = arr111[4].ToString();
-                                                myClass.r2Data.DataToSQL = arr111R;
+                                                myClass.r2Data.r2status = dataRow[4].ToString();
+                                                myClass.r2Data.DataToSQL = formattedRow;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass.MyValue = arr111[4].ToString();
+                                                myClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                                 temp[0] = new ThreadParameterStruct[parameter.Count()];
                                                 temp[0] = parameter;
                                                 FaultClassCU.r2Data = temp;
-                                                FaultClassCU.MyValue = arr111[5].ToString();
+                                                FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
                                                 data1.SQLname = SQLname;
                                                 data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                data1.DatatoMySQL = arr111;
+                                                data1.DatatoMySQL = dataRow;
                                                 data1.Update = false;
                                                 EventPublish.DataToProtocols(data1);
-                                                arr111.Clear();
+                                                dataRow.Clear();
                                             }
                                         }
                                         catch (Exception ex2)
                                         {
                                             logger.WriteLog("读写G220CU参数有误1" + ex2.ToString());
-                                            arr111.Clear();
+                                            dataRow.Clear();
                                         }
                                     }
 
@@ -520,21 +520,21 @@ namespace InverterEdgeV32netcore
                                             {
                                                 for (int b = 0; b < resultCU.Readresult.Count() - 1; b++)
                                                 {
-                                                    arr111.Add(resultCU.Readresult[b]);
+                                                    dataRow.Add(resultCU.Readresult[b]);
                                                 }
                                             }
                                             // The last value is scaled by 100, the same as on the
                                             // CU path. For example, 9876 becomes "98.76".
-                                            arr111.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100f).ToString("0.00"));
-                                            ArrayList arr111R = new ArrayList();
-                                            // This is an alias of arr111, so changes to slots 5
-                                            // and 6 through arr111R show up in the record passed
+                                            dataRow.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100f).ToString("0.00"));
+                                            ArrayList formattedRow = new ArrayList();
+                                            // This is an alias of dataRow, so changes to slots 5
+                                            // and 6 through formattedRow show up in the record passed
                                             // to DataToProtocols.
-                                            arr111R = arr111;
+                                            formattedRow = dataRow;
                                             //更改实时数据
-                                            if (arr111[5].ToString() != "0")
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -563,32 +563,32 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result + ":";
+                                                    formattedRow[5] += result + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM.r2Data.DataToSQL = arr111R;
+                                            myClass_MM.r2Data.DataToSQL = formattedRow;
                                             myClass_MM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM.r2Data.r2status = arr111[4].ToString();
+                                            myClass_MM.r2Data.r2status = dataRow[4].ToString();
                                             // MyValue is assigned last so the r2Changed handler
                                             // sees the DataToSQL and VectorType set just above.
-                                            myClass_MM.MyValue = arr111[4].ToString();
+                                            myClass_MM.MyValue = dataRow[4].ToString();
                                             //形成文件结果
                                             data1.SQLname = SQLname;
                                             data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                            data1.DatatoMySQL = arr111;
+                                            data1.DatatoMySQL = dataRow;
                                             data1.Update = false;
                                             EventPublish.DataToProtocols(data1);
-                                            arr111.Clear();
+                                            dataRow.Clear();
                                         }
                                         catch (Exception ex10)
                                         {
                                             logger.WriteLog("写入SL150CU出错" + ex10.ToString());
-                                            arr111.Clear();
+                                            dataRow.Clear();
                                         }
                                     }
                                     if (parameter[a].VectorType == "BLM" || parameter[a].VectorType == "BLM_MV")
@@ -602,26 +602,26 @@ namespace InverterEdgeV32netcore
                                             if (result.Readresult[b] == null)
                                             {
                                                 logger.WriteLog(result.log);
-                                                arr111.Add("0");
+                                                dataRow.Add("0");
                                             }
                                             else
                                             {
-                                                arr111.Add(result.Readresult[b]);
+                                                dataRow.Add(result.Readresult[b]);
                                             }
                                         }
                                         // Slot 7 being "0" means the fault, alarm and event
                                         // handling is skipped, and the record is not published,
                                         // although the scaled DC voltage is still kept.
-                                        if (arr111[7].ToString() != "0")
+                                        if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList arr111R = new ArrayList();
-                                            // This aliases arr111, so the reformatted fault and
+                                            ArrayList formattedRow = new ArrayList();
+                                            // This aliases dataRow, so the reformatted fault and
                                             // alarm slots replace the raw codes in the published
                                             // BLM record.
-                                            arr111R = arr111;
-                                            if (arr111[5].ToString() != "0")
+                                            formattedRow = dataRow;
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -650,24 +650,24 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result1 + ":";
+                                                    formattedRow[5] += result1 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_BLM.r2Data.DataToSQL = arr111R;
+                                            myClass_BLM.r2Data.DataToSQL = formattedRow;
                                             myClass_BLM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_BLM.r2Data.r2status = arr111[4].ToString();
-                                            myClass_BLM.MyValue = arr111[4].ToString();
+                                            myClass_BLM.r2Data.r2status = dataRow[4].ToString();
+                                            myClass_BLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                             temp[0] = new ThreadParameterStruct[parameter.Count()];
                                             temp[0] = parameter;
                                             FaultClassBLM.r2Data = temp;
-                                            FaultClassBLM.MyValue = arr111[5].ToString();
+                                            FaultClassBLM.MyValue = dataRow[5].ToString();
                                         }
                                         data1.SQLname = SQLname;
                                         data1.SQLTableName = SQLRealData_BLMSheetName + ToDatebaseMuch;
@@ -676,23 +676,23 @@ namespace InverterEdgeV32netcore
                                             // When P505 is "2", slot 9 is converted from percent
                                             // to a physical value using P2000[1]. For example, 80
                                             // with P2000[1]=600 gives "480.00".
-                                            arr111[9] = (Convert.ToSingle(arr111[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = arr111;
+                                            dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = arr111;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         data1.Update = false;
                                         // DCvoltage is taken after scaling. The trace-arming
                                         // checks compare it with 500, so the P505 setting changes
                                         // whether a trace is armed.
-                                        DCvoltage = arr111[9].ToString();
-                                        if (arr111[7].ToString() != "0")
+                                        DCvoltage = dataRow[9].ToString();
+                                        if (dataRow[7].ToString() != "0")
                                         {
                                             EventPublish.DataToProtocols(data1);
                                         }
-                                        arr111.Clear();
+                                        dataRow.Clear();
                                     }
 
                                     if (parameter[a].VectorType == "SLM")
@@ -703,20 +703,20 @@ namespace InverterEdgeV32netcore
                                             if (result.Readresult[b] == null)
                                             {
                                                 logger.WriteLog(result.log);
-                                                arr111.Add("0");
+                                                dataRow.Add("0");
                                             }
                                             else
                                             {
-                                                arr111.Add(result.Readresult[b]);
+                                                dataRow.Add(result.Readresult[b]);
                                             }
                                         }
-                                        if (arr111[7].ToString() != "0")
+                                        if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList arr111R = new ArrayList();
-                                            arr111R = arr111;
-                                            if (arr111[5].ToString() != "0")
+                                            ArrayList formattedRow = new ArrayList();
+                                            formattedRow = dataRow;
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -745,24 +745,24 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result1 + ":";
+                                                    formattedRow[5] += result1 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_SLM.r2Data.DataToSQL = arr111R;
+                                            myClass_SLM.r2Data.DataToSQL = formattedRow;
                                             myClass_SLM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_SLM.r2Data.r2status = arr111[4].ToString();
-                                            myClass_SLM.MyValue = arr111[4].ToString();
+                                            myClass_SLM.r2Data.r2status = dataRow[4].ToString();
+                                            myClass_SLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                             temp[0] = new ThreadParameterStruct[parameter.Count()];
                                             temp[0] = parameter;
                                             FaultClassSLM.r2Data = temp;
-                                            FaultClassSLM.MyValue = arr111[5].ToString();
+                                            FaultClassSLM.MyValue = dataRow[5].ToString();
                                         }
                                         data1.SQLname = SQLname;
                                         data1.SQLTableName = SQLRealData_SLMSheetName + ToDatebaseMuch;
@@ -772,30 +772,30 @@ namespace InverterEdgeV32netcore
                                             // reference value in P2000: [1] for slots 9, 14 and
                                             // 15, [0] for 10, [2] for 11, and [4] for 12. For
                                             // example, 50 with P2000[0]=400 gives "200.00".
-                                            arr111[9] = (Convert.ToSingle(arr111[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            arr111[10] = (Convert.ToSingle(arr111[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                            arr111[11] = (Convert.ToSingle(arr111[11]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                            arr111[12] = (Convert.ToSingle(arr111[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
-                                            arr111[14] = (Convert.ToSingle(arr111[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            arr111[15] = (Convert.ToSingle(arr111[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = arr111;
+                                            dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                            dataRow[10] = (Convert.ToSingle(dataRow[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                            dataRow[11] = (Convert.ToSingle(dataRow[11]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                            dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
+                                            dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                            dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = arr111;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         data1.Update = false;
                                         // DeviceName and InverterName are read from the first two
                                         // slots, which this method filled at the start of the
                                         // pass.
-                                        data1.DeviceName = arr111[0].ToString();
-                                        data1.InverterName = arr111[1].ToString();
-                                        DCvoltage = arr111[9].ToString();
-                                        if (arr111[7].ToString() != "0")
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
+                                        DCvoltage = dataRow[9].ToString();
+                                        if (dataRow[7].ToString() != "0")
                                         {
                                             EventPublish.DataToProtocols(data1);
                                         }
-                                        arr111.Clear();
+                                        dataRow.Clear();
                                     }
 
                                     if (parameter[a].VectorType == "ALM" || parameter[a].VectorType == "ALM_MV")
@@ -811,16 +811,16 @@ namespace InverterEdgeV32netcore
                                             {
                                                 for (int b = 0; b < result.Readresult.Length; b++)
                                                 {
-                                                    arr111.Add(result.Readresult[b]);
+                                                    dataRow.Add(result.Readresult[b]);
                                                 }
                                             }
-                                            if (arr111[7].ToString() != "0")
+                                            if (dataRow[7].ToString() != "0")
                                             {
-                                                ArrayList arr111R = new ArrayList();
-                                                arr111R = arr111;
-                                                if (arr111[5].ToString() != "0")
+                                                ArrayList formattedRow = new ArrayList();
+                                                formattedRow = dataRow;
+                                                if (dataRow[5].ToString() != "0")
                                                 {
-                                                    arr111R[5] = "";
+                                                    formattedRow[5] = "";
                                                     MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
@@ -849,24 +849,24 @@ namespace InverterEdgeV32netcore
                                                         string decimaly = CUStatus_INFR.Readresult[i];
                                                         string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                         var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        arr111R[5] += result1 + ":";
+                                                        formattedRow[5] += result1 + ":";
                                                     }
-                                                    arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                    formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                                 }
-                                                if (arr111[6].ToString() != "0")
+                                                if (dataRow[6].ToString() != "0")
                                                 {
-                                                    arr111R[6] = ("A" + arr111R[6].ToString());
+                                                    formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass_ALM.r2Data.DataToSQL = arr111R;
+                                                myClass_ALM.r2Data.DataToSQL = formattedRow;
                                                 myClass_ALM.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass_ALM.r2Data.r2status = arr111[4].ToString();
-                                                myClass_ALM.MyValue = arr111[4].ToString();
+                                                myClass_ALM.r2Data.r2status = dataRow[4].ToString();
+                                                myClass_ALM.MyValue = dataRow[4].ToString();
                                                 //错误1
                                                 ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                                 temp[0] = new ThreadParameterStruct[parameter.Count()];
                                                 temp[0] = parameter;
                                                 FaultClassAlm.r2Data = temp;
-                                                FaultClassAlm.MyValue = arr111[5].ToString();
+                                                FaultClassAlm.MyValue = dataRow[5].ToString();
                                             }
                                             data1.SQLname = SQLname;
                                             data1.SQLTableName = SQLRealData_ALMSheetName + ToDatebaseMuch;
@@ -876,40 +876,40 @@ namespace InverterEdgeV32netcore
                                                 // scaled by P2000[1]. The record must have at least
                                                 // 18 slots, or this throws, and the catch logs the
                                                 // partial row.
-                                                arr111[9] = (Convert.ToSingle(arr111[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                arr111[10] = (Convert.ToSingle(arr111[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                                arr111[11] = (Convert.ToSingle(arr111[11]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                                arr111[12] = (Convert.ToSingle(arr111[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
-                                                arr111[14] = (Convert.ToSingle(arr111[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                arr111[15] = (Convert.ToSingle(arr111[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                arr111[17] = (Convert.ToSingle(arr111[17]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                data1.DatatoMySQL = arr111;
+                                                dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                                dataRow[10] = (Convert.ToSingle(dataRow[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                                dataRow[11] = (Convert.ToSingle(dataRow[11]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                                dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
+                                                dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                                dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                                dataRow[17] = (Convert.ToSingle(dataRow[17]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                                data1.DatatoMySQL = dataRow;
                                             }
                                             else
                                             {
-                                                data1.DatatoMySQL = arr111;                  
+                                                data1.DatatoMySQL = dataRow;                  
                                             }
                                             data1.Update = false;
-                                            data1.DeviceName = arr111[0].ToString();
-                                            data1.InverterName = arr111[1].ToString();
-                                            DCvoltage = arr111[9].ToString();
+                                            data1.DeviceName = dataRow[0].ToString();
+                                            data1.InverterName = dataRow[1].ToString();
+                                            DCvoltage = dataRow[9].ToString();
                                             // Only ALM records set an MQTT topic here. data1 is
                                             // created once per pass and never reset, so later
                                             // records from this pass keep this topic.
                                             data1.MQTTtopic = "Realdata_ALM";
-                                            if (arr111[7].ToString() != "0")
+                                            if (dataRow[7].ToString() != "0")
                                             {
                                                 EventPublish.DataToProtocols(data1);
                                             }
-                                            arr111.Clear();
+                                            dataRow.Clear();
                                         }
                                         catch (Exception ex3)
                                         {
                                             // The cast to string[] throws InvalidCastException if
                                             // any slot is not a string. The log call in this catch
                                             // then fails as well and escapes to the outer catch.
-                                            logger.WriteLog("ALM读写有误," + string.Join(",", (string[])arr111.ToArray(typeof(string))) + ex3.ToString());
-                                            arr111.Clear();
+                                            logger.WriteLog("ALM读写有误," + string.Join(",", (string[])dataRow.ToArray(typeof(string))) + ex3.ToString());
+                                            dataRow.Clear();
                                         }
                                     }
 
@@ -929,10 +929,10 @@ namespace InverterEdgeV32netcore
                                         // there.
                                         if ((parameter[a].VectorType == "G120")| parameter[a].VectorType == "S200" | parameter[a].VectorType == "G220")
                                         {
-                                            arr111.Add(parameter[a].DeviceName);
-                                            arr111.Add(parameter[a].VectorName);
-                                            arr111.Add(ToDatebase.Replace("_", "/"));
-                                            arr111.Add(String.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                            dataRow.Add(parameter[a].DeviceName);
+                                            dataRow.Add(parameter[a].VectorName);
+                                            dataRow.Add(ToDatebase.Replace("_", "/"));
+                                            dataRow.Add(String.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
                                         }
                                         // The first 15 parameters are read as one request and the
                                         // rest as a second request. The parameter list must have
@@ -952,7 +952,7 @@ namespace InverterEdgeV32netcore
                                         {
                                             for (int b = 0; b < result.Readresult.Count(); b++)
                                             {
-                                                arr111.Add(result.Readresult[b]);
+                                                dataRow.Add(result.Readresult[b]);
                                             }
                                         }
                                         sourceCU = new MethodLibrary.ParameterStruct[parameter[a].parameters.Count() - 15];
@@ -972,16 +972,16 @@ namespace InverterEdgeV32netcore
                                             // limits and extra columns.
                                             for (int b = 0; b < result1.Readresult.Count() - 5; b++)
                                             {
-                                                arr111.Add(result1.Readresult[b]);
+                                                dataRow.Add(result1.Readresult[b]);
                                             }
                                         }
                                         // Slot 8 reading "0" is treated as a lost link. The unit's
                                         // client is disconnected and connected again to the group
                                         // host at once, without a delay, and the current record is
                                         // still processed.
-                                        if (arr111[8].ToString() == "0")
+                                        if (dataRow[8].ToString() == "0")
                                         {
-                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + arr111[0]?.ToString() + "," + arr111[1]?.ToString());
+                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + dataRow[0]?.ToString() + "," + dataRow[1]?.ToString());
                                             parameter[a].Client.client.Disconnect();
                                             parameter[a].Client.client.ConnectTo(parameter[0].HostIP, 0, 0);
                                         }
@@ -1010,16 +1010,16 @@ namespace InverterEdgeV32netcore
                                             negalmt = (Convert.ToSingle(result1.Readresult[4]) * Convert.ToSingle(resultP306.Readresult[0].ToString())).ToString();
                                         }
                                         //更改实时数据、输出
-                                        if (arr111[7].ToString() != "0")
+                                        if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList arr111R = new ArrayList();
-                                            // This aliases arr111, so the fault text built below
+                                            ArrayList formattedRow = new ArrayList();
+                                            // This aliases dataRow, so the fault text built below
                                             // replaces the raw code in slot 5 before the ratios
                                             // are appended.
-                                            arr111R = arr111;
-                                            if (arr111[5].ToString() != "0")
+                                            formattedRow = dataRow;
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -1048,24 +1048,24 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result2 + ":";
+                                                    formattedRow[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM2[a].r2Data.r2status = arr111[4].ToString();
-                                            myClass_MM2[a].r2Data.DataToSQL = arr111R;
+                                            myClass_MM2[a].r2Data.r2status = dataRow[4].ToString();
+                                            myClass_MM2[a].r2Data.DataToSQL = formattedRow;
                                             myClass_MM2[a].r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM2[a].MyValue = arr111[4].ToString();
+                                            myClass_MM2[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                             temp[0] = new ThreadParameterStruct[parameter.Count()];
                                             temp[0] = parameter;
                                             FaultClassMM1[a].r2Data = temp;
-                                            FaultClassMM1[a].MyValue = arr111[5].ToString();
+                                            FaultClassMM1[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
                                         MethodLibrary.ParameterStruct[] sourceR1R2 = new MethodLibrary.ParameterStruct[QualityParameter.Length / 2];
@@ -1080,13 +1080,13 @@ namespace InverterEdgeV32netcore
                                         resultR1R2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceR1R2);
                                         if (resultR1R2.success)
                                         {
-                                            arr111.Add(resultR1R2.Readresult[0]);
+                                            dataRow.Add(resultR1R2.Readresult[0]);
                                         }
                                         else
                                         {
                                             // "0" keeps the column count fixed when the read
                                             // fails.
-                                            arr111.Add("0");
+                                            dataRow.Add("0");
                                         }
                                         float ratio1 = 0;
                                         float ratio2 = 0;
@@ -1096,7 +1096,7 @@ namespace InverterEdgeV32netcore
                                             // are worked out, so the ratios compare physical
                                             // values. Slot 12 is not scaled again in the block
                                             // below.
-                                            arr111[12] = (Convert.ToSingle(arr111[12]) * Convert.ToSingle(parameter[a].P2000[2]) / 100).ToString("0.00");
+                                            dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[2]) / 100).ToString("0.00");
                                         }
                                         if (Convert.ToSingle(posilmt) != 0)
                                         {
@@ -1104,63 +1104,63 @@ namespace InverterEdgeV32netcore
                                             // example, 45 against a limit of 150 gives "30.00". A
                                             // zero limit leaves the ratio at 0 and avoids a
                                             // division by zero.
-                                            ratio1 = (Convert.ToSingle(arr111[12]) * 100) / Convert.ToSingle(posilmt);
+                                            ratio1 = (Convert.ToSingle(dataRow[12]) * 100) / Convert.ToSingle(posilmt);
                                         }
                                         if (Convert.ToSingle(negalmt) != 0)
                                         {
                                             // A negative limit makes this ratio negative for
                                             // positive torque.
-                                            ratio2 = (Convert.ToSingle(arr111[12]) * 100) / Convert.ToSingle(negalmt);
+                                            ratio2 = (Convert.ToSingle(dataRow[12]) * 100) / Convert.ToSingle(negalmt);
                                         }
                                         // These two ratios and the three extra values are appended
                                         // in this order. Storage relies on their position after
                                         // the quality value.
-                                        arr111.Add(ratio1.ToString("0.00"));
-                                        arr111.Add(ratio2.ToString("0.00"));
-                                        arr111.Add(result1.Readresult[5]);
-                                        arr111.Add(result1.Readresult[6]);
-                                        arr111.Add(result1.Readresult[7]);
+                                        dataRow.Add(ratio1.ToString("0.00"));
+                                        dataRow.Add(ratio2.ToString("0.00"));
+                                        dataRow.Add(result1.Readresult[5]);
+                                        dataRow.Add(result1.Readresult[6]);
+                                        dataRow.Add(result1.Readresult[7]);
                                         data1.SQLname = SQLname;
                                         data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
-                                            arr111[9] = (Convert.ToSingle(arr111[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            arr111[10] = (Convert.ToSingle(arr111[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                            arr111[11] = (Convert.ToSingle(arr111[11]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                            arr111[13] = (Convert.ToSingle(arr111[13]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
-                                            arr111[14] = (Convert.ToSingle(arr111[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
-                                            arr111[19] = (Convert.ToSingle(arr111[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                            arr111[20] = (Convert.ToSingle(arr111[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = arr111;
+                                            dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
+                                            dataRow[10] = (Convert.ToSingle(dataRow[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                            dataRow[11] = (Convert.ToSingle(dataRow[11]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                            dataRow[13] = (Convert.ToSingle(dataRow[13]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
+                                            dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
+                                            dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                            dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = arr111;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         data1.Update = false;
-                                        data1.DeviceName = arr111[0].ToString();
-                                        data1.InverterName = arr111[1].ToString();
-                                        DCvoltage = arr111[9].ToString();
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
+                                        DCvoltage = dataRow[9].ToString();
 
 
 
                                         // These conversions throw on a non-numeric slot 7 or a
                                         // record shorter than 26 slots. That stops the publish and
                                         // sends the pass to the outer catch.
-                                        Convert.ToDouble(arr111[7]);
-                                        Convert.ToDouble(arr111[25]);
+                                        Convert.ToDouble(dataRow[7]);
+                                        Convert.ToDouble(dataRow[25]);
                                         
 
                                         if (parameter[a].VectorType == "S200")
                                         {
                                             // S200 always sends "1" in slot 25, whatever was read
                                             // there.
-                                            arr111[25] = "1";
+                                            dataRow[25] = "1";
                                         }
                                             // Unlike the other branches, MM records are published
                                             // even when slot 7 is "0".
                                             EventPublish.DataToProtocols(data1);
-                                        arr111.Clear();
+                                        dataRow.Clear();
                                     }
 
 
@@ -1180,7 +1180,7 @@ namespace InverterEdgeV32netcore
                                         {
                                             for (int b = 0; b < result.Readresult.Count(); b++)
                                             {
-                                                arr111.Add(result.Readresult[b]);
+                                                dataRow.Add(result.Readresult[b]);
                                             }
                                         }
                                         sourceCU = new MethodLibrary.ParameterStruct[parameter[a].parameters.Count() - 15];
@@ -1197,25 +1197,25 @@ namespace InverterEdgeV32netcore
                                         {
                                             for (int b = 0; b < result1.Readresult.Count() - 5; b++)
                                             {
-                                                arr111.Add(result1.Readresult[b]);
+                                                dataRow.Add(result1.Readresult[b]);
                                             }
                                         }
-                                        if (arr111[8].ToString() == "0")
+                                        if (dataRow[8].ToString() == "0")
                                         {
-                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + arr111[0]?.ToString() + "," + arr111[1]?.ToString());
+                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + dataRow[0]?.ToString() + "," + dataRow[1]?.ToString());
                                             parameter[a].Client.client.Disconnect();
                                             parameter[a].Client.client.ConnectTo(parameter[0].HostIP, 0, 0);
                                         }
                                         string posilmt = result1.Readresult[3];
                                         string negalmt = result1.Readresult[4];
                                         //更改实时数据、输出
-                                        if (arr111[7].ToString() != "0")
+                                        if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList arr111R = new ArrayList();
-                                            arr111R = arr111;
-                                            if (arr111[5].ToString() != "0")
+                                            ArrayList formattedRow = new ArrayList();
+                                            formattedRow = dataRow;
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -1244,24 +1244,24 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result2 + ":";
+                                                    formattedRow[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM1[a].r2Data.r2status = arr111[4].ToString();
-                                            myClass_MM1[a].r2Data.DataToSQL = arr111R;
+                                            myClass_MM1[a].r2Data.r2status = dataRow[4].ToString();
+                                            myClass_MM1[a].r2Data.DataToSQL = formattedRow;
                                             myClass_MM1[a].r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM1[a].MyValue = arr111[4].ToString();
+                                            myClass_MM1[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                             temp[0] = new ThreadParameterStruct[parameter.Count()];
                                             temp[0] = parameter;
                                             FaultClassMM2[a].r2Data = temp;
-                                            FaultClassMM2[a].MyValue = arr111[5].ToString();
+                                            FaultClassMM2[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
                                         MethodLibrary.ParameterStruct[] sourceR1R2 = new MethodLibrary.ParameterStruct[QualityParameter.Length / 2];
@@ -1275,37 +1275,37 @@ namespace InverterEdgeV32netcore
                                         }
                                         // DCvoltage is taken before slot 9 is replaced on line
                                         // 1137.
-                                        DCvoltage = arr111[9].ToString();
+                                        DCvoltage = dataRow[9].ToString();
                                         resultR1R2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceR1R2);
                                         if (resultR1R2.success)
                                         {
-                                            arr111.Add(resultR1R2.Readresult[0]);
+                                            dataRow.Add(resultR1R2.Readresult[0]);
                                         }
                                         else
                                         {
-                                            arr111.Add("0");
+                                            dataRow.Add("0");
                                         }
                                         float ratio1 = 0;
                                         float ratio2 = 0;
                                         // SL150MM scales slot 12 by P2000[2] every time, whatever
                                         // the P505 setting.
-                                        arr111[12] = (Convert.ToSingle(arr111[12]) * Convert.ToSingle(parameter[a].P2000[2]) / 100).ToString("0.00");
+                                        dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[2]) / 100).ToString("0.00");
                                         if (Convert.ToSingle(posilmt) != 0)
                                         {
                                             // The division is done before the ×100 here. For
                                             // example, 45 / 150 × 100 gives "30.00", which in
                                             // floating point can differ slightly from the MM path.
-                                            ratio1 = Convert.ToSingle(arr111[12]) / Convert.ToSingle(posilmt) * 100;
+                                            ratio1 = Convert.ToSingle(dataRow[12]) / Convert.ToSingle(posilmt) * 100;
                                         }
                                         if (Convert.ToSingle(negalmt) != 0)
                                         {
-                                            ratio2 = Convert.ToSingle(arr111[12]) / Convert.ToSingle(negalmt) * 100;
+                                            ratio2 = Convert.ToSingle(dataRow[12]) / Convert.ToSingle(negalmt) * 100;
                                         }
-                                        arr111.Add(ratio1.ToString("0.00"));
-                                        arr111.Add(ratio2.ToString("0.00"));
-                                        arr111.Add(result1.Readresult[5]);
-                                        arr111.Add(result1.Readresult[6]);
-                                        arr111.Add(result1.Readresult[7]);
+                                        dataRow.Add(ratio1.ToString("0.00"));
+                                        dataRow.Add(ratio2.ToString("0.00"));
+                                        dataRow.Add(result1.Readresult[5]);
+                                        dataRow.Add(result1.Readresult[6]);
+                                        dataRow.Add(result1.Readresult[7]);
                                         // This reads four values. Result index 1 replaces the DC
                                         // voltage slot, and indexes 2 and 3 are combined into slot
                                         // 19.
@@ -1332,26 +1332,26 @@ namespace InverterEdgeV32netcore
                                         // Slot 9 is overwritten with 74 after DCvoltage was
                                         // already captured on line 1091, so trace arming uses the
                                         // earlier value.
-                                        arr111[9] = resultCU.Readresult[1].ToString();
-                                        arr111[10] = (Convert.ToSingle(arr111[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                        arr111[11] = (Convert.ToSingle(arr111[11]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
-                                        arr111[13] = (Convert.ToSingle(arr111[13]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
-                                        arr111[14] = (Convert.ToSingle(arr111[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
+                                        dataRow[9] = resultCU.Readresult[1].ToString();
+                                        dataRow[10] = (Convert.ToSingle(dataRow[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                        dataRow[11] = (Convert.ToSingle(dataRow[11]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
+                                        dataRow[13] = (Convert.ToSingle(dataRow[13]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
+                                        dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
                                         // Slot 19 is scaled here and then overwritten on line
                                         // 1144, so only the product of 1641 and 390 divided by 100
                                         // is kept. For example, 200 × 50 / 100 gives "100.00".
-                                        arr111[19] = (Convert.ToSingle(arr111[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                        arr111[20] = (Convert.ToSingle(arr111[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                        arr111[19] = (Convert.ToSingle(resultCU.Readresult[2]) * Convert.ToSingle(resultCU.Readresult[3]) / 100f).ToString("0.00");
-                                        data1.DatatoMySQL = arr111;
+                                        dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                        dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
+                                        dataRow[19] = (Convert.ToSingle(resultCU.Readresult[2]) * Convert.ToSingle(resultCU.Readresult[3]) / 100f).ToString("0.00");
+                                        data1.DatatoMySQL = dataRow;
                                         data1.Update = false;
-                                        data1.DeviceName = arr111[0].ToString();
-                                        data1.InverterName = arr111[1].ToString();
-                                        if (arr111[7].ToString() != "0")
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
+                                        if (dataRow[7].ToString() != "0")
                                         {
                                             EventPublish.DataToProtocols(data1);
                                         }
-                                        arr111.Clear();
+                                        dataRow.Clear();
                                     }
 
                                     //定义传动DCM
@@ -1374,14 +1374,14 @@ namespace InverterEdgeV32netcore
                                             // lines the DCM record up with the MM column layout.
                                             for (int i = 0; i < 11; i++)
                                             {
-                                                arr111.Add(result.Readresult[i]);
+                                                dataRow.Add(result.Readresult[i]);
                                             }
-                                            arr111.Add("20");
-                                            arr111.Add(result.Readresult[11]);
-                                            arr111.Add("20");
-                                            arr111.Add(result.Readresult[12]);
-                                            arr111.Add(result.Readresult[13]);
-                                            arr111.Add(result.Readresult[14]);
+                                            dataRow.Add("20");
+                                            dataRow.Add(result.Readresult[11]);
+                                            dataRow.Add("20");
+                                            dataRow.Add(result.Readresult[12]);
+                                            dataRow.Add(result.Readresult[13]);
+                                            dataRow.Add(result.Readresult[14]);
                                         }
 
 
@@ -1397,21 +1397,21 @@ namespace InverterEdgeV32netcore
                                         }
                                         else
                                         {
-                                            arr111.Add(result1.Readresult[0]);
+                                            dataRow.Add(result1.Readresult[0]);
                                             // A zero value at index 3 is replaced by "20", so slot
                                             // 16 is never "0".
                                             if (result1.Readresult[3].ToString() != "0")
                                             {
-                                                arr111.Add(result1.Readresult[3]);
+                                                dataRow.Add(result1.Readresult[3]);
                                             }
                                             else
                                             {
-                                                arr111.Add("20");
+                                                dataRow.Add("20");
                                             }
                                         }
-                                        if (arr111[8].ToString() == "0")
+                                        if (dataRow[8].ToString() == "0")
                                         {
-                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + arr111[0]?.ToString() + "," + arr111[1]?.ToString());
+                                            logger.WriteLog("断线了，重新连接一次,IP地址" + parameter[0].HostIP + "," + dataRow[0]?.ToString() + "," + dataRow[1]?.ToString());
                                             parameter[a].Client.client.Disconnect();
                                             parameter[a].Client.client.ConnectTo(parameter[0].HostIP, 0, 0);
                                         }
@@ -1420,13 +1420,13 @@ namespace InverterEdgeV32netcore
                                         string posilmt = result1.Readresult[1];
                                         string negalmt = result1.Readresult[2];
                                         //更改实时数据、输出
-                                        if (arr111[7].ToString() != "0")
+                                        if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList arr111R = new ArrayList();
-                                            arr111R = arr111;
-                                            if (arr111[5].ToString() != "0")
+                                            ArrayList formattedRow = new ArrayList();
+                                            formattedRow = dataRow;
+                                            if (dataRow[5].ToString() != "0")
                                             {
-                                                arr111R[5] = "";
+                                                formattedRow[5] = "";
                                                 MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
@@ -1455,67 +1455,67 @@ namespace InverterEdgeV32netcore
                                                     string decimaly = CUStatus_INFR.Readresult[i];
                                                     string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
                                                     var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    arr111R[5] += result2 + ":";
+                                                    formattedRow[5] += result2 + ":";
                                                 }
-                                                arr111R[5] = arr111R[5].ToString().TrimEnd(':');
+                                                formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
-                                            if (arr111[6].ToString() != "0")
+                                            if (dataRow[6].ToString() != "0")
                                             {
-                                                arr111R[6] = ("A" + arr111R[6].ToString());
+                                                formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM1FF.r2Data.r2status = arr111[4].ToString();
-                                            myClass_MM1FF.r2Data.DataToSQL = arr111R;
+                                            myClass_MM1FF.r2Data.r2status = dataRow[4].ToString();
+                                            myClass_MM1FF.r2Data.DataToSQL = formattedRow;
                                             myClass_MM1FF.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM1FF.MyValue = arr111[4].ToString();
+                                            myClass_MM1FF.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
                                             temp[0] = new ThreadParameterStruct[parameter.Count()];
                                             temp[0] = parameter;
                                             FaultClassMM1FF.r2Data = temp;
-                                            FaultClassMM1FF.MyValue = arr111[5].ToString();
+                                            FaultClassMM1FF.MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
-                                        DCvoltage = arr111[9].ToString();
+                                        DCvoltage = dataRow[9].ToString();
                                         float ratio1 = 0;
                                         float ratio2 = 0;
                                         if (Convert.ToSingle(posilmt) != 0)
                                         {
-                                            ratio1 = Convert.ToSingle(arr111[12]) / Convert.ToSingle(posilmt) * 100;
+                                            ratio1 = Convert.ToSingle(dataRow[12]) / Convert.ToSingle(posilmt) * 100;
                                         }
                                         if (Convert.ToSingle(negalmt) != 0)
                                         {
-                                            ratio2 = Convert.ToSingle(arr111[12]) / Convert.ToSingle(negalmt) * 100;
+                                            ratio2 = Convert.ToSingle(dataRow[12]) / Convert.ToSingle(negalmt) * 100;
                                         }
-                                        arr111.Add(ratio1.ToString("0.00"));
-                                        arr111.Add(ratio2.ToString("0.00"));
+                                        dataRow.Add(ratio1.ToString("0.00"));
+                                        dataRow.Add(ratio2.ToString("0.00"));
                                         // Three "0" placeholders stand in for the extra MM
                                         // columns, which DCM does not read.
-                                        arr111.Add("0");
-                                        arr111.Add("0");
-                                        arr111.Add("0");
+                                        dataRow.Add("0");
+                                        dataRow.Add("0");
+                                        dataRow.Add("0");
                                         // Status values "1" and "2" are recorded as "0". This
                                         // happens after the r2Changed event was fed the original
                                         // value.
-                                        if(arr111[4].ToString() == "1" | arr111[4].ToString() == "2")
+                                        if(dataRow[4].ToString() == "1" | dataRow[4].ToString() == "2")
                                         {
-                                            arr111[4] ="0";
+                                            dataRow[4] ="0";
                                         }
                                         data1.SQLname = SQLname;
                                         data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
-                                        data1.DatatoMySQL = arr111;
+                                        data1.DatatoMySQL = dataRow;
                                         data1.Update = false;
-                                        data1.DeviceName = arr111[0].ToString();
-                                        data1.InverterName = arr111[1].ToString();
-                                        if (arr111[7].ToString() != "0")
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
+                                        if (dataRow[7].ToString() != "0")
                                         {
                                             EventPublish.DataToProtocols(data1);
                                         }
-                                        arr111.Clear();
+                                        dataRow.Clear();
                                     }
                                     // This clears anything a branch left behind, so a unit type
                                     // that matched no branch does not carry its header into the
                                     // next unit.
-                                    arr111.Clear();
+                                    dataRow.Clear();
                                 }
                                 else
                                 {
@@ -1570,10 +1570,10 @@ namespace InverterEdgeV32netcore
                         {
                             string exStackTrace = ex1.StackTrace;
                             // Casting to string[] throws if a non-string slot has been added.
-                            // Because arr111 is cleared after the log call, the next pass still
+                            // Because dataRow is cleared after the log call, the next pass still
                             // starts empty only if this call completes.
-                            logger.WriteLog(ex1 + "---" + exStackTrace + "采集数据出错表格" + data1.SQLTableName + string.Join(",", (string[])arr111.ToArray(typeof(string))));
-                            arr111.Clear();
+                            logger.WriteLog(ex1 + "---" + exStackTrace + "采集数据出错表格" + data1.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
+                            dataRow.Clear();
                         }
 
                         // This yields briefly before the next wait on envent.
