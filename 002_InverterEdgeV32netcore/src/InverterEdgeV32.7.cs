@@ -94,23 +94,23 @@ namespace InverterEdgeV32netcore
                     string Traceon1st = "0";
                     string Traceon2nd = "0";
                     bool Halarmtrigger1st = false;
-                    int a_mytime = 0;
+                    int passCount = 0;
                     TimeZoneInfo appTimeZone = TimeZoneInfo.Local;
 
                     while (true)
                     {
-                        a_mytime++;
+                        passCount++;
                         // The counter wraps at 10000 and is not used for anything else here.
-                        if (a_mytime > 10000)
+                        if (passCount > 10000)
                         {
-                            a_mytime = 0;
+                            passCount = 0;
                         }
                         
                         // Each pass waits on envent. It is set once at startup, on line 93, so the
                         // first pass runs at once.
                         envent.WaitOne();
                         ArrayList dataRow = new ArrayList { };
-                        EventPublish.DataToProtocolStruct data1 = new EventPublish.DataToProtocolStruct { } ;
+                        EventPublish.DataToProtocolStruct protocolData = new EventPublish.DataToProtocolStruct { } ;
                         try
                         {
                             for (int a = 0; a < parameter.Count(); a++)
@@ -234,24 +234,24 @@ namespace InverterEdgeV32netcore
                                                 myClass.r2Data.DataToSQL = formattedRow;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
                                                 myClass.MyValue = dataRow[4].ToString();
-                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                                temp[0] = new ThreadParameterStruct[parameter.Count()];
+                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                                 // The new array created on the line above is
-                                                // replaced at once. temp[0] ends up referencing the
+                                                // replaced at once. faultParameters[0] ends up referencing the
                                                 // live parameter array itself.
-                                                temp[0] = parameter;
-                                                FaultClassCU.r2Data = temp;
+                                                faultParameters[0] = parameter;
+                                                FaultClassCU.r2Data = faultParameters;
                                                 // Setting MyValue triggers FaultAlarmRecord through
                                                 // the FaultClass event. The r2Data snapshot has to
                                                 // be assigned first so the handler sees this group's
                                                 // parameters.
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
-                                                data1.SQLname = SQLname;
-                                                data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                data1.DatatoMySQL = dataRow;
-                                                data1.Update = false;
-                                                EventPublish.DataToProtocols(data1);
+                                                protocolData.SQLname = SQLname;
+                                                protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                                protocolData.DatatoMySQL = dataRow;
+                                                protocolData.Update = false;
+                                                EventPublish.DataToProtocols(protocolData);
                                                 // This compares slot 6 after it has already been
                                                 // prefixed, because dataRow and formattedRow share
                                                 // storage.
@@ -482,17 +482,17 @@ namespace InverterEdgeV32netcore
                                                 myClass.r2Data.DataToSQL = formattedRow;
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
                                                 myClass.MyValue = dataRow[4].ToString();
-                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                                temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                                temp[0] = parameter;
-                                                FaultClassCU.r2Data = temp;
+                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                                faultParameters[0] = parameter;
+                                                FaultClassCU.r2Data = faultParameters;
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
-                                                data1.SQLname = SQLname;
-                                                data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                data1.DatatoMySQL = dataRow;
-                                                data1.Update = false;
-                                                EventPublish.DataToProtocols(data1);
+                                                protocolData.SQLname = SQLname;
+                                                protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                                protocolData.DatatoMySQL = dataRow;
+                                                protocolData.Update = false;
+                                                EventPublish.DataToProtocols(protocolData);
                                                 dataRow.Clear();
                                             }
                                         }
@@ -578,11 +578,11 @@ namespace InverterEdgeV32netcore
                                             // sees the DataToSQL and VectorType set just above.
                                             myClass_MM.MyValue = dataRow[4].ToString();
                                             //形成文件结果
-                                            data1.SQLname = SQLname;
-                                            data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                            data1.DatatoMySQL = dataRow;
-                                            data1.Update = false;
-                                            EventPublish.DataToProtocols(data1);
+                                            protocolData.SQLname = SQLname;
+                                            protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                            protocolData.DatatoMySQL = dataRow;
+                                            protocolData.Update = false;
+                                            EventPublish.DataToProtocols(protocolData);
                                             dataRow.Clear();
                                         }
                                         catch (Exception ex10)
@@ -663,34 +663,34 @@ namespace InverterEdgeV32netcore
                                             myClass_BLM.r2Data.r2status = dataRow[4].ToString();
                                             myClass_BLM.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                            temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                            temp[0] = parameter;
-                                            FaultClassBLM.r2Data = temp;
+                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                            faultParameters[0] = parameter;
+                                            FaultClassBLM.r2Data = faultParameters;
                                             FaultClassBLM.MyValue = dataRow[5].ToString();
                                         }
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLRealData_BLMSheetName + ToDatebaseMuch;
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLRealData_BLMSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             // When P505 is "2", slot 9 is converted from percent
                                             // to a physical value using P2000[1]. For example, 80
                                             // with P2000[1]=600 gives "480.00".
                                             dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
-                                        data1.Update = false;
+                                        protocolData.Update = false;
                                         // DCvoltage is taken after scaling. The trace-arming
                                         // checks compare it with 500, so the P505 setting changes
                                         // whether a trace is armed.
                                         DCvoltage = dataRow[9].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(data1);
+                                            EventPublish.DataToProtocols(protocolData);
                                         }
                                         dataRow.Clear();
                                     }
@@ -758,14 +758,14 @@ namespace InverterEdgeV32netcore
                                             myClass_SLM.r2Data.r2status = dataRow[4].ToString();
                                             myClass_SLM.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                            temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                            temp[0] = parameter;
-                                            FaultClassSLM.r2Data = temp;
+                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                            faultParameters[0] = parameter;
+                                            FaultClassSLM.r2Data = faultParameters;
                                             FaultClassSLM.MyValue = dataRow[5].ToString();
                                         }
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLRealData_SLMSheetName + ToDatebaseMuch;
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLRealData_SLMSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             // Each measured slot is scaled by its matching
@@ -778,22 +778,22 @@ namespace InverterEdgeV32netcore
                                             dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
                                             dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                             dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
-                                        data1.Update = false;
+                                        protocolData.Update = false;
                                         // DeviceName and InverterName are read from the first two
                                         // slots, which this method filled at the start of the
                                         // pass.
-                                        data1.DeviceName = dataRow[0].ToString();
-                                        data1.InverterName = dataRow[1].ToString();
+                                        protocolData.DeviceName = dataRow[0].ToString();
+                                        protocolData.InverterName = dataRow[1].ToString();
                                         DCvoltage = dataRow[9].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(data1);
+                                            EventPublish.DataToProtocols(protocolData);
                                         }
                                         dataRow.Clear();
                                     }
@@ -862,14 +862,14 @@ namespace InverterEdgeV32netcore
                                                 myClass_ALM.r2Data.r2status = dataRow[4].ToString();
                                                 myClass_ALM.MyValue = dataRow[4].ToString();
                                                 //错误1
-                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                                temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                                temp[0] = parameter;
-                                                FaultClassAlm.r2Data = temp;
+                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                                faultParameters[0] = parameter;
+                                                FaultClassAlm.r2Data = faultParameters;
                                                 FaultClassAlm.MyValue = dataRow[5].ToString();
                                             }
-                                            data1.SQLname = SQLname;
-                                            data1.SQLTableName = SQLRealData_ALMSheetName + ToDatebaseMuch;
+                                            protocolData.SQLname = SQLname;
+                                            protocolData.SQLTableName = SQLRealData_ALMSheetName + ToDatebaseMuch;
                                             if (parameter[a].P505 == "2")
                                             {
                                                 // ALM uses the same scaling as SLM, plus slot 17
@@ -883,23 +883,23 @@ namespace InverterEdgeV32netcore
                                                 dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                                 dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                                 dataRow[17] = (Convert.ToSingle(dataRow[17]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                data1.DatatoMySQL = dataRow;
+                                                protocolData.DatatoMySQL = dataRow;
                                             }
                                             else
                                             {
-                                                data1.DatatoMySQL = dataRow;                  
+                                                protocolData.DatatoMySQL = dataRow;                  
                                             }
-                                            data1.Update = false;
-                                            data1.DeviceName = dataRow[0].ToString();
-                                            data1.InverterName = dataRow[1].ToString();
+                                            protocolData.Update = false;
+                                            protocolData.DeviceName = dataRow[0].ToString();
+                                            protocolData.InverterName = dataRow[1].ToString();
                                             DCvoltage = dataRow[9].ToString();
-                                            // Only ALM records set an MQTT topic here. data1 is
+                                            // Only ALM records set an MQTT topic here. protocolData is
                                             // created once per pass and never reset, so later
                                             // records from this pass keep this topic.
-                                            data1.MQTTtopic = "Realdata_ALM";
+                                            protocolData.MQTTtopic = "Realdata_ALM";
                                             if (dataRow[7].ToString() != "0")
                                             {
-                                                EventPublish.DataToProtocols(data1);
+                                                EventPublish.DataToProtocols(protocolData);
                                             }
                                             dataRow.Clear();
                                         }
@@ -1061,10 +1061,10 @@ namespace InverterEdgeV32netcore
                                             myClass_MM2[a].r2Data.VectorType = parameter[a].VectorType;
                                             myClass_MM2[a].MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                            temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                            temp[0] = parameter;
-                                            FaultClassMM1[a].r2Data = temp;
+                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                            faultParameters[0] = parameter;
+                                            FaultClassMM1[a].r2Data = faultParameters;
                                             FaultClassMM1[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
@@ -1120,8 +1120,8 @@ namespace InverterEdgeV32netcore
                                         dataRow.Add(result1.Readresult[5]);
                                         dataRow.Add(result1.Readresult[6]);
                                         dataRow.Add(result1.Readresult[7]);
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
@@ -1131,15 +1131,15 @@ namespace InverterEdgeV32netcore
                                             dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
                                             dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                             dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            data1.DatatoMySQL = dataRow;
+                                            protocolData.DatatoMySQL = dataRow;
                                         }
-                                        data1.Update = false;
-                                        data1.DeviceName = dataRow[0].ToString();
-                                        data1.InverterName = dataRow[1].ToString();
+                                        protocolData.Update = false;
+                                        protocolData.DeviceName = dataRow[0].ToString();
+                                        protocolData.InverterName = dataRow[1].ToString();
                                         DCvoltage = dataRow[9].ToString();
 
 
@@ -1159,7 +1159,7 @@ namespace InverterEdgeV32netcore
                                         }
                                             // Unlike the other branches, MM records are published
                                             // even when slot 7 is "0".
-                                            EventPublish.DataToProtocols(data1);
+                                            EventPublish.DataToProtocols(protocolData);
                                         dataRow.Clear();
                                     }
 
@@ -1257,10 +1257,10 @@ namespace InverterEdgeV32netcore
                                             myClass_MM1[a].r2Data.VectorType = parameter[a].VectorType;
                                             myClass_MM1[a].MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                            temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                            temp[0] = parameter;
-                                            FaultClassMM2[a].r2Data = temp;
+                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                            faultParameters[0] = parameter;
+                                            FaultClassMM2[a].r2Data = faultParameters;
                                             FaultClassMM2[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
@@ -1327,8 +1327,8 @@ namespace InverterEdgeV32netcore
                                         sourceCU1[3].ParameterDataType = "float";
                                         sourceCU1[3].ParameterIndex = 0;
                                         ReadWriteResult resultCU = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceCU1);
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         // Slot 9 is overwritten with 74 after DCvoltage was
                                         // already captured on line 1091, so trace arming uses the
                                         // earlier value.
@@ -1343,13 +1343,13 @@ namespace InverterEdgeV32netcore
                                         dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                         dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                         dataRow[19] = (Convert.ToSingle(resultCU.Readresult[2]) * Convert.ToSingle(resultCU.Readresult[3]) / 100f).ToString("0.00");
-                                        data1.DatatoMySQL = dataRow;
-                                        data1.Update = false;
-                                        data1.DeviceName = dataRow[0].ToString();
-                                        data1.InverterName = dataRow[1].ToString();
+                                        protocolData.DatatoMySQL = dataRow;
+                                        protocolData.Update = false;
+                                        protocolData.DeviceName = dataRow[0].ToString();
+                                        protocolData.InverterName = dataRow[1].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(data1);
+                                            EventPublish.DataToProtocols(protocolData);
                                         }
                                         dataRow.Clear();
                                     }
@@ -1468,10 +1468,10 @@ namespace InverterEdgeV32netcore
                                             myClass_MM1FF.r2Data.VectorType = parameter[a].VectorType;
                                             myClass_MM1FF.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
-                                            temp[0] = new ThreadParameterStruct[parameter.Count()];
-                                            temp[0] = parameter;
-                                            FaultClassMM1FF.r2Data = temp;
+                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
+                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
+                                            faultParameters[0] = parameter;
+                                            FaultClassMM1FF.r2Data = faultParameters;
                                             FaultClassMM1FF.MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
@@ -1500,15 +1500,15 @@ namespace InverterEdgeV32netcore
                                         {
                                             dataRow[4] ="0";
                                         }
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
-                                        data1.DatatoMySQL = dataRow;
-                                        data1.Update = false;
-                                        data1.DeviceName = dataRow[0].ToString();
-                                        data1.InverterName = dataRow[1].ToString();
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        protocolData.DatatoMySQL = dataRow;
+                                        protocolData.Update = false;
+                                        protocolData.DeviceName = dataRow[0].ToString();
+                                        protocolData.InverterName = dataRow[1].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(data1);
+                                            EventPublish.DataToProtocols(protocolData);
                                         }
                                         dataRow.Clear();
                                     }
@@ -1533,7 +1533,7 @@ namespace InverterEdgeV32netcore
                                         // The offline event uses the same monthly suffix as the
                                         // live data.
                                         string ToDatebaseMuchWarn = ToDatebaseWarn.Substring(0, 7);
-                                        data1 = new EventPublish.DataToProtocolStruct { };
+                                        protocolData = new EventPublish.DataToProtocolStruct { };
                                         arrwarn.Add(parameter[a].DeviceName);
                                         arrwarn.Add(parameter[a].VectorName);
                                         arrwarn.Add(ToDatebaseWarn.Replace("_", "/"));
@@ -1548,11 +1548,11 @@ namespace InverterEdgeV32netcore
                                         arrwarn.Add("-");
                                         arrwarn.Add("此变频器未上电或变频器掉线");
                                         arrwarn.Add("The converter is either not powered on or offline");
-                                        data1.SQLname = SQLname;
-                                        data1.SQLTableName = SQLEventDataSheetName + ToDatebaseMuchWarn;
-                                        data1.DatatoMySQL = arrwarn;
-                                        data1.Update = false;
-                                        EventPublish.DataToProtocols(data1);
+                                        protocolData.SQLname = SQLname;
+                                        protocolData.SQLTableName = SQLEventDataSheetName + ToDatebaseMuchWarn;
+                                        protocolData.DatatoMySQL = arrwarn;
+                                        protocolData.Update = false;
+                                        EventPublish.DataToProtocols(protocolData);
                                         arrwarn.Clear();
                                         logger.WriteLog("断线重新连接" + parameter[0].HostIP + DateTime.Now.ToString());
                                     }
@@ -1572,7 +1572,7 @@ namespace InverterEdgeV32netcore
                             // Casting to string[] throws if a non-string slot has been added.
                             // Because dataRow is cleared after the log call, the next pass still
                             // starts empty only if this call completes.
-                            logger.WriteLog(ex1 + "---" + exStackTrace + "采集数据出错表格" + data1.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
+                            logger.WriteLog(ex1 + "---" + exStackTrace + "采集数据出错表格" + protocolData.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
                             dataRow.Clear();
                         }
 
