@@ -179,30 +179,30 @@ namespace InverterEdgeV32netcore
                                                 if (dataRow[5].ToString() != "0")
                                                 {
                                                     formattedRow[5] = "";
-                                                    MethodLibrary.ParameterStruct[] DID = new MethodLibrary.ParameterStruct[8];
+                                                    MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DID[i].ParameterNo = "947";
-                                                        DID[i].ParameterIndex = i;
-                                                        DID[i].ParameterDataType = "u32";
-                                                        DID[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultCodeSource[i].ParameterNo = "947";
+                                                        faultCodeSource[i].ParameterIndex = i;
+                                                        faultCodeSource[i].ParameterDataType = "u32";
+                                                        faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatus = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DID);
-                                                    MethodLibrary.ParameterStruct[] DIF = new MethodLibrary.ParameterStruct[8];
+                                                    ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                    MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DIF[i].ParameterNo = "949";
-                                                        DIF[i].ParameterIndex = i;
-                                                        DIF[i].ParameterDataType = "u32";
-                                                        DIF[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultValueSource[i].ParameterNo = "949";
+                                                        faultValueSource[i].ParameterIndex = i;
+                                                        faultValueSource[i].ParameterDataType = "u32";
+                                                        faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatus_INF = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIF);
+                                                    ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                     for (int i = 0; i < 8; i++)
                                                     {
                                                         // A "0" in the code list ends the list. Entries
                                                         // after the first empty one are not shown, even if
                                                         // they are non-zero.
-                                                        if (CUStatus.Readresult[i] == "0")
+                                                        if (faultCodes.Readresult[i] == "0")
                                                         {
                                                             break;
                                                         }
@@ -212,11 +212,11 @@ namespace InverterEdgeV32netcore
                                                         // int.Parse throws if the value is empty or larger
                                                         // than int.MaxValue, and the surrounding catch then
                                                         // drops the whole record.
-                                                        string binaryv = Convert.ToString((int.Parse(CUStatus_INF.Readresult[i])), 2);
-                                                        string decimaly = CUStatus_INF.Readresult[i];
-                                                        string hexv = Convert.ToString((int.Parse(CUStatus_INF.Readresult[i])), 16).ToUpper();
-                                                        var result = $"{("F" + CUStatus.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        formattedRow[5] += result + ":";
+                                                        string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                        string decimaly = faultValues.Readresult[i];
+                                                        string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                        var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                        formattedRow[5] += faultEntry + ":";
                                                     }
                                                     // This strips the trailing ':' from the list. If the
                                                     // very first code is "0", slot 5 stays "".
@@ -442,35 +442,35 @@ namespace InverterEdgeV32netcore
                                                 if (dataRow[5].ToString() != "0")
                                                 {
                                                     formattedRow[5] = "";
-                                                    MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                    MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DIDR[i].ParameterNo = "947";
-                                                        DIDR[i].ParameterIndex = i;
-                                                        DIDR[i].ParameterDataType = "u32";
-                                                        DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultCodeSource[i].ParameterNo = "947";
+                                                        faultCodeSource[i].ParameterIndex = i;
+                                                        faultCodeSource[i].ParameterDataType = "u32";
+                                                        faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                    MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                    ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                    MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DIFR[i].ParameterNo = "949";
-                                                        DIFR[i].ParameterIndex = i;
-                                                        DIFR[i].ParameterDataType = "u32";
-                                                        DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultValueSource[i].ParameterNo = "949";
+                                                        faultValueSource[i].ParameterIndex = i;
+                                                        faultValueSource[i].ParameterDataType = "u32";
+                                                        faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                    ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        if (CUStatusR.Readresult[i] == "0")
+                                                        if (faultCodes.Readresult[i] == "0")
                                                         {
                                                             break;
                                                         }
-                                                        string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                        string decimaly = CUStatus_INFR.Readresult[i];
-                                                        string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                        var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        formattedRow[5] += result + ":";
+                                                        string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                        string decimaly = faultValues.Readresult[i];
+                                                        string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                        var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                        formattedRow[5] += faultEntry + ":";
                                                     }
                                                     formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                                 }
@@ -535,35 +535,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
@@ -622,35 +622,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result1 + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
@@ -717,35 +717,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result1 + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
@@ -821,35 +821,35 @@ namespace InverterEdgeV32netcore
                                                 if (dataRow[5].ToString() != "0")
                                                 {
                                                     formattedRow[5] = "";
-                                                    MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                    MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DIDR[i].ParameterNo = "947";
-                                                        DIDR[i].ParameterIndex = i;
-                                                        DIDR[i].ParameterDataType = "u32";
-                                                        DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultCodeSource[i].ParameterNo = "947";
+                                                        faultCodeSource[i].ParameterIndex = i;
+                                                        faultCodeSource[i].ParameterDataType = "u32";
+                                                        faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                    MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                    ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                    MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        DIFR[i].ParameterNo = "949";
-                                                        DIFR[i].ParameterIndex = i;
-                                                        DIFR[i].ParameterDataType = "u32";
-                                                        DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                        faultValueSource[i].ParameterNo = "949";
+                                                        faultValueSource[i].ParameterIndex = i;
+                                                        faultValueSource[i].ParameterDataType = "u32";
+                                                        faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                     }
-                                                    ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                    ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        if (CUStatusR.Readresult[i] == "0")
+                                                        if (faultCodes.Readresult[i] == "0")
                                                         {
                                                             break;
                                                         }
-                                                        string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                        string decimaly = CUStatus_INFR.Readresult[i];
-                                                        string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                        var result1 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                        formattedRow[5] += result1 + ":";
+                                                        string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                        string decimaly = faultValues.Readresult[i];
+                                                        string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                        var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                        formattedRow[5] += faultEntry + ":";
                                                     }
                                                     formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                                 }
@@ -1020,35 +1020,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result2 + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
@@ -1216,35 +1216,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result2 + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
@@ -1427,35 +1427,35 @@ namespace InverterEdgeV32netcore
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
-                                                MethodLibrary.ParameterStruct[] DIDR = new MethodLibrary.ParameterStruct[8];
+                                                MethodLibrary.ParameterStruct[] faultCodeSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIDR[i].ParameterNo = "947";
-                                                    DIDR[i].ParameterIndex = i;
-                                                    DIDR[i].ParameterDataType = "u32";
-                                                    DIDR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultCodeSource[i].ParameterNo = "947";
+                                                    faultCodeSource[i].ParameterIndex = i;
+                                                    faultCodeSource[i].ParameterDataType = "u32";
+                                                    faultCodeSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatusR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIDR);
-                                                MethodLibrary.ParameterStruct[] DIFR = new MethodLibrary.ParameterStruct[8];
+                                                ReadWriteResult faultCodes = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultCodeSource);
+                                                MethodLibrary.ParameterStruct[] faultValueSource = new MethodLibrary.ParameterStruct[8];
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    DIFR[i].ParameterNo = "949";
-                                                    DIFR[i].ParameterIndex = i;
-                                                    DIFR[i].ParameterDataType = "u32";
-                                                    DIFR[i].InverterNo = parameter[a].parameters[0].InverterNo;
+                                                    faultValueSource[i].ParameterNo = "949";
+                                                    faultValueSource[i].ParameterIndex = i;
+                                                    faultValueSource[i].ParameterDataType = "u32";
+                                                    faultValueSource[i].InverterNo = parameter[a].parameters[0].InverterNo;
                                                 }
-                                                ReadWriteResult CUStatus_INFR = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, DIFR);
+                                                ReadWriteResult faultValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, faultValueSource);
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    if (CUStatusR.Readresult[i] == "0")
+                                                    if (faultCodes.Readresult[i] == "0")
                                                     {
                                                         break;
                                                     }
-                                                    string binaryv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 2);
-                                                    string decimaly = CUStatus_INFR.Readresult[i];
-                                                    string hexv = Convert.ToString((int.Parse(CUStatus_INFR.Readresult[i])), 16).ToUpper();
-                                                    var result2 = $"{("F" + CUStatusR.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
-                                                    formattedRow[5] += result2 + ":";
+                                                    string binaryv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 2);
+                                                    string decimaly = faultValues.Readresult[i];
+                                                    string hexv = Convert.ToString((int.Parse(faultValues.Readresult[i])), 16).ToUpper();
+                                                    var faultEntry = $"{("F" + faultCodes.Readresult[i])}-{binaryv}/{decimaly}/{hexv}";
+                                                    formattedRow[5] += faultEntry + ":";
                                                 }
                                                 formattedRow[5] = formattedRow[5].ToString().TrimEnd(':');
                                             }
