@@ -388,9 +388,9 @@ namespace InverterEdgeV32netcore
                                                 dataRow.Clear();
                                             }
                                         }
-                                        catch (Exception ex2)
+                                        catch (Exception ex)
                                         {
-                                            logger.WriteLog("读写CU参数有误1" + ex2.ToString());
+                                            logger.WriteLog("读写CU参数有误1" + ex.ToString());
                                             dataRow.Clear();
                                         }
                                     }
@@ -496,9 +496,9 @@ namespace InverterEdgeV32netcore
                                                 dataRow.Clear();
                                             }
                                         }
-                                        catch (Exception ex2)
+                                        catch (Exception ex)
                                         {
-                                            logger.WriteLog("读写G220CU参数有误1" + ex2.ToString());
+                                            logger.WriteLog("读写G220CU参数有误1" + ex.ToString());
                                             dataRow.Clear();
                                         }
                                     }
@@ -585,9 +585,9 @@ namespace InverterEdgeV32netcore
                                             EventPublish.DataToProtocols(protocolData);
                                             dataRow.Clear();
                                         }
-                                        catch (Exception ex10)
+                                        catch (Exception ex)
                                         {
-                                            logger.WriteLog("写入SL150CU出错" + ex10.ToString());
+                                            logger.WriteLog("写入SL150CU出错" + ex.ToString());
                                             dataRow.Clear();
                                         }
                                     }
@@ -903,12 +903,12 @@ namespace InverterEdgeV32netcore
                                             }
                                             dataRow.Clear();
                                         }
-                                        catch (Exception ex3)
+                                        catch (Exception ex)
                                         {
                                             // The cast to string[] throws InvalidCastException if
                                             // any slot is not a string. The log call in this catch
                                             // then fails as well and escapes to the outer catch.
-                                            logger.WriteLog("ALM读写有误," + string.Join(",", (string[])dataRow.ToArray(typeof(string))) + ex3.ToString());
+                                            logger.WriteLog("ALM读写有误," + string.Join(",", (string[])dataRow.ToArray(typeof(string))) + ex.ToString());
                                             dataRow.Clear();
                                         }
                                     }
@@ -1566,13 +1566,12 @@ namespace InverterEdgeV32netcore
                                 }
                             }
                         }
-                        catch (Exception ex1)
+                        catch (Exception ex)
                         {
-                            string exStackTrace = ex1.StackTrace;
                             // Casting to string[] throws if a non-string slot has been added.
                             // Because dataRow is cleared after the log call, the next pass still
                             // starts empty only if this call completes.
-                            logger.WriteLog(ex1 + "---" + exStackTrace + "采集数据出错表格" + protocolData.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
+                            logger.WriteLog(ex + "---" + ex.StackTrace + "采集数据出错表格" + protocolData.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
                             dataRow.Clear();
                         }
 
