@@ -238,19 +238,19 @@ namespace InverterEdgeV32netcore
                 if (inverterType == "S120MM" || inverterType == "G150MM" || inverterType == "G130MM" || inverterType.Contains("G120") && CUinfo.Contains("CU250S"))
                 {
 
-                    MethodLibrary.ParameterStruct[] paraMax = new MethodLibrary.ParameterStruct[1];
+                    MethodLibrary.ParameterStruct[] para4700 = new MethodLibrary.ParameterStruct[1];
                     // Every S7 access in this method goes to object 1; inverterNO reaches the
                     // drive only inside the encoded values.
-                    paraMax[0].InverterNo = 1;
-                    paraMax[0].ParameterNo = "4700";
-                    paraMax[0].ParameterDataType = "i16";
-                    paraMax[0].ParameterIndex = 0;
-                    paraMax[0].ParameterValue = "0";
+                    para4700[0].InverterNo = 1;
+                    para4700[0].ParameterNo = "4700";
+                    para4700[0].ParameterDataType = "i16";
+                    para4700[0].ParameterIndex = 0;
+                    para4700[0].ParameterValue = "0";
 
 
                     //写4700，为0
-                    MethodLibrary.ReadWriteResult trace1s120M100 = MethodLibrary.WriteParamterbyS7(TraceS7client, paraMax[0]);
-                    logger.WriteLog("MMP00," + trace1s120M100.success.ToString());
+                    MethodLibrary.ReadWriteResult resetResult = MethodLibrary.WriteParamterbyS7(TraceS7client, para4700[0]);
+                    logger.WriteLog("MMP00," + resetResult.success.ToString());
                     //延时
                     MethodLibrary.Delayms(5000);
 
@@ -269,7 +269,7 @@ namespace InverterEdgeV32netcore
                         para[i].ParameterDataType = inverterTrace1SettingSignalParameterNo[i, 1];
                         para[i].ParameterIndex = Convert.ToInt32(inverterTrace1SettingSignalParameterNo[i, 2]);
 
-                        string bool1 = Convert.ToString(Convert.ToInt32(inverterTrace1FaultTriggerMMParameterNo[i]), 2);
+                        string signalBits = Convert.ToString(Convert.ToInt32(inverterTrace1FaultTriggerMMParameterNo[i]), 2);
                         string digits = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                         string source = Convert.ToString(0, 2).PadLeft(10, '0');
                         // The value is built by joining three binary strings: the trigger number
@@ -280,14 +280,14 @@ namespace InverterEdgeV32netcore
                         // passes 32 digits and Convert.ToInt32 throws OverflowException, which
                         // nothing in this method catches. A number of 32768 or more gives exactly
                         // 32 digits and a negative result.
-                        para[i].ParameterValue = Convert.ToInt32(bool1 + digits + source, 2).ToString();//设置需要设定的Trace设置信号
+                        para[i].ParameterValue = Convert.ToInt32(signalBits + digits + source, 2).ToString();//设置需要设定的Trace设置信号
                     }
                     //写信号，从trace1开始
                     MethodLibrary.Delayms(1000);
 
-                    MethodLibrary.ReadWriteResult trace1s120M1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
+                    MethodLibrary.ReadWriteResult triggerResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
 
-                    logger.WriteLog("MMP30," + trace1s120M1000.success.ToString());
+                    logger.WriteLog("MMP30," + triggerResult.success.ToString());
 
                     MethodLibrary.ParameterStruct[] paratime = new MethodLibrary.ParameterStruct[1];
                     paratime[0] = new MethodLibrary.ParameterStruct();
@@ -296,7 +296,7 @@ namespace InverterEdgeV32netcore
                     paratime[0].ParameterNo = "4720";
                     paratime[0].ParameterIndex = 0;
 
-                    ReadWriteResult trace1s120M1100 = ReadInverterParameterwithIndexbyS7(TraceS7client, paratime);
+                    ReadWriteResult timeResult = ReadInverterParameterwithIndexbyS7(TraceS7client, paratime);
 
                     //写入Trace配置参数
                     for (int i = 0; i < 7; i++)
@@ -309,53 +309,53 @@ namespace InverterEdgeV32netcore
                         paraSetting[0].ParameterIndex = 0;
                         paraSetting[0].ParameterValue = inverterTrace1SettingParameterValue[i];
                         MethodLibrary.Delayms(1000);
-                        ReadWriteResult trace1s120M1200 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraSetting);
-                        logger.WriteLog("MMp10," + paraSetting[0].ParameterNo + trace1s120M1200.success.ToString());
+                        ReadWriteResult settingResult = WriteInverterParameterwithIndexbyS7(TraceS7client, paraSetting);
+                        logger.WriteLog("MMp10," + paraSetting[0].ParameterNo + settingResult.success.ToString());
                     }
 
-                    MethodLibrary.ParameterStruct[] paraMaxtrace = new MethodLibrary.ParameterStruct[1];
-                    paraMaxtrace[0] = new MethodLibrary.ParameterStruct();
-                    paraMaxtrace[0].InverterNo = 1;
-                    paraMaxtrace[0].ParameterNo = "4711";
-                    paraMaxtrace[0].ParameterIndex = 0;
-                    paraMaxtrace[0].ParameterDataType = "u32";
+                    MethodLibrary.ParameterStruct[] para4711 = new MethodLibrary.ParameterStruct[1];
+                    para4711[0] = new MethodLibrary.ParameterStruct();
+                    para4711[0].InverterNo = 1;
+                    para4711[0].ParameterNo = "4711";
+                    para4711[0].ParameterIndex = 0;
+                    para4711[0].ParameterDataType = "u32";
                     //控制位,把控制的1写入状态位，其中3为激活控制
-                    string bool2 = Convert.ToString(Convert.ToInt32("2139"), 2);
+                    string controlBits = Convert.ToString(Convert.ToInt32("2139"), 2);
                     string digitsMM = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                     string sourceMM = Convert.ToString(3, 2).PadLeft(10, '0');
                     // Worked example: 2139 with inverterNO 2 and source 3 gives 2139 × 65536 + 2 ×
                     // 1024 + 3 = 140,183,555.
-                    paraMaxtrace[0].ParameterValue = Convert.ToInt32(bool2 + digitsMM + sourceMM, 2).ToString();//设置需要设定的Trace设置信号
+                    para4711[0].ParameterValue = Convert.ToInt32(controlBits + digitsMM + sourceMM, 2).ToString();//设置需要设定的Trace设置信号
 
                     MethodLibrary.Delayms(1000);
                     //写入配置数据背后激活
-                    ReadWriteResult trace1s120M2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMaxtrace);
-                    logger.WriteLog("MMtrace,11" + trace1s120M2000.success.ToString());
+                    ReadWriteResult activateResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para4711);
+                    logger.WriteLog("MMtrace,11" + activateResult.success.ToString());
 
                     // 写入4700=1，触发Trace存储工作，如果S120触发则需要开始故障下录波,触发变量
-                    paraMax[0].ParameterValue = "1";
+                    para4700[0].ParameterValue = "1";
                     MethodLibrary.Delayms(1000);
                     //写信号，trace设置完成
-                    MethodLibrary.ReadWriteResult trace1s120M3000 = WriteParamterbyS7(TraceS7client, paraMax[0]);
+                    MethodLibrary.ReadWriteResult startResult = WriteParamterbyS7(TraceS7client, para4700[0]);
 
                     // 4705 is read only after this 5 s pause that follows the 4700=1 write.
                     MethodLibrary.Delayms(5000);
 
                     //读设置结果4705,以大于1，完成设置，否则失败,当成4705的数值为1或2，则表示设置成功
-                    MethodLibrary.ParameterStruct[] paraMax3 = new MethodLibrary.ParameterStruct[1];
-                    paraMax3[0].InverterNo = 1;
-                    paraMax3[0].ParameterNo = "4705";
-                    paraMax3[0].ParameterDataType = "i16";
-                    paraMax3[0].ParameterIndex = 0;
+                    MethodLibrary.ParameterStruct[] para4705 = new MethodLibrary.ParameterStruct[1];
+                    para4705[0].InverterNo = 1;
+                    para4705[0].ParameterNo = "4705";
+                    para4705[0].ParameterDataType = "i16";
+                    para4705[0].ParameterIndex = 0;
 
-                    ReadWriteResult trace1s120M4000 = ReadInverterParameterwithIndexbyS7(TraceS7client, paraMax3);
-                    logger.WriteLog(DateTime.Now.ToString() + "MMr4705ok," + trace1s120M4000.success + "," + trace1s120M4000.Readresult[0] + devicename);
-                    if (trace1s120M4000.Readresult[0] == "2" || trace1s120M4000.Readresult[0] == "1")
+                    ReadWriteResult statusResult = ReadInverterParameterwithIndexbyS7(TraceS7client, para4705);
+                    logger.WriteLog(DateTime.Now.ToString() + "MMr4705ok," + statusResult.success + "," + statusResult.Readresult[0] + devicename);
+                    if (statusResult.Readresult[0] == "2" || statusResult.Readresult[0] == "1")
                     {
                         traceactive = true;
                     }
                     //设置结果
-                    if (trace1s120M100.success == true && trace1s120M2000.success == true && trace1s120M1000.success == true)
+                    if (resetResult.success == true && activateResult.success == true && triggerResult.success == true)
                     {
                         S120MMboolset = true;
                     }
@@ -364,15 +364,15 @@ namespace InverterEdgeV32netcore
                 #region 设置LM
                 if (inverterType == "ALM")
                 {
-                    MethodLibrary.ParameterStruct[] paraMax = new MethodLibrary.ParameterStruct[1];
-                    paraMax[0].InverterNo = 1;
-                    paraMax[0].ParameterNo = "4700";
-                    paraMax[0].ParameterDataType = "i16";
-                    paraMax[0].ParameterIndex = 0;
-                    paraMax[0].ParameterValue = "0";
+                    MethodLibrary.ParameterStruct[] para4700 = new MethodLibrary.ParameterStruct[1];
+                    para4700[0].InverterNo = 1;
+                    para4700[0].ParameterNo = "4700";
+                    para4700[0].ParameterDataType = "i16";
+                    para4700[0].ParameterIndex = 0;
+                    para4700[0].ParameterValue = "0";
                     MethodLibrary.Delayms(1000);
-                    MethodLibrary.ReadWriteResult trace1ALM100 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
-                    logger.WriteLog("LMP4700," + trace1ALM100.success.ToString());
+                    MethodLibrary.ReadWriteResult resetResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
+                    logger.WriteLog("LMP4700," + resetResult.success.ToString());
                     MethodLibrary.ParameterStruct[] para = new MethodLibrary.ParameterStruct[inverterTrace1FaultTriggerLMParameterNo.Count()];
                     //设置触发信号
                     for (int i = 0; i < inverterTrace1FaultTriggerLMParameterNo.Count(); i++)
@@ -382,16 +382,16 @@ namespace InverterEdgeV32netcore
                         para[i].ParameterNo = inverterTrace1SettingSignalParameterNo[i, 0];
                         para[i].ParameterDataType = inverterTrace1SettingSignalParameterNo[i, 1];
                         para[i].ParameterIndex = Convert.ToInt32(inverterTrace1SettingSignalParameterNo[i, 2]);
-                        string bool1 = Convert.ToString(Convert.ToInt32(inverterTrace1FaultTriggerLMParameterNo[i]), 2);
+                        string signalBits = Convert.ToString(Convert.ToInt32(inverterTrace1FaultTriggerLMParameterNo[i]), 2);
                         string digits = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                         string source = Convert.ToString(0, 2).PadLeft(10, '0');
-                        para[i].ParameterValue = Convert.ToInt32(bool1 + digits + source, 2).ToString();//设置需要设定的Trace设置信号
+                        para[i].ParameterValue = Convert.ToInt32(signalBits + digits + source, 2).ToString();//设置需要设定的Trace设置信号
 
                     }
                     //写信号，从4730开始
                     MethodLibrary.Delayms(1000);
-                    MethodLibrary.ReadWriteResult trace1ALM1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
-                    logger.WriteLog("LMP4730," + trace1ALM1000.success.ToString());
+                    MethodLibrary.ReadWriteResult triggerResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
+                    logger.WriteLog("LMP4730," + triggerResult.success.ToString());
                     //写入配置数据背后激活
                     MethodLibrary.ParameterStruct[] para1 = new MethodLibrary.ParameterStruct[inverterTrace1FaultTriggerLMParameterNo.Count()];
 
@@ -406,34 +406,34 @@ namespace InverterEdgeV32netcore
                         para1[i].ParameterIndex = Convert.ToInt32(inverterTrace1SettingParameterNo[i, 2]);
                         para1[i].ParameterValue = inverterTrace1SettingParameterValue[i];
                     }
-                    string bool2 = Convert.ToString(Convert.ToInt32("2139"), 2);
+                    string controlBits = Convert.ToString(Convert.ToInt32("2139"), 2);
                     string digitsALM1 = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                     string sourceALM1 = Convert.ToString(3, 2).PadLeft(10, '0');
                     // The last settings row's configured value is replaced by the encoded control
                     // word, with 3 in the source field.
-                    para1[inverterTrace1SettingParameterNo.Length / 3 - 1].ParameterValue = Convert.ToInt32(bool2 + digitsALM1 + sourceALM1, 2).ToString();
-                    MethodLibrary.ReadWriteResult trace1ALM2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
-                    logger.WriteLog("LMp4710," + trace1ALM2000.success.ToString());
-                    paraMax[0].ParameterValue = "1";
+                    para1[inverterTrace1SettingParameterNo.Length / 3 - 1].ParameterValue = Convert.ToInt32(controlBits + digitsALM1 + sourceALM1, 2).ToString();
+                    MethodLibrary.ReadWriteResult settingResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
+                    logger.WriteLog("LMp4710," + settingResult.success.ToString());
+                    para4700[0].ParameterValue = "1";
                     MethodLibrary.Delayms(1000);
 
                     //写信号，trace设置完成
-                    MethodLibrary.ReadWriteResult trace1ALM3000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
+                    MethodLibrary.ReadWriteResult startResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
                     MethodLibrary.Delayms(5000);
 
-                    ParameterStruct[] parabool = new ParameterStruct[1];
-                    parabool[0] = new ParameterStruct();
-                    parabool[0].InverterNo = 1;
-                    parabool[0].ParameterNo = "4705";
-                    parabool[0].ParameterDataType = "i16";
-                    parabool[0].ParameterIndex = 0;
-                    ReadWriteResult trace1ALM4000 = ReadInverterParameterwithIndexbyS7(TraceS7client, parabool);
-                    logger.WriteLog("ALMr4705ok," + trace1ALM4000.success + trace1ALM4000.Readresult[0]);
-                    if (trace1ALM4000.Readresult[0] == "2" || trace1ALM4000.Readresult[0] == "1")
+                    ParameterStruct[] para4705 = new ParameterStruct[1];
+                    para4705[0] = new ParameterStruct();
+                    para4705[0].InverterNo = 1;
+                    para4705[0].ParameterNo = "4705";
+                    para4705[0].ParameterDataType = "i16";
+                    para4705[0].ParameterIndex = 0;
+                    ReadWriteResult statusResult = ReadInverterParameterwithIndexbyS7(TraceS7client, para4705);
+                    logger.WriteLog("ALMr4705ok," + statusResult.success + statusResult.Readresult[0]);
+                    if (statusResult.Readresult[0] == "2" || statusResult.Readresult[0] == "1")
                     {
                         traceactive = true;
                     }
-                    if (trace1ALM100.success == true && trace1ALM2000.success == true && trace1ALM1000.success == true)
+                    if (resetResult.success == true && settingResult.success == true && triggerResult.success == true)
                     {
                         LMboolset = true;
                     }
@@ -443,15 +443,15 @@ namespace InverterEdgeV32netcore
                 if (inverterType == "SLM")
                 {
                     //写入存储
-                    MethodLibrary.ParameterStruct[] paraMax = new MethodLibrary.ParameterStruct[1];
-                    paraMax[0].InverterNo = 1;
-                    paraMax[0].ParameterNo = "4700";
-                    paraMax[0].ParameterDataType = "i16";
-                    paraMax[0].ParameterIndex = 0;
-                    paraMax[0].ParameterValue = "0";
+                    MethodLibrary.ParameterStruct[] para4700 = new MethodLibrary.ParameterStruct[1];
+                    para4700[0].InverterNo = 1;
+                    para4700[0].ParameterNo = "4700";
+                    para4700[0].ParameterDataType = "i16";
+                    para4700[0].ParameterIndex = 0;
+                    para4700[0].ParameterValue = "0";
                     MethodLibrary.Delayms(1000);
-                    MethodLibrary.ReadWriteResult trace1ALM100 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
-                    logger.WriteLog("LMP4700," + trace1ALM100.success.ToString());
+                    MethodLibrary.ReadWriteResult resetResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
+                    logger.WriteLog("LMP4700," + resetResult.success.ToString());
                     string[] signalIndex = new string[] { "3661", "3662", "68", "3405" };
                     MethodLibrary.ParameterStruct[] para = new MethodLibrary.ParameterStruct[8];
                     //设置触发信号
@@ -462,10 +462,10 @@ namespace InverterEdgeV32netcore
                         para[i].ParameterNo = inverterTrace1SettingSignalParameterNo[i, 0];
                         para[i].ParameterDataType = inverterTrace1SettingSignalParameterNo[i, 1];
                         para[i].ParameterIndex = Convert.ToInt32(inverterTrace1SettingSignalParameterNo[i, 2]);
-                        string bool1 = Convert.ToString(Convert.ToInt32(signalIndex[i]), 2);
+                        string signalBits = Convert.ToString(Convert.ToInt32(signalIndex[i]), 2);
                         string digits = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                         string source = Convert.ToString(0, 2).PadLeft(10, '0');
-                        para[i].ParameterValue = Convert.ToInt32(bool1 + digits + source, 2).ToString();//设置需要设定的Trace设置信号
+                        para[i].ParameterValue = Convert.ToInt32(signalBits + digits + source, 2).ToString();//设置需要设定的Trace设置信号
 
                     }
                     // Slots 4–7 are written as parameters 4734–4737 with value 0, so all eight
@@ -480,11 +480,11 @@ namespace InverterEdgeV32netcore
                     }
                     //写信号，从4730开始
                     MethodLibrary.Delayms(1000);
-                    MethodLibrary.ReadWriteResult trace1ALM1000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
-                    logger.WriteLog("LMP4730," + trace1ALM1000.success.ToString());
+                    MethodLibrary.ReadWriteResult triggerResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para);
+                    logger.WriteLog("LMP4730," + triggerResult.success.ToString());
                     //写入配置数据背后激活
                     MethodLibrary.ParameterStruct[] para1 = new MethodLibrary.ParameterStruct[inverterTrace1SettingParameterNo.Length / 3];
-                    string[] strings = new string[] { "6", "8", "8", "4", "2000", "-1000", "4", "0" };
+                    string[] settingValues = new string[] { "6", "8", "8", "4", "2000", "-1000", "4", "0" };
 
                     for (int i = 0; i < inverterTrace1SettingParameterNo.Length / 3; i++)
                     {
@@ -492,40 +492,40 @@ namespace InverterEdgeV32netcore
                         para1[i].ParameterNo = inverterTrace1SettingParameterNo[i, 0];
                         para1[i].ParameterDataType = inverterTrace1SettingParameterNo[i, 1];
                         para1[i].ParameterIndex = Convert.ToInt32(inverterTrace1SettingParameterNo[i, 2]);
-                        // strings has eight entries, so at most eight settings rows are allowed;
+                        // settingValues has eight entries, so at most eight settings rows are allowed;
                         // its last entry is overwritten below.
-                        para1[i].ParameterValue = strings[i];
+                        para1[i].ParameterValue = settingValues[i];
                     }
                     //存储位
-                    string bool2 = Convert.ToString(Convert.ToInt32("2139"), 2);
+                    string controlBits = Convert.ToString(Convert.ToInt32("2139"), 2);
                     //相应触发所使用的对象
                     string digitsALM1 = Convert.ToString(inverterNO, 2).PadLeft(6, '0');
                     //使能位
                     string sourceALM1 = Convert.ToString(0, 2).PadLeft(10, '0');
                     // Here the source field is 0, not the 3 used by the S120 and ALM branches.
-                    para1[inverterTrace1SettingParameterNo.Length / 3 - 1].ParameterValue = Convert.ToInt32(bool2 + digitsALM1 + sourceALM1, 2).ToString();
-                    MethodLibrary.ReadWriteResult trace1ALM2000 = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
-                    logger.WriteLog("LMp4710," + trace1ALM2000.success.ToString());
-                    paraMax[0].ParameterValue = "1";
+                    para1[inverterTrace1SettingParameterNo.Length / 3 - 1].ParameterValue = Convert.ToInt32(controlBits + digitsALM1 + sourceALM1, 2).ToString();
+                    MethodLibrary.ReadWriteResult settingResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para1);
+                    logger.WriteLog("LMp4710," + settingResult.success.ToString());
+                    para4700[0].ParameterValue = "1";
                     MethodLibrary.Delayms(1000);
 
                     //写信号，trace设置完成
-                    MethodLibrary.ReadWriteResult trace1ALM3000 = WriteInverterParameterwithIndexbyS7(TraceS7client, paraMax);
+                    MethodLibrary.ReadWriteResult startResult = WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
                     MethodLibrary.Delayms(5000);
 
-                    ParameterStruct[] parabool = new ParameterStruct[1];
-                    parabool[0] = new ParameterStruct();
-                    parabool[0].InverterNo = 1;
-                    parabool[0].ParameterNo = "4705";
-                    parabool[0].ParameterDataType = "i16";
-                    parabool[0].ParameterIndex = 0;
-                    ReadWriteResult trace1ALM4000 = ReadInverterParameterwithIndexbyS7(TraceS7client, parabool);
-                    logger.WriteLog("SLMr4705ok," + trace1ALM4000.success + trace1ALM4000.Readresult[0]);
-                    if (trace1ALM4000.Readresult[0] == "2" || trace1ALM4000.Readresult[0] == "1")
+                    ParameterStruct[] para4705 = new ParameterStruct[1];
+                    para4705[0] = new ParameterStruct();
+                    para4705[0].InverterNo = 1;
+                    para4705[0].ParameterNo = "4705";
+                    para4705[0].ParameterDataType = "i16";
+                    para4705[0].ParameterIndex = 0;
+                    ReadWriteResult statusResult = ReadInverterParameterwithIndexbyS7(TraceS7client, para4705);
+                    logger.WriteLog("SLMr4705ok," + statusResult.success + statusResult.Readresult[0]);
+                    if (statusResult.Readresult[0] == "2" || statusResult.Readresult[0] == "1")
                     {
                         traceactive = true;
                     }
-                    if (trace1ALM100.success == true && trace1ALM2000.success == true && trace1ALM1000.success == true)
+                    if (resetResult.success == true && settingResult.success == true && triggerResult.success == true)
                     {
                         LMboolset = true;
                     }
