@@ -553,7 +553,7 @@ namespace InverterEdgeV32netcore
             {
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
-                ArrayList datatoSQL1 = new ArrayList();
+                ArrayList row = new ArrayList();
                 EventPublish.DataToProtocolStruct dataToProduce = new EventPublish.DataToProtocolStruct();
                 try
                 {
@@ -562,17 +562,17 @@ namespace InverterEdgeV32netcore
                     // have at most 8 entries, since para1 has 8 slots.
                     for (int j = 0; j < 1024; j++)
                     {
-                        datatoSQL1.Add(DeviceName);
-                        datatoSQL1.Add(InverterName);
-                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                        row.Add(DeviceName);
+                        row.Add(InverterName);
+                        row.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         // The time is taken when the row is built, not when the drive recorded the
                         // sample. In a custom format, "/" and ":" become the current culture's
                         // separators. Milliseconds are not padded, so 7 ms prints as "7ms".
-                        datatoSQL1.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                        row.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
 
                         /// for S120 参数
                         MethodLibrary.ParameterStruct[] para1 = new MethodLibrary.ParameterStruct[8];
-                        MethodLibrary.ReadWriteResult trace1RealData1 = new MethodLibrary.ReadWriteResult();
+                        MethodLibrary.ReadWriteResult traceValues = new MethodLibrary.ReadWriteResult();
                         for (int i = 0; i < inverterTrace1RecordParameterNo.Length; i++)
                         {
                             para1[i].InverterNo = 1;
@@ -580,11 +580,11 @@ namespace InverterEdgeV32netcore
                             para1[i].ParameterDataType = "float";
                             para1[i].ParameterIndex = j;
                         }
-                        trace1RealData1 = MethodLibrary.ReadInverterParameterwithIndexbyS7(InverterS7client, para1);
+                        traceValues = MethodLibrary.ReadInverterParameterwithIndexbyS7(InverterS7client, para1);
 
                         for (int i = 0; i < 8; i++)
                         {
-                            datatoSQL1.Add(trace1RealData1.Readresult[i]);
+                            row.Add(traceValues.Readresult[i]);
                         }
 
                         // These three types go to the inverter fault table, and every other type
@@ -594,7 +594,7 @@ namespace InverterEdgeV32netcore
                             //将其保存到数据库
                             dataToProduce.SQLname = SQLname;
                             dataToProduce.SQLTableName = SQLinverterFaultSheetName;
-                            dataToProduce.DatatoMySQL = datatoSQL1;
+                            dataToProduce.DatatoMySQL = row;
                             dataToProduce.Update = false;
 
                             EventPublish.DataToProtocols(dataToProduce);
@@ -604,7 +604,7 @@ namespace InverterEdgeV32netcore
                             //将其保存到数据库
                             dataToProduce.SQLname = SQLname;
                             dataToProduce.SQLTableName = SQLInfeedFaultSheetName;
-                            dataToProduce.DatatoMySQL = datatoSQL1;
+                            dataToProduce.DatatoMySQL = row;
                             dataToProduce.Update = false;
                             EventPublish.DataToProtocols(dataToProduce);
 
@@ -612,7 +612,7 @@ namespace InverterEdgeV32netcore
 
                         // The same list is reused for the next round, so DataToProtocols must be
                         // done with it before it returns.
-                        datatoSQL1.Clear();
+                        row.Clear();
                     }
                 }
                 catch (Exception ex)
@@ -630,15 +630,15 @@ namespace InverterEdgeV32netcore
             /// <param name="InverterType"></param>
             public static void RecordInverterFaultTriggerTraceDataByAll(MethodLibrary.S7Struct InverterS7client, string DeviceName, string InverterName, string InverterType)
             {
-                ArrayList datatoSQL1 = new ArrayList();
+                ArrayList row = new ArrayList();
                 EventPublish.DataToProtocolStruct dataToProduce = new EventPublish.DataToProtocolStruct();
-                int number = 1024;
+                int sampleCount = 1024;
                 //读8个数据字
 
-                MethodLibrary.ReadWriteResult[] trace1RealData1 = new MethodLibrary.ReadWriteResult[8];
+                MethodLibrary.ReadWriteResult[] traceValues = new MethodLibrary.ReadWriteResult[8];
 
                 MethodLibrary.ParameterStruct[] para = new MethodLibrary.ParameterStruct[8];
-                List<string> stringList = new List<string>();
+                List<string> rows = new List<string>();
 
                 try
                 {
@@ -646,7 +646,7 @@ namespace InverterEdgeV32netcore
 
                     for (int i = 0; i < 8; i++)
                     {
-                        trace1RealData1[i] = new MethodLibrary.ReadWriteResult();
+                        traceValues[i] = new MethodLibrary.ReadWriteResult();
                         para[i] = new MethodLibrary.ParameterStruct();
                         para[i].InverterNo = 1;
                         para[i].ParameterDataType = "float";
@@ -657,37 +657,36 @@ namespace InverterEdgeV32netcore
                     {
                         // Each of 4740–4747 is read as one block of 1024 values from index 0,
                         // which makes eight reads in all.
-                        trace1RealData1[i] = ReadInverterParameterMaxbyS7Single(InverterS7client, para[i], 0, number);
+                        traceValues[i] = ReadInverterParameterMaxbyS7Single(InverterS7client, para[i], 0, sampleCount);
                     }
 
 
-                    for (int I = 0; I < number; I++)
+                    for (int sample = 0; sample < sampleCount; sample++)
                     {
-                        datatoSQL1.Add(DeviceName);
-                        datatoSQL1.Add(InverterName);
-                        datatoSQL1.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
-                        datatoSQL1.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                        row.Add(DeviceName);
+                        row.Add(InverterName);
+                        row.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                        row.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
 
                         for (int i = 0; i < 8; i++)
                         {
                             // A null value is logged and left out, so that row has fewer than 12
                             // fields and the later values shift left.
-                            if (trace1RealData1[i].Readresult[I] != null)
+                            if (traceValues[i].Readresult[sample] != null)
                             {
-                                datatoSQL1.Add(trace1RealData1[i].Readresult[I]);
+                                row.Add(traceValues[i].Readresult[sample]);
                             }
                             else
                             {
-                                logger.WriteLog("读取trace错误，" + I.ToString());
+                                logger.WriteLog("读取trace错误，" + sample.ToString());
                             }
 
                         }
                         // Each row holds device, inverter, date, time and then the values, joined
                         // with commas. A comma inside a name or value adds a field.
-                        string modifiedString = string.Join(",", ((ArrayList)datatoSQL1).ToArray(typeof(string)) as string[]);
-                        stringList.Add(modifiedString);
+                        rows.Add(string.Join(",", row.ToArray(typeof(string)) as string[]));
 
-                        datatoSQL1.Clear();
+                        row.Clear();
                     }
 
 
@@ -695,16 +694,16 @@ namespace InverterEdgeV32netcore
                     // "_" is a literal in the format, so Substring(0, 7) keeps the 4-digit year,
                     // the underscore and the 2-digit month, and each month's rows go to a table
                     // with that suffix.
-                    String time1 = dateTime.ToString("yyyy_MM_dd").Substring(0, 7);
+                    String monthSuffix = dateTime.ToString("yyyy_MM_dd").Substring(0, 7);
                     // Here G120 types go to the inverter table.
                     if (InverterType == "S120MM" || InverterType == "G150MM" || InverterType == "G130MM" || InverterType.Contains("G120"))
                     {
                         //将其保存到数据库
-                        MySQL.BatchSQL(SQLname, SQLinverterFaultSheetName + time1, stringList);
+                        MySQL.BatchSQL(SQLname, SQLinverterFaultSheetName + monthSuffix, rows);
                     }
                     else
                     {
-                        MySQL.BatchSQL(SQLname, SQLInfeedFaultSheetName + time1, stringList);
+                        MySQL.BatchSQL(SQLname, SQLInfeedFaultSheetName + monthSuffix, rows);
 
                     }
                 }
@@ -726,60 +725,56 @@ namespace InverterEdgeV32netcore
                 MethodLibrary.ReadWriteResult result = new MethodLibrary.ReadWriteResult();
                 //读参数
                 string info = "读参数" + ClientName.ToString();
-                int result1;
-                bool result2;
+                int resultCode;
+                bool success;
                 // Each element takes four bytes, so 1024 elements need a 4096-byte buffer.
                 byte[] data = new byte[indexnumber * 4];
                 try
                 {
                     // ParameterNo must be numeric text; otherwise Convert throws and the default
                     // result is returned.
-                    int setdata = ClientName.client.ReadDrvArea(Paramters.InverterNo, (System.Convert.ToInt32(Paramters.ParameterNo)), StartIndex, indexnumber, 8, data);
+                    int readCode = ClientName.client.ReadDrvArea(Paramters.InverterNo, (System.Convert.ToInt32(Paramters.ParameterNo)), StartIndex, indexnumber, 8, data);
                     // 0 means success. Any other code leaves Readresult unset, with success false
                     // and result 1.
-                    if (setdata == 0)
+                    if (readCode == 0)
                     {
                         string[] saveData = new string[indexnumber];
-                        result1 = 0; result2 = true;
+                        resultCode = 0; success = true;
                         for (int i = 0; i < indexnumber; i++)
                         {
-                            byte[] result3 = new byte[4];
+                            byte[] valueBytes = new byte[4];
                             for (int j = 0; j < 4; j++)
                             {
-                                result3[j] = data[j + 4 * i];
+                                valueBytes[j] = data[j + 4 * i];
 
                             }
                             //大小端转换
-                            Array.Reverse(result3);
+                            Array.Reverse(valueBytes);
                             //判断参数类型，并且转换结果
 
                             if (Paramters.ParameterDataType == "i16")
                             {
-                                Int16 num1 = BitConverter.ToInt16(result3, 0);
-                                saveData[i] = num1.ToString();
+                                saveData[i] = BitConverter.ToInt16(valueBytes, 0).ToString();
                             }
                             if (Paramters.ParameterDataType == "u16")
                             {
-                                UInt16 num2 = BitConverter.ToUInt16(result3, 0);
-                                saveData[i] = num2.ToString();
+                                saveData[i] = BitConverter.ToUInt16(valueBytes, 0).ToString();
                             }
                             if (Paramters.ParameterDataType == "i32")
                             {
-                                Int32 num3 = BitConverter.ToInt32(result3, 0);
-                                saveData[i] = num3.ToString();
+                                saveData[i] = BitConverter.ToInt32(valueBytes, 0).ToString();
                             }
                             if (Paramters.ParameterDataType == "u32")
                             {
-                                UInt32 num4 = BitConverter.ToUInt32(result3, 0);
-                                saveData[i] = num4.ToString();
+                                saveData[i] = BitConverter.ToUInt32(valueBytes, 0).ToString();
                             }
                             // A type not listed above leaves saveData[i] null.
                             if (Paramters.ParameterDataType == "float")
                             {
-                                double num5 = BitConverter.ToSingle(result3, 0);
+                                double value = BitConverter.ToSingle(valueBytes, 0);
                                 // For example, 3F 80 00 00 reads as 1 and prints "1.0000", with a
                                 // point whatever the host culture.
-                                saveData[i] = num5.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
+                                saveData[i] = value.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                             }
 
 
@@ -790,18 +785,18 @@ namespace InverterEdgeV32netcore
                     }
                     else
                     {
-                        result2 = false;
+                        success = false;
                         string information = ClientName.client?.ToString() + "," + Paramters.ParameterNo + "," + Paramters.InverterNo + "参数读写错误,函数ReadInverterParameterwithIndexbyS7";
 
-                        result1 = 1;
-                        logger.WriteLog("批量读取参数失败，result值是：" + setdata.ToString() + ClientName.client.ErrorText(setdata) + "对象号：" + (Paramters.InverterNo).ToString() + "参数号：" + (Convert.ToInt32(Paramters.ParameterNo)).ToString() + "数量，" + indexnumber.ToString());
+                        resultCode = 1;
+                        logger.WriteLog("批量读取参数失败，result值是：" + readCode.ToString() + ClientName.client.ErrorText(readCode) + "对象号：" + (Paramters.InverterNo).ToString() + "参数号：" + (Convert.ToInt32(Paramters.ParameterNo)).ToString() + "数量，" + indexnumber.ToString());
 
 
                     }
                     // These assignments sit inside the try, so after an exception success and
                     // result keep their defaults.
-                    result.success = result2;
-                    result.result = result1;
+                    result.success = success;
+                    result.result = resultCode;
 
                     //返回结果
 
