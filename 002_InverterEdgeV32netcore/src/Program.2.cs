@@ -21,14 +21,14 @@ namespace InverterEdgeV32netcore
                 if (inverterType == "S120MM" || inverterType == "G130MM" || inverterType == "G150MM")
                 {
                     //write P4700=0
-                    MethodLibrary.ParameterStruct[] P4700signalUback = new MethodLibrary.ParameterStruct[1];
-                    P4700signalUback[0].InverterNo = 1;//controller P4700 so inverter no=1
-                    P4700signalUback[0].ParameterNo = "4700";
-                    P4700signalUback[0].ParameterDataType = "i16";
-                    P4700signalUback[0].ParameterIndex = 1;
-                    P4700signalUback[0].ParameterValue = "0";
+                    MethodLibrary.ParameterStruct[] para4700 = new MethodLibrary.ParameterStruct[1];
+                    para4700[0].InverterNo = 1;//controller P4700 so inverter no=1
+                    para4700[0].ParameterNo = "4700";
+                    para4700[0].ParameterDataType = "i16";
+                    para4700[0].ParameterIndex = 1;
+                    para4700[0].ParameterValue = "0";
 
-                    MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, P4700signalUback);
+                    MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
 
                     //write mm datablocks
                     MethodLibrary.ParameterStruct[] inverterMMFaultTriggerParameter = new MethodLibrary.ParameterStruct[inverterTrace2FaultTriggerMMParameterNo.Length / 2];
@@ -107,8 +107,8 @@ namespace InverterEdgeV32netcore
                     MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, inverterMMTrace2SettingParameter);
 
                     //write trace active
-                    P4700signalUback[0].ParameterValue = "1";
-                    MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, P4700signalUback);
+                    para4700[0].ParameterValue = "1";
+                    MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, para4700);
                 }
             }
 
@@ -503,34 +503,34 @@ namespace InverterEdgeV32netcore
                 // Any slot whose table has no match stays null.
                 string[] conversioEventinfo = new string[8];
                 string faultcodeE = "F" + faultcode;
-                System.Data.DataTable dtFromSQlen = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolution);
-                System.Data.DataTable dtFromSQlzh = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolutionen);
+                System.Data.DataTable dtFaultsolution = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolution);
+                System.Data.DataTable dtFaultsolutionEn = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolutionen);
                 conversioEventinfo[2] = faultcodeE;
                 conversioEventinfo[3] = "0";
                 conversioEventinfo[4] = "装置故障";
                 conversioEventinfo[5] = "Device Fault";
 
-                for (int i = 0; i < dtFromSQlen.Rows.Count; i++)
+                for (int i = 0; i < dtFaultsolution.Rows.Count; i++)
                 {
 
                     // Column 1 is reduced to its digits, so "F01234" compares as "01234".
                     // faultcode must be digits only, with the same leading zeros as the table.
                     // Because the letter prefix is dropped, a row with the same digits but another
                     // prefix also matches, and the first such row in table order wins.
-                    if (faultcode == Regex.Replace(dtFromSQlen.Rows[i][1].ToString(), @"\D", ""))
+                    if (faultcode == Regex.Replace(dtFaultsolution.Rows[i][1].ToString(), @"\D", ""))
                     {
-                        conversioEventinfo[0] = dtFromSQlen.Rows[i][2].ToString();
-                        conversioEventinfo[6] = dtFromSQlen.Rows[i][4].ToString();
+                        conversioEventinfo[0] = dtFaultsolution.Rows[i][2].ToString();
+                        conversioEventinfo[6] = dtFaultsolution.Rows[i][4].ToString();
                         break;
                     }
                 }
-                for (int i = 0; i < dtFromSQlzh.Rows.Count; i++)
+                for (int i = 0; i < dtFaultsolutionEn.Rows.Count; i++)
                 {
 
-                    if (faultcode == Regex.Replace(dtFromSQlzh.Rows[i][1].ToString(), @"\D", ""))
+                    if (faultcode == Regex.Replace(dtFaultsolutionEn.Rows[i][1].ToString(), @"\D", ""))
                     {
-                        conversioEventinfo[1] = dtFromSQlzh.Rows[i][2].ToString();
-                        conversioEventinfo[7] = dtFromSQlzh.Rows[i][4].ToString();
+                        conversioEventinfo[1] = dtFaultsolutionEn.Rows[i][2].ToString();
+                        conversioEventinfo[7] = dtFaultsolutionEn.Rows[i][4].ToString();
                         break;
                     }
                 }
@@ -551,24 +551,24 @@ namespace InverterEdgeV32netcore
                 string[] conversioEventinfo = new string[8];
                 string AlarmcodeA = "A" + Alarmcode;
 
-                System.Data.DataTable dtFromSQlen = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolution);
-                System.Data.DataTable dtFromSQlzh = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolutionen);
+                System.Data.DataTable dtFaultsolution = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolution);
+                System.Data.DataTable dtFaultsolutionEn = MySQL.ReadDataFromSQL(SQLname, SQLFaultsolutionen);
                 conversioEventinfo[2] = AlarmcodeA;
                 conversioEventinfo[3] = "2";
                 conversioEventinfo[4] = "装置报警";
                 conversioEventinfo[5] = "Device Alarm";
 
-                for (int i = 0; i < dtFromSQlen.Rows.Count; i++)
+                for (int i = 0; i < dtFaultsolution.Rows.Count; i++)
                 {
 
                     // Unlike EventFault, every non-matching row writes the unknown-alarm
                     // placeholder before the next row is checked. With no match and a non-empty
                     // table, the slots end up holding the placeholder. With an empty table they
                     // stay null. A match breaks out of the loop and keeps the table text.
-                    if (Alarmcode == Regex.Replace(dtFromSQlen.Rows[i][1].ToString(), @"\D", ""))
+                    if (Alarmcode == Regex.Replace(dtFaultsolution.Rows[i][1].ToString(), @"\D", ""))
                     {
-                        conversioEventinfo[0] = dtFromSQlen.Rows[i][2].ToString();
-                        conversioEventinfo[6] = dtFromSQlen.Rows[i][4].ToString();
+                        conversioEventinfo[0] = dtFaultsolution.Rows[i][2].ToString();
+                        conversioEventinfo[6] = dtFaultsolution.Rows[i][4].ToString();
                         break;
                     }
                     //未知报警
@@ -578,12 +578,12 @@ namespace InverterEdgeV32netcore
                         conversioEventinfo[6] = "未知报警";
                     }
                 }
-                for (int i = 0; i < dtFromSQlzh.Rows.Count; i++)
+                for (int i = 0; i < dtFaultsolutionEn.Rows.Count; i++)
                 {
-                    if (Alarmcode == Regex.Replace(dtFromSQlzh.Rows[i][1].ToString(), @"\D", ""))
+                    if (Alarmcode == Regex.Replace(dtFaultsolutionEn.Rows[i][1].ToString(), @"\D", ""))
                     {
-                        conversioEventinfo[1] = dtFromSQlzh.Rows[i][2].ToString();
-                        conversioEventinfo[7] = dtFromSQlzh.Rows[i][4].ToString();
+                        conversioEventinfo[1] = dtFaultsolutionEn.Rows[i][2].ToString();
+                        conversioEventinfo[7] = dtFaultsolutionEn.Rows[i][4].ToString();
                         break;
                     }
                     //未知报警
@@ -637,7 +637,7 @@ namespace InverterEdgeV32netcore
                             // The row order fixes the Readresult positions: 0 = r2 status, 1 =
                             // r2131, 2 = r2132. Faultcode takes position 1 and Alarmcode takes
                             // position 2, so reordering these rows swaps the two codes.
-                            string[,] STEP2 = new string[,]
+                            string[,] eventParameters = new string[,]
                                 {//84:32+状态字94E
                             {"2", "i16" },//1:32+控制字0E4 辅助读存在点表中
 
@@ -647,9 +647,9 @@ namespace InverterEdgeV32netcore
 
                             for (int k = 0; k < 3; k++)
                             {
-                                Read_Parameter[k].ParameterNo = STEP2[k, 0];
+                                Read_Parameter[k].ParameterNo = eventParameters[k, 0];
                                 Read_Parameter[k].ParameterIndex = 0;
-                                Read_Parameter[k].ParameterDataType = STEP2[k, 1];
+                                Read_Parameter[k].ParameterDataType = eventParameters[k, 1];
                                 // Each channel's parameters must have at least one entry. Only the
                                 // first entry's InverterNo is used, for all three reads.
                                 Read_Parameter[k].InverterNo = EventToSQLAux[j][i].parameters[0].InverterNo;
