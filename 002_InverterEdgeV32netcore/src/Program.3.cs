@@ -28,7 +28,7 @@ namespace InverterEdgeV32netcore
                     // The table is loaded once per pass. Rows inserted during this pass are not
                     // seen by later iterations, so two drives with the same device and vector name
                     // in one pass would both be inserted.
-                    DataTable MySQLTable = (DataTable)MySQL.ReadDataFromSQL(SQLname, SQLInverterParameter);
+                    DataTable MySQLTable = MySQL.ReadDataFromSQL(SQLname, SQLInverterParameter);
                     for (int i = 0; i < Fixparameters.Count(); i++)
                     {
 
@@ -95,53 +95,53 @@ namespace InverterEdgeV32netcore
                                 {
                                     // Parameter 1300 is read as i16. Its value picks the read
                                     // split below.
-                                    MethodLibrary.ParameterStruct[] parameterread1para = new MethodLibrary.ParameterStruct[1];
-                                    parameterread1para[0].ParameterNo = "1300";
-                                    parameterread1para[0].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
-                                    parameterread1para[0].ParameterDataType = "i16";
-                                    parameterread1para[0].ParameterIndex = 0;
-                                    MethodLibrary.ReadWriteResult parameterread1 = new MethodLibrary.ReadWriteResult();
-                                    parameterread1 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, parameterread1para);
-                                    MethodLibrary.ParameterStruct[] parameterread2para = new MethodLibrary.ParameterStruct[1];
-                                    MethodLibrary.ReadWriteResult parameterread2 = new MethodLibrary.ReadWriteResult();
+                                    MethodLibrary.ParameterStruct[] p1300Parameter = new MethodLibrary.ParameterStruct[1];
+                                    p1300Parameter[0].ParameterNo = "1300";
+                                    p1300Parameter[0].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
+                                    p1300Parameter[0].ParameterDataType = "i16";
+                                    p1300Parameter[0].ParameterIndex = 0;
+                                    MethodLibrary.ReadWriteResult p1300Result = new MethodLibrary.ReadWriteResult();
+                                    p1300Result = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, p1300Parameter);
+                                    MethodLibrary.ParameterStruct[] p306Parameter = new MethodLibrary.ParameterStruct[1];
+                                    MethodLibrary.ReadWriteResult p306Result = new MethodLibrary.ReadWriteResult();
                                     // G220 is not read for parameter 306. The multiplier for
                                     // list[13] and list[14] is forced to 1, so those two values
                                     // pass through unchanged.
                                     if (Fixparameters[i][j].VectorType == "G220")
                                     {
-                                        parameterread2.Readresult = new string[1];
-                                        parameterread2.Readresult[0] = "1";
+                                        p306Result.Readresult = new string[1];
+                                        p306Result.Readresult[0] = "1";
                                     }
                                     else
                                     {
-                                        parameterread2para[0].ParameterDataType = "u16";
-                                        parameterread2para[0].ParameterNo = "306";
-                                        parameterread2para[0].ParameterIndex = 0;
-                                        parameterread2para[0].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
-                                        parameterread2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, parameterread2para);
+                                        p306Parameter[0].ParameterDataType = "u16";
+                                        p306Parameter[0].ParameterNo = "306";
+                                        p306Parameter[0].ParameterIndex = 0;
+                                        p306Parameter[0].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
+                                        p306Result = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, p306Parameter);
                                     }
 
-                                    int Ptemp = 0;
-                                    int Itemp = 0;
-                                    bool emtri = false;
+                                    int firstReadCount = 0;
+                                    int secondReadStart = 0;
+                                    bool threePhase = false;
                                     //判断单相还是三相
-                                    if (Convert.ToInt16(parameterread1.Readresult[0]) < 20)
+                                    if (Convert.ToInt16(p1300Result.Readresult[0]) < 20)
                                     {
                                         //三相
-                                        Ptemp = 13;
-                                        Itemp = 17;
-                                        emtri = true;
+                                        firstReadCount = 13;
+                                        secondReadStart = 17;
+                                        threePhase = true;
                                     }
                                     else
                                     {
                                         //单相
-                                        Ptemp = 16;
-                                        Itemp = 16;
-                                        emtri = false;
+                                        firstReadCount = 16;
+                                        secondReadStart = 16;
+                                        threePhase = false;
                                     }
-                                    parameters = new MethodLibrary.ParameterStruct[Ptemp];
+                                    parameters = new MethodLibrary.ParameterStruct[firstReadCount];
 
-                                    for (int para = 0; para < Ptemp; para++)
+                                    for (int para = 0; para < firstReadCount; para++)
                                     {
                                         parameters[para].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
                                         parameters[para].ParameterNo = MMfixparameters[para, 0];
@@ -149,51 +149,51 @@ namespace InverterEdgeV32netcore
                                         parameters[para].ParameterIndex = 0;
                                     }
                                     MMreadresult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, parameters);
-                                    for (int S200i = 0; S200i < Ptemp; S200i++)
+                                    for (int k = 0; k < firstReadCount; k++)
                                     {
-                                        parameter[S200i].InverterNo = parameters[S200i].InverterNo;
-                                        parameter[S200i].ParameterNo = parameters[S200i].ParameterNo;
-                                        parameter[S200i].ParameterValue = MMreadresult.Readresult[S200i];
+                                        parameter[k].InverterNo = parameters[k].InverterNo;
+                                        parameter[k].ParameterNo = parameters[k].ParameterNo;
+                                        parameter[k].ParameterValue = MMreadresult.Readresult[k];
 
                                     }
                                     // This padding stays in step with the first read. For the
                                     // three-phase split it fills slots 13, 14 and 15 (16 - 13 = 3
                                     // slots).
-                                    if (Ptemp < 16)
+                                    if (firstReadCount < 16)
                                     {
-                                        for (int stemp = 0; stemp < 16 - Ptemp; stemp++)
+                                        for (int pad = 0; pad < 16 - firstReadCount; pad++)
                                         {
-                                            parameter[Ptemp + stemp].ParameterValue = "0.1";
+                                            parameter[firstReadCount + pad].ParameterValue = "0.1";
                                         }
                                     }
 
-                                    // The second read covers entries Itemp to N-1 of the MM table,
+                                    // The second read covers entries secondReadStart to N-1 of the MM table,
                                     // where N is the row count. With N = 25 and the three-phase
                                     // split, that is 25 - 17 = 8 entries.
-                                    parameters = new MethodLibrary.ParameterStruct[MMfixparameters.Length / 2 - Itemp];
+                                    parameters = new MethodLibrary.ParameterStruct[MMfixparameters.Length / 2 - secondReadStart];
                                     MMreadresult = new MethodLibrary.ReadWriteResult();
                                    
                                         // Slot 16 is skipped by both reads in the three-phase
                                         // split. It gets the same "0.1" filler so the row keeps
                                         // its column count.
-                                        if (emtri == true)
+                                        if (threePhase == true)
                                         {
                                             parameter[16].ParameterValue = "0.1";
                                         }
                                     
-                                    for (int para = Itemp; para < MMfixparameters.Length / 2; para++)
+                                    for (int para = secondReadStart; para < MMfixparameters.Length / 2; para++)
                                     {
-                                        parameters[para - Itemp].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
-                                        parameters[para - Itemp].ParameterNo = MMfixparameters[para, 0];
-                                        parameters[para - Itemp].ParameterDataType = MMfixparameters[para, 1];
-                                        parameters[para - Itemp].ParameterIndex = 0;
+                                        parameters[para - secondReadStart].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
+                                        parameters[para - secondReadStart].ParameterNo = MMfixparameters[para, 0];
+                                        parameters[para - secondReadStart].ParameterDataType = MMfixparameters[para, 1];
+                                        parameters[para - secondReadStart].ParameterIndex = 0;
                                     }
                                     MMreadresult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, parameters);
-                                    for (int S200i = Itemp; S200i < MMfixparameters.Length / 2; S200i++)
+                                    for (int k = secondReadStart; k < MMfixparameters.Length / 2; k++)
                                     {
-                                        parameter[S200i].InverterNo = parameters[S200i - Itemp].InverterNo;
-                                        parameter[S200i].ParameterNo = parameters[S200i - Itemp].ParameterNo;
-                                        parameter[S200i].ParameterValue = MMreadresult.Readresult[S200i - Itemp];
+                                        parameter[k].InverterNo = parameters[k - secondReadStart].InverterNo;
+                                        parameter[k].ParameterNo = parameters[k - secondReadStart].ParameterNo;
+                                        parameter[k].ParameterValue = MMreadresult.Readresult[k - secondReadStart];
                                     }
                                     //添加readresult到list中，并上传
                                     list.Add(parameter[0].ParameterValue);
@@ -266,8 +266,8 @@ namespace InverterEdgeV32netcore
                                             // P505 scaling and before the write. For example, 12.5
                                             // × 3 gives "37.5". The result uses default float
                                             // formatting, not "0.00".
-                                            list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
-                                            list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
+                                            list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(p306Result.Readresult[0])).ToString();
+                                            list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(p306Result.Readresult[0])).ToString();
 
                                             // The update reaches every row with this key, so
                                             // the first match is enough and nothing is scaled twice.
@@ -300,8 +300,8 @@ namespace InverterEdgeV32netcore
                                         }
                                           
 
-                                        list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
-                                        list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(parameterread2.Readresult[0])).ToString();
+                                        list[13] = (Convert.ToSingle(list[13]) * Convert.ToInt16(p306Result.Readresult[0])).ToString();
+                                        list[14] = (Convert.ToSingle(list[14]) * Convert.ToInt16(p306Result.Readresult[0])).ToString();
 
                                         SQLParameterSQL.Update = false;
                                         DataToProtocols(SQLParameterSQL);
@@ -466,33 +466,33 @@ namespace InverterEdgeV32netcore
                                 }
                                 if (Fixparameters[i][j].VectorType == "GH150MM")
                                 {
-                                    MethodLibrary.ParameterStruct[] SL150MMparameter = new MethodLibrary.ParameterStruct[GH150MMfixparameters.Length / 2];
-                                    MethodLibrary.ReadWriteResult SL150MMread;
+                                    MethodLibrary.ParameterStruct[] GH150MMparameter = new MethodLibrary.ParameterStruct[GH150MMfixparameters.Length / 2];
+                                    MethodLibrary.ReadWriteResult GH150MMread;
                                     for (int GH150MMP = 0; GH150MMP < GH150MMfixparameters.Length / 2; GH150MMP++)
                                     {
-                                        SL150MMparameter[GH150MMP].ParameterDataType = GH150MMfixparameters[GH150MMP, 1];
-                                        SL150MMparameter[GH150MMP].ParameterIndex = 0;
-                                        SL150MMparameter[GH150MMP].ParameterNo = GH150MMfixparameters[GH150MMP, 0];
-                                        SL150MMparameter[GH150MMP].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
+                                        GH150MMparameter[GH150MMP].ParameterDataType = GH150MMfixparameters[GH150MMP, 1];
+                                        GH150MMparameter[GH150MMP].ParameterIndex = 0;
+                                        GH150MMparameter[GH150MMP].ParameterNo = GH150MMfixparameters[GH150MMP, 0];
+                                        GH150MMparameter[GH150MMP].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
                                     }
-                                    SL150MMread = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, SL150MMparameter);
+                                    GH150MMread = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, GH150MMparameter);
                                     // GH150MM does not read the first two columns. They are fixed
                                     // at "500" and "2000", followed by preset slot 1 and three "0"
                                     // columns.
                                     list.Add("500");
                                     list.Add("2000");
                                     list.Add(Sinamicsreadpreset.Readresult[1]);
-                                    list.Add(SL150MMread.Readresult[0]);
-                                    list.Add(SL150MMread.Readresult[1]);
+                                    list.Add(GH150MMread.Readresult[0]);
+                                    list.Add(GH150MMread.Readresult[1]);
                                     list.Add("0");
                                     list.Add("0");
                                     list.Add("0");
                                     for (int GH150MMP = 0; GH150MMP < GH150MMfixparameters.Length / 2 - 3; GH150MMP++)
                                     {
-                                        list.Add(SL150MMread.Readresult[GH150MMP + 2]);
+                                        list.Add(GH150MMread.Readresult[GH150MMP + 2]);
                                     }
                                     list.Add("0");
-                                    list.Add(SL150MMread.Readresult[GH150MMfixparameters.Length / 2 - 1]);
+                                    list.Add(GH150MMread.Readresult[GH150MMfixparameters.Length / 2 - 1]);
                                     list.Add(Sinamicsreadpreset.Readresult[0]);
 
                                     //判断数据库有无该设备，无则写入，有则更新
