@@ -104,19 +104,18 @@ namespace InverterEdgeV32netcore
             }
             public static string SNnumber(string[] SN)
             {
-                char l = (char)0x0;
-                ArrayList SNS = new ArrayList();
+                char character = (char)0x0;
+                ArrayList characters = new ArrayList();
                 for (int j = 0; j < SN.Count(); j++)
                 {
                     // Each entry must be a decimal character code, or Convert.ToInt32 throws;
                     // ["65","66","0"] gives "AB".
-                    l = (char)Convert.ToInt32(SN[j]);
-                    SNS.Add(l.ToString());
+                    character = (char)Convert.ToInt32(SN[j]);
+                    characters.Add(character.ToString());
                 }
                 // Joining with commas and then removing them also drops code 44 characters, and
                 // NUL padding is removed.
-                string q = string.Join(",", (string[])SNS.ToArray(typeof(string))).Replace(",", "").Replace("\0", "");
-                return q;
+                return string.Join(",", (string[])characters.ToArray(typeof(string))).Replace(",", "").Replace("\0", "");
             }
         }
     }
