@@ -390,21 +390,21 @@ namespace InverterEdgeV32netcore
                     Stopwatch stopWatch = Stopwatch.StartNew();
                     try
                     {
-                        var time1 = DateTime.Now;//当前时间
-                        time1 = time1.ToLocalTime();
+                        var now = DateTime.Now;//当前时间
+                        now = now.ToLocalTime();
                         // Works out the next month's table suffix from "yyyy_MM_dd".
                         // Substring(5,2) is the month. For example, "2024_05_10" gives month 5,
                         // and the suffix becomes "2024_" + "06" = "2024_06"; in December it is
                         // January of the next year, "2025_01".
-                        var serchtime4 = time1.ToString("yyyy_MM_dd");
-                        var Nextmonth = Convert.ToInt32(serchtime4.Substring(5, 2)) + 1;
+                        var today = now.ToString("yyyy_MM_dd");
+                        var Nextmonth = Convert.ToInt32(today.Substring(5, 2)) + 1;
                         string nextmonthUpdate = "0";
                         if (Nextmonth <= 12)
                         {
-                            nextmonthUpdate = serchtime4.Substring(0, 5) + Nextmonth.ToString("00");
+                            nextmonthUpdate = today.Substring(0, 5) + Nextmonth.ToString("00");
                         }
                         else                        {
-                            nextmonthUpdate = (Convert.ToInt32(serchtime4.Substring(0, 4)) + 1).ToString() + "_01";
+                            nextmonthUpdate = (Convert.ToInt32(today.Substring(0, 4)) + 1).ToString() + "_01";
                         }
 
                         //搜索sq数据库是否存在，不存在则添加
@@ -479,8 +479,8 @@ namespace InverterEdgeV32netcore
                     // Row 1, column 2 of the protocol table works as the MQTT switch: "1" sends
                     // the data records over MQTT. The table needs at least two rows, or the
                     // indexer throws.
-                    var remqtt = MySQL.ReadDataFromSQL(SQLname, DataInterface.SQLprotocolSet);
-                    if (remqtt.Rows[1][2].ToString() == "1")
+                    var protocolTable = MySQL.ReadDataFromSQL(SQLname, DataInterface.SQLprotocolSet);
+                    if (protocolTable.Rows[1][2].ToString() == "1")
                     {
                         WriteDatarecordByMQTT();
                     }
@@ -534,14 +534,14 @@ namespace InverterEdgeV32netcore
                             // name, and each group later gets its own recording thread. Config
                             // columns: 1 device, 2 vector name, 5 CU name, 6 inverter number, 7
                             // parameter number, 8 index, 9 data type, 11 bit.
-                            var dtgo = DataViewSQLUserGroup.ToTable(true, new String[] { "设备名称", "变频器名称" });
-                            UserDefinedStruct[] userDefinedStruct = new UserDefinedStruct[dtgo.Rows.Count]; //SQLUserGroup分组后共有几组，几个double数组
-                            ReadWriteResult[][] result = new ReadWriteResult[dtgo.Rows.Count][];
-                            for (int i = 0; i < dtgo.Rows.Count; i++)
+                            var groups = DataViewSQLUserGroup.ToTable(true, new String[] { "设备名称", "变频器名称" });
+                            UserDefinedStruct[] userDefinedStruct = new UserDefinedStruct[groups.Rows.Count]; //SQLUserGroup分组后共有几组，几个double数组
+                            ReadWriteResult[][] result = new ReadWriteResult[groups.Rows.Count][];
+                            for (int i = 0; i < groups.Rows.Count; i++)
                             {
                                 List<string> strings1 = new List<string>();
-                                userDefinedStruct[i].DeviceName = dtgo.Rows[i][0].ToString(); //SQLUserGroup表格中，设备名称
-                                userDefinedStruct[i].VectorName = dtgo.Rows[i][1].ToString(); //SQLUserGroup表格中，VectorName名称
+                                userDefinedStruct[i].DeviceName = groups.Rows[i][0].ToString(); //SQLUserGroup表格中，设备名称
+                                userDefinedStruct[i].VectorName = groups.Rows[i][1].ToString(); //SQLUserGroup表格中，VectorName名称
 
                                 //搜索分组后组数总共多少
                                 for (int h = 0; h < SQLUserConfigData.Rows.Count; h++)
@@ -701,14 +701,14 @@ namespace InverterEdgeV32netcore
                             }
                             // Starts one background recording loop for each device/inverter group.
                             // Each thread gets a copy of its UserDefinedStruct.
-                            ParameterizedThreadStart[] ParameterizedThreadStart = new ParameterizedThreadStart[userDefinedStruct.Count()];
-                            Thread[] thread1 = new Thread[userDefinedStruct.Count()];//分多少线程
+                            ParameterizedThreadStart[] threadStarts = new ParameterizedThreadStart[userDefinedStruct.Count()];
+                            Thread[] threads = new Thread[userDefinedStruct.Count()];//分多少线程
                             ThreadStruct threadStruct = new ThreadStruct();
                             for (int j = 0; j < userDefinedStruct.Count(); j++)
                             {
-                                ParameterizedThreadStart[j] = new ParameterizedThreadStart(threadStruct.ThreadDefined);
-                                thread1[j] = new Thread(ParameterizedThreadStart[j]);
-                                thread1[j].Start(userDefinedStruct[j]);
+                                threadStarts[j] = new ParameterizedThreadStart(threadStruct.ThreadDefined);
+                                threads[j] = new Thread(threadStarts[j]);
+                                threads[j].Start(userDefinedStruct[j]);
                             }
                         }
                         catch (Exception ex)
@@ -758,8 +758,8 @@ namespace InverterEdgeV32netcore
 
                         var time = DateTime.Now;
                         time = time.ToLocalTime();
-                        var time1 = time.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
-                        DataForMySQL.Add(time1);
+                        var date = time.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
+                        DataForMySQL.Add(date);
                         DataForMySQL.Add(string.Format("{0:HH:mm:ss}", System.DateTime.Now.ToLocalTime()) + " " + System.DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
                         //获取数据
                         for (int j = 0; j < userDefinedStruct.UserCU.Count(); j++) //先遍历cu个数
@@ -785,8 +785,8 @@ namespace InverterEdgeV32netcore
                         }
 
                         //补全12个0
-                        int WelcomeieNum1 = 12 - DataForMySQL.Count;
-                        for (int i = 0; i < WelcomeieNum1; i++)
+                        int numericPadding = 12 - DataForMySQL.Count;
+                        for (int i = 0; i < numericPadding; i++)
                         {
                             DataForMySQL.Add("0");
                         }
@@ -808,8 +808,8 @@ namespace InverterEdgeV32netcore
                         }
 
                         //补全20个0
-                        int WelcomeieNum2 = 20 - DataForMySQL.Count;
-                        for (int i = 0; i < WelcomeieNum2; i++)
+                        int boolPadding = 20 - DataForMySQL.Count;
+                        for (int i = 0; i < boolPadding; i++)
                         {
                             DataForMySQL.Add("0");
                         }
@@ -818,7 +818,7 @@ namespace InverterEdgeV32netcore
                         // The month table name is made from the date, for example "2024/05/10"
                         // gives SQLUserDefined + "2024_05". Records go to a new month's table
                         // automatically.
-                        Data.SQLTableName = SQLUserDefined + time1.Substring(0, 7).Replace(@"/", @"_");
+                        Data.SQLTableName = SQLUserDefined + date.Substring(0, 7).Replace(@"/", @"_");
                         Data.DatatoMySQL = DataForMySQL;
                         // Update = false means each record is a new row, not an update to an
                         // existing one.
@@ -858,13 +858,13 @@ namespace InverterEdgeV32netcore
                     tempData = tempData.ToLocalTime();
                     // Turns the current date into "yyyy/MM" (for example "2024/05") so it can be
                     // compared with the month stored for the user-defined records.
-                    var time1 = tempData.ToString("yyyy-MM-dd").Substring(0, 7).Replace(@"-", @"/");
+                    var currentMonth = tempData.ToString("yyyy-MM-dd").Substring(0, 7).Replace(@"-", @"/");
 
 
                     DateForMySQL = MySQL.GetDateForSendRealdatarecord(SQLname, SQLUserDefined);
 
 
-                    if (time1 != DateForMySQL)
+                    if (currentMonth != DateForMySQL)
                     {
                     }
 
