@@ -106,7 +106,7 @@ namespace InverterEdgeV32netcore
                             passCount = 0;
                         }
                         
-                        // Each pass waits on envent. It is set once at startup, on line 93, so the
+                        // Each pass waits on envent. It is set once at startup, before the loop, so the
                         // first pass runs at once.
                         envent.WaitOne();
                         ArrayList dataRow = new ArrayList { };
@@ -166,12 +166,11 @@ namespace InverterEdgeV32netcore
                                                 // fields. The dataRow[5] access below then throws,
                                                 // and the catch clears the list.
                                                 dataRow.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100).ToString("0.00"));
-                                                ArrayList formattedRow = new ArrayList();
                                                 // formattedRow is the same list object as dataRow, not a
                                                 // copy, so every edit made through formattedRow below
                                                 // also changes the record that is published as
                                                 // dataRow.
-                                                formattedRow = dataRow;
+                                                ArrayList formattedRow = dataRow;
                                                 // Slot 5 holds the fault count or code from the CU
                                                 // read. Any value other than "0" makes it be
                                                 // replaced by a colon-separated list of fault
@@ -235,10 +234,8 @@ namespace InverterEdgeV32netcore
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
                                                 myClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
-                                                // The new array created on the line above is
-                                                // replaced at once. faultParameters[0] ends up referencing the
-                                                // live parameter array itself.
+                                                // faultParameters[0] references the live parameter
+                                                // array itself.
                                                 faultParameters[0] = parameter;
                                                 FaultClassCU.r2Data = faultParameters;
                                                 // Setting MyValue triggers FaultAlarmRecord through
@@ -378,7 +375,7 @@ namespace InverterEdgeV32netcore
                                                         logger.WriteLog("r4705=0,看看其他参数");
                                                         triggeron = false;
                                                         // WriteParamterbyS7 takes a single struct, unlike
-                                                        // the array-based write on line 214.
+                                                        // the array-based write above.
                                                         ReadWriteResult writeresult = MethodLibrary.WriteParamterbyS7(parameter[0].Client, source3[0]);
                                                         logger.WriteLog("停止trace" + writeresult.success.ToString());
                                                     }
@@ -402,7 +399,7 @@ namespace InverterEdgeV32netcore
                                             sourceCU = parameter[a].CUparameters;
                                             // For S200 and G220 the last configured CU parameter
                                             // is dropped before the read. Its value is not read,
-                                            // and "1.00" is added in its place on line 346.
+                                            // and "1.00" is added in its place below.
                                             if (sourceCU != null && sourceCU.Length > 0)
                                             {
                                                 // 创建新数组（长度-1）
@@ -434,11 +431,10 @@ namespace InverterEdgeV32netcore
                                                 // This is a fixed placeholder that keeps the same
                                                 // column count as the other CU records.
                                                 dataRow.Add("1.00");
-                                                ArrayList formattedRow = new ArrayList();
                                                 // formattedRow and dataRow are the same list here too, so
                                                 // the F and A reformatting of slots 5 and 6 is what
                                                 // gets published.
-                                                formattedRow = dataRow;
+                                                ArrayList formattedRow = dataRow;
                                                 if (dataRow[5].ToString() != "0")
                                                 {
                                                     formattedRow[5] = "";
@@ -483,7 +479,6 @@ namespace InverterEdgeV32netcore
                                                 myClass.r2Data.VectorType = parameter[a].VectorType;
                                                 myClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                                 faultParameters[0] = parameter;
                                                 FaultClassCU.r2Data = faultParameters;
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
@@ -526,11 +521,10 @@ namespace InverterEdgeV32netcore
                                             // The last value is scaled by 100, the same as on the
                                             // CU path. For example, 9876 becomes "98.76".
                                             dataRow.Add((Convert.ToSingle(resultCU.Readresult[resultCU.Readresult.Count() - 1]) / 100f).ToString("0.00"));
-                                            ArrayList formattedRow = new ArrayList();
                                             // This is an alias of dataRow, so changes to slots 5
                                             // and 6 through formattedRow show up in the record passed
                                             // to DataToProtocols.
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             //更改实时数据
                                             if (dataRow[5].ToString() != "0")
                                             {
@@ -614,11 +608,10 @@ namespace InverterEdgeV32netcore
                                         // although the scaled DC voltage is still kept.
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList formattedRow = new ArrayList();
                                             // This aliases dataRow, so the reformatted fault and
                                             // alarm slots replace the raw codes in the published
                                             // BLM record.
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
@@ -664,7 +657,6 @@ namespace InverterEdgeV32netcore
                                             myClass_BLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                             faultParameters[0] = parameter;
                                             FaultClassBLM.r2Data = faultParameters;
                                             FaultClassBLM.MyValue = dataRow[5].ToString();
@@ -712,8 +704,7 @@ namespace InverterEdgeV32netcore
                                         }
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList formattedRow = new ArrayList();
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
@@ -759,7 +750,6 @@ namespace InverterEdgeV32netcore
                                             myClass_SLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                             faultParameters[0] = parameter;
                                             FaultClassSLM.r2Data = faultParameters;
                                             FaultClassSLM.MyValue = dataRow[5].ToString();
@@ -816,8 +806,7 @@ namespace InverterEdgeV32netcore
                                             }
                                             if (dataRow[7].ToString() != "0")
                                             {
-                                                ArrayList formattedRow = new ArrayList();
-                                                formattedRow = dataRow;
+                                                ArrayList formattedRow = dataRow;
                                                 if (dataRow[5].ToString() != "0")
                                                 {
                                                     formattedRow[5] = "";
@@ -863,7 +852,6 @@ namespace InverterEdgeV32netcore
                                                 myClass_ALM.MyValue = dataRow[4].ToString();
                                                 //错误1
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                                 faultParameters[0] = parameter;
                                                 FaultClassAlm.r2Data = faultParameters;
                                                 FaultClassAlm.MyValue = dataRow[5].ToString();
@@ -1012,11 +1000,10 @@ namespace InverterEdgeV32netcore
                                         //更改实时数据、输出
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList formattedRow = new ArrayList();
                                             // This aliases dataRow, so the fault text built below
                                             // replaces the raw code in slot 5 before the ratios
                                             // are appended.
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
@@ -1062,7 +1049,6 @@ namespace InverterEdgeV32netcore
                                             myClass_MM2[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                             faultParameters[0] = parameter;
                                             FaultClassMM1[a].r2Data = faultParameters;
                                             FaultClassMM1[a].MyValue = dataRow[5].ToString();
@@ -1211,8 +1197,7 @@ namespace InverterEdgeV32netcore
                                         //更改实时数据、输出
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList formattedRow = new ArrayList();
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
@@ -1258,7 +1243,6 @@ namespace InverterEdgeV32netcore
                                             myClass_MM1[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                             faultParameters[0] = parameter;
                                             FaultClassMM2[a].r2Data = faultParameters;
                                             FaultClassMM2[a].MyValue = dataRow[5].ToString();
@@ -1273,8 +1257,7 @@ namespace InverterEdgeV32netcore
                                             sourceR1R2[i].ParameterDataType = QualityParameter[i, 1];
                                             sourceR1R2[i].ParameterIndex = 0;
                                         }
-                                        // DCvoltage is taken before slot 9 is replaced on line
-                                        // 1137.
+                                        // DCvoltage is taken before slot 9 is replaced below.
                                         DCvoltage = dataRow[9].ToString();
                                         resultR1R2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceR1R2);
                                         if (resultR1R2.success)
@@ -1330,15 +1313,15 @@ namespace InverterEdgeV32netcore
                                         protocolData.SQLname = SQLname;
                                         protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         // Slot 9 is overwritten with 74 after DCvoltage was
-                                        // already captured on line 1091, so trace arming uses the
+                                        // already captured above, so trace arming uses the
                                         // earlier value.
                                         dataRow[9] = resultCU.Readresult[1].ToString();
                                         dataRow[10] = (Convert.ToSingle(dataRow[10]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
                                         dataRow[11] = (Convert.ToSingle(dataRow[11]) * Convert.ToSingle(parameter[a].P2000[0]) / 100f).ToString("0.00");
                                         dataRow[13] = (Convert.ToSingle(dataRow[13]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
                                         dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
-                                        // Slot 19 is scaled here and then overwritten on line
-                                        // 1144, so only the product of 1641 and 390 divided by 100
+                                        // Slot 19 is scaled here and then overwritten below,
+                                        // so only the product of 1641 and 390 divided by 100
                                         // is kept. For example, 200 × 50 / 100 gives "100.00".
                                         dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                         dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
@@ -1422,8 +1405,7 @@ namespace InverterEdgeV32netcore
                                         //更改实时数据、输出
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            ArrayList formattedRow = new ArrayList();
-                                            formattedRow = dataRow;
+                                            ArrayList formattedRow = dataRow;
                                             if (dataRow[5].ToString() != "0")
                                             {
                                                 formattedRow[5] = "";
@@ -1469,7 +1451,6 @@ namespace InverterEdgeV32netcore
                                             myClass_MM1FF.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = new ThreadParameterStruct[parameter.Count()];
                                             faultParameters[0] = parameter;
                                             FaultClassMM1FF.r2Data = faultParameters;
                                             FaultClassMM1FF.MyValue = dataRow[5].ToString();
