@@ -21,163 +21,163 @@ namespace InverterEdgeV32netcore
 
             private static string AnalyzeInput(string input)
             {
-                string kk = "";
-                string str = "";
-                string str1 = "";
-                string str2 = "";
-                string str3 = "";
+                string result = "";
+                string counterMode = "";
+                string encoderSupply = "";
+                string channel2Type = "";
+                string channel1Type = "";
                 if (input.Length >= 4)
                 {
                     if (input[0] == '1')
                     {
-                        str = "频率计数器方式(频率计值)";
+                        counterMode = "频率计数器方式(频率计值)";
                     }
                     else
                     {
-                        str = "其他频率计数器方式";
+                        counterMode = "其他频率计数器方式";
                     }
                     if (input[1] == '1')
                     {
-                        str1 = "编码器用15V电源";
+                        encoderSupply = "编码器用15V电源";
                     }
                     else
                     {
-                        str1 = "编码器使用其他电源";
+                        encoderSupply = "编码器使用其他电源";
                     }
                     if (input[2] == '1')
                     {
-                        str2 = "通道2 TTL单极";
+                        channel2Type = "通道2 TTL单极";
                     }
                     else
                     {
-                        str2 = "通道2其他类型";
+                        channel2Type = "通道2其他类型";
                     }
                     if (input[3] == '1')
                     {
-                        str3 = "通道1/编码器输入HTL单极";
+                        channel1Type = "通道1/编码器输入HTL单极";
                     }
                     else
                     {
-                        str3 = "通道1/编码器输入其他类型";
+                        channel1Type = "通道1/编码器输入其他类型";
                     }
-                    kk = $"{str}-{str1}-{str2}-{str3}";
+                    result = $"{counterMode}-{encoderSupply}-{channel2Type}-{channel1Type}";
                 }
-                return kk;
+                return result;
             }
             #endregion
 
             #region 删除资产中没有的插件
             public static void CleanAesset()
             {
-                DataTable strData = MySQL.ReadDataFromSQL(Program.SQLname, Program.SQLInverterConfigKey);//获取变频器配置中的地址和名称
+                DataTable configData = MySQL.ReadDataFromSQL(Program.SQLname, Program.SQLInverterConfigKey);//获取变频器配置中的地址和名称
 
-                List<string> stulist = new List<string>();
-                List<string> stulist1 = new List<string>();
+                List<string> deviceNames = new List<string>();
+                List<string> unitNames = new List<string>();
 
-                List<string> stulistsimotion = new List<string>();
-                List<string> stulistsimotion1 = new List<string>();
+                List<string> simotionDeviceNames = new List<string>();
+                List<string> simotionUnitNames = new List<string>();
 
-                for (int i = 0; i < strData.Rows.Count; i++)
+                for (int i = 0; i < configData.Rows.Count; i++)
                 {
-                    if (strData.Rows[i][1].ToString() != "Simotion")//排除Simotion
+                    if (configData.Rows[i][1].ToString() != "Simotion")//排除Simotion
                     {
-                        stulist.Add(strData.Rows[i][0].ToString());
-                        int stutemp = 0;
+                        deviceNames.Add(configData.Rows[i][0].ToString());
+                        int removedCount = 0;
                         for (int j = 0; j < 8; j++)
                         {
-                            stulist1.Add(strData.Rows[i][j + 3].ToString());
+                            unitNames.Add(configData.Rows[i][j + 3].ToString());
                         }
-                        for (int k = 0; k < stulist1.Count + stutemp; k++)
+                        for (int k = 0; k < unitNames.Count + removedCount; k++)
                         {
-                            if (stulist1[k - stutemp] == "" || stulist1[k - stutemp] == null)
+                            if (unitNames[k - removedCount] == "" || unitNames[k - removedCount] == null)
                             {
-                                stulist1.RemoveAt(k - stutemp);
-                                stutemp++;
+                                unitNames.RemoveAt(k - removedCount);
+                                removedCount++;
                             }
                         }
                     }
                     else
                     {
-                        stulistsimotion.Add(strData.Rows[i][0].ToString());
+                        simotionDeviceNames.Add(configData.Rows[i][0].ToString());
 
                         for (int j = 0; j < 8; j++)
                         {
-                            stulistsimotion1.Add(strData.Rows[i][j + 3].ToString());
+                            simotionUnitNames.Add(configData.Rows[i][j + 3].ToString());
                         }
-                        int stutempsimotion = 0;
-                        for (int k = 0; k < stulistsimotion1.Count + stutempsimotion; k++)
+                        int simotionRemovedCount = 0;
+                        for (int k = 0; k < simotionUnitNames.Count + simotionRemovedCount; k++)
                         {
-                            if (stulistsimotion1[k - stutempsimotion] == "" || stulistsimotion1[k - stutempsimotion] == null)
+                            if (simotionUnitNames[k - simotionRemovedCount] == "" || simotionUnitNames[k - simotionRemovedCount] == null)
                             {
-                                stulistsimotion1.RemoveAt(k - stutempsimotion);
-                                stutempsimotion++;
+                                simotionUnitNames.RemoveAt(k - simotionRemovedCount);
+                                simotionRemovedCount++;
                             }
                         }
                     }
 
                 }
 
-                DataTable data = MySQL.ReadDataFromSQL(Program.SQLname, Program.SQLAsset);
-                List<string> stulist2 = new List<string>();
-                List<string> stulist3 = new List<string>();
+                DataTable assetData = MySQL.ReadDataFromSQL(Program.SQLname, Program.SQLAsset);
+                List<string> assetDeviceNames = new List<string>();
+                List<string> assetUnitNames = new List<string>();
 
-                List<string> stulist2simotion = new List<string>();
-                List<string> stulist3simotion = new List<string>();
-                if (data.Rows.Count > 0)
+                List<string> simotionAssetDeviceNames = new List<string>();
+                List<string> simotionAssetUnitNames = new List<string>();
+                if (assetData.Rows.Count > 0)
                 {
-                    for (int i = 0; i < data.Rows.Count; i++)
+                    for (int i = 0; i < assetData.Rows.Count; i++)
                     {
-                        if (data.Rows[i][12].ToString() != "Simotion")
+                        if (assetData.Rows[i][12].ToString() != "Simotion")
                         {
 
-                            stulist2.Add(data.Rows[i][1].ToString());
-                            stulist3.Add(data.Rows[i][2].ToString());
+                            assetDeviceNames.Add(assetData.Rows[i][1].ToString());
+                            assetUnitNames.Add(assetData.Rows[i][2].ToString());
                         }
                         else
                         {
-                            stulist2simotion.Add(data.Rows[i][1].ToString());
-                            stulist3simotion.Add(data.Rows[i][2].ToString());
+                            simotionAssetDeviceNames.Add(assetData.Rows[i][1].ToString());
+                            simotionAssetUnitNames.Add(assetData.Rows[i][2].ToString());
                         }
 
                     }
-                    stulist2 = stulist2.Distinct().ToList();
-                    stulist2simotion = stulist2simotion.Distinct().ToList();
+                    assetDeviceNames = assetDeviceNames.Distinct().ToList();
+                    simotionAssetDeviceNames = simotionAssetDeviceNames.Distinct().ToList();
                 }
 
 
-                List<string> stulistdel1 = Assetisrepeat(stulist, stulist2);//返回是URL中是否有在资产中已经不使用的数据
-                List<string> stulist3del1 = Assetisrepeat(stulist1, stulist3);//返回节点中有没有在资产中不用的变量
-                List<string> stulistSimotionledel1 = Assetisrepeat(stulistsimotion, stulist2simotion);
-                List<string> stulist3Simotiondel1 = Assetisrepeat(stulistsimotion1, stulist3simotion);
+                List<string> deviceNamesToDelete = Assetisrepeat(deviceNames, assetDeviceNames);//返回是URL中是否有在资产中已经不使用的数据
+                List<string> unitNamesToDelete = Assetisrepeat(unitNames, assetUnitNames);//返回节点中有没有在资产中不用的变量
+                List<string> simotionDeviceNamesToDelete = Assetisrepeat(simotionDeviceNames, simotionAssetDeviceNames);
+                List<string> simotionUnitNamesToDelete = Assetisrepeat(simotionUnitNames, simotionAssetUnitNames);
 
 
-                if (stulistdel1.Count > 0)
+                if (deviceNamesToDelete.Count > 0)
                 {
-                    for (int j = 0; j < stulistdel1.Count; j++)
+                    for (int j = 0; j < deviceNamesToDelete.Count; j++)
                     {
-                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "设备名称", stulistdel1[j], "");//按照URL删除
+                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "设备名称", deviceNamesToDelete[j], "");//按照URL删除
                     }
                 }
-                if (stulist3del1.Count > 0)
+                if (unitNamesToDelete.Count > 0)
                 {
-                    for (int j = 0; j < stulist3del1.Count; j++)
+                    for (int j = 0; j < unitNamesToDelete.Count; j++)
                     {
-                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "变频器名称", stulist3del1[j], "");//按照节点删除
+                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "变频器名称", unitNamesToDelete[j], "");//按照节点删除
                     }
                 }
 
-                if (stulistSimotionledel1.Count > 0)
+                if (simotionDeviceNamesToDelete.Count > 0)
                 {
-                    for (int j = 0; j < stulistSimotionledel1.Count; j++)
+                    for (int j = 0; j < simotionDeviceNamesToDelete.Count; j++)
                     {
-                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "设备名称", stulistSimotionledel1[j], "Simotion");//按照URL删除
+                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "设备名称", simotionDeviceNamesToDelete[j], "Simotion");//按照URL删除
                     }
                 }
-                if (stulist3Simotiondel1.Count > 0)
+                if (simotionUnitNamesToDelete.Count > 0)
                 {
-                    for (int j = 0; j < stulist3Simotiondel1.Count; j++)
+                    for (int j = 0; j < simotionUnitNamesToDelete.Count; j++)
                     {
-                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "变频器名称", stulist3Simotiondel1[j], "Simotion");//按照节点删除
+                        MySQL.DelSQLFiledvalue(Program.SQLname, Program.SQLAsset, "变频器名称", simotionUnitNamesToDelete[j], "Simotion");//按照节点删除
                     }
                 }
             }
