@@ -199,39 +199,39 @@ namespace InverterEdgeV32netcore
                 string logPath = LogPath;
                 try
                 {
-                    long soulong = Program.GetHardDiskSpace(logPath.Substring(0, 1));
-                    logger.WriteLog("剩余磁盘空间" + soulong.ToString() + "G" + $",磁盘阈值{alert}");
+                    long freeSpace = Program.GetHardDiskSpace(logPath.Substring(0, 1));
+                    logger.WriteLog("剩余磁盘空间" + freeSpace.ToString() + "G" + $",磁盘阈值{alert}");
                     int DeleteMonthAgao = 6; //计划删除6个月之前的数据
                     List<string> strings = new List<string>();
 
-                    string today = SQLRealDataSheetName;
-                    DateTime t1 = DateTime.Now;
-                    t1 = t1.ToLocalTime();
-                    t1 = t1.AddMonths(-DeleteMonthAgao);
-                    string tables = today + t1.ToString("yyyy_MM_dd").Substring(0, 7);
+                    string tablePrefix = SQLRealDataSheetName;
+                    DateTime oldMonth = DateTime.Now;
+                    oldMonth = oldMonth.ToLocalTime();
+                    oldMonth = oldMonth.AddMonths(-DeleteMonthAgao);
+                    string oldTableName = tablePrefix + oldMonth.ToString("yyyy_MM_dd").Substring(0, 7);
 
-                    List<string> datatable = FilterTables(MySQL.GetAllTableName(Program.SQLname, tables).TableNames).Where(s => Regex.IsMatch(s, @"\d{4}_\d{2}$")).OrderBy(s => GetDateTimeFromSuffix(s)).ToList();
+                    List<string> oldTables = FilterTables(MySQL.GetAllTableName(Program.SQLname, oldTableName).TableNames).Where(s => Regex.IsMatch(s, @"\d{4}_\d{2}$")).OrderBy(s => GetDateTimeFromSuffix(s)).ToList();
 
-                    if (soulong >= 0 && soulong < alert)//小于阈值
+                    if (freeSpace >= 0 && freeSpace < alert)//小于阈值
                     {
                         logger.WriteLog($"数据库所在盘空间不足{alert}G");
                         int j = 0;
-                        while (soulong >= 0 && soulong < alert)
+                        while (freeSpace >= 0 && freeSpace < alert)
                         {
-                            if (datatable.Count > 0)
+                            if (oldTables.Count > 0)
                             {
-                                if (j < datatable.Count)
+                                if (j < oldTables.Count)
                                 {
 
                                     //删除一个表格
-                                    MySQL.DropTable(Program.SQLname, datatable[j]);
+                                    MySQL.DropTable(Program.SQLname, oldTables[j]);
                                 }
                                 else
                                 {
                                     logger.WriteLog("实在没有可以删除的数据了，请联系管理员");
                                     break;
                                 }
-                                soulong = GetHardDiskSpace(@logPath.Substring(0, 1));
+                                freeSpace = GetHardDiskSpace(@logPath.Substring(0, 1));
                                 j++;
                             }
                             else
@@ -245,9 +245,9 @@ namespace InverterEdgeV32netcore
 
 
                 }
-                catch (Exception r)
+                catch (Exception ex)
                 {
-                    logger.WriteLog("删除数据错误" + r + "_________" + r.StackTrace);
+                    logger.WriteLog("删除数据错误" + ex + "_________" + ex.StackTrace);
                 }
             }
 
@@ -304,7 +304,7 @@ namespace InverterEdgeV32netcore
             /// <returns>剩余空间(G)，取不到时为-1</returns>
             public static long GetHardDiskSpace(string str_HardDiskName)
             {
-                long totalSize = -1;
+                long freeSpace = -1;
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
                     str_HardDiskName = str_HardDiskName + ":\\";
@@ -313,16 +313,16 @@ namespace InverterEdgeV32netcore
                     {
                         if (drive.Name == str_HardDiskName)
                         {
-                            totalSize = drive.TotalFreeSpace / (1024 * 1024 * 1024);
+                            freeSpace = drive.TotalFreeSpace / (1024 * 1024 * 1024);
                         }
                     }
                 }
                 else
                 {
-                    totalSize = GetDiskFreeSpaceForLogDirectory();
-                    return totalSize;
+                    freeSpace = GetDiskFreeSpaceForLogDirectory();
+                    return freeSpace;
                 }
-                return totalSize;
+                return freeSpace;
             }
 
             // 获取 /mnt/InverterEdge/20_log 路径下剩余磁盘空间 (单位: GB)
@@ -424,16 +424,16 @@ namespace InverterEdgeV32netcore
             {
                 List<int> timeinterval = new List<int>();
                 //判断备份的时间比LastSQLtime新
-                TimeSpan[] sondate = new TimeSpan[path.Count];
+                TimeSpan[] timeDiffs = new TimeSpan[path.Count];
                 for (int i = 0; i < path.Count; i++)
                 {
                     FileInfo file = new FileInfo(path[i].ToString());
-                    DateTime time = Convert.ToDateTime(file.CreationTime);
+                    DateTime time = file.CreationTime;
                     DateTime SQLtime = Convert.ToDateTime(LastSQLDate);
 
-                    sondate[i] = SQLtime.Subtract(time).Duration();
+                    timeDiffs[i] = SQLtime.Subtract(time).Duration();
 
-                    timeinterval.Add(sondate[i].Days);
+                    timeinterval.Add(timeDiffs[i].Days);
                 }
                 return timeinterval.Min();
             }
@@ -488,13 +488,13 @@ namespace InverterEdgeV32netcore
             public static void BackUpSQL()
             {
                 StringBuilder cmd = new StringBuilder();
-                StringBuilder t = new StringBuilder();
-                string d;
+                StringBuilder timeText = new StringBuilder();
+                string backupName;
 
-                t.AppendFormat("{0}", DateTime.Now.ToLocalTime().ToString("G")).Replace("-", "").Replace(":", "").Replace(" ", "").Replace("/", "");
-                d = t.ToString();
+                timeText.AppendFormat("{0}", DateTime.Now.ToLocalTime().ToString("G")).Replace("-", "").Replace(":", "").Replace(" ", "").Replace("/", "");
+                backupName = timeText.ToString();
                 if (!Directory.Exists(MySQL.GetMySqlInstallPath(SQLname) + Program.SQLDataPath + "\\" + Program.SQLBackupPath + "\\")) Directory.CreateDirectory(MySQL.GetMySqlInstallPath(SQLname) + Program.SQLDataPath + "\\" + Program.SQLBackupPath + "\\");
-                string pathstr = MySQL.GetMySqlInstallPath(SQLname) + Program.SQLDataPath + "\\" + Program.SQLBackupPath + "\\" + d + ".sql";
+                string pathstr = MySQL.GetMySqlInstallPath(SQLname) + Program.SQLDataPath + "\\" + Program.SQLBackupPath + "\\" + backupName + ".sql";
 
                 cmd.AppendFormat("mysqldump --quick --host=localhost --default-character-set=gbk --lock-tables --verbose  --force --port=3306 --user=root --password=" + MySQL.SQLpassword + " " + SQLname + " -r \"{0}\"", pathstr);
                 string run;
@@ -845,18 +845,18 @@ namespace InverterEdgeV32netcore
             /// </summary>
             public static void DelValidData()
             {
-                string mess = "";
-                string usefultable;
+                string lastDay = "";
+                string monthSuffix;
                 DateTime time = DateTime.Now;
                 time = time.ToLocalTime();
-                usefultable = time.ToString("yyyy_MM_dd").Substring(0, 7);
+                monthSuffix = time.ToString("yyyy_MM_dd").Substring(0, 7);
                           
-                mess = MySQL.SQLDataExistDay(SQLname, SQLRealDataSheetName + usefultable).LastDay;//最后一天，删除最后一天的数据
-                MySQL.DelWrongStatus(SQLname, SQLRealDataSheetName + usefultable, mess);
+                lastDay = MySQL.SQLDataExistDay(SQLname, SQLRealDataSheetName + monthSuffix).LastDay;//最后一天，删除最后一天的数据
+                MySQL.DelWrongStatus(SQLname, SQLRealDataSheetName + monthSuffix, lastDay);
 
-                MySQL.DelWrongStatus(SQLname, SQLRealData_ALMSheetName + usefultable, mess);
-                MySQL.DelWrongStatus(SQLname, SQLRealData_BLMSheetName + usefultable, mess);
-                MySQL.DelWrongStatus(SQLname, SQLRealData_SLMSheetName + usefultable, mess);
+                MySQL.DelWrongStatus(SQLname, SQLRealData_ALMSheetName + monthSuffix, lastDay);
+                MySQL.DelWrongStatus(SQLname, SQLRealData_BLMSheetName + monthSuffix, lastDay);
+                MySQL.DelWrongStatus(SQLname, SQLRealData_SLMSheetName + monthSuffix, lastDay);
             }
             #endregion
 
