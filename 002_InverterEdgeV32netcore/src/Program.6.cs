@@ -867,58 +867,58 @@ namespace InverterEdgeV32netcore
             /// </summary>
             public static void WriteDatarecodToProtocolTorvovex()
             {
-                ArrayList t1 = new ArrayList();
-                ArrayList t2 = new ArrayList();
-                ArrayList t3 = new ArrayList();
-                ArrayList t4 = new ArrayList();
-                int NUM = 0;
-                int NUM1 = 0;
+                ArrayList postValues = new ArrayList();
+                ArrayList kpiNames = new ArrayList();
+                ArrayList postNames = new ArrayList();
+                ArrayList unusedColumns = new ArrayList();
+                int kpiCount = 0;
+                int postRowCount = 0;
                 string timestamp = "";
                 string day;
-                DateTime t = DateTime.Now;
-                t = t.ToLocalTime();
-                day = t.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(8, 2);
-                t = DateTime.Now;
-                t = t.ToLocalTime();
-                if (Convert.ToInt32(t.ToString("HH:ss:G").Substring(0, 2)) > 3)
+                DateTime now = DateTime.Now;
+                now = now.ToLocalTime();
+                day = now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(8, 2);
+                now = DateTime.Now;
+                now = now.ToLocalTime();
+                if (Convert.ToInt32(now.ToString("HH:ss:G").Substring(0, 2)) > 3)
                 {
-                    string ddayy1 = MySQL.GetDateForSendDatarecord(Program.SQLname, "datarecord");
-                    if (ddayy1.Length >= 9)
+                    string sendDate = MySQL.GetDateForSendDatarecord(Program.SQLname, "datarecord");
+                    if (sendDate.Length >= 9)
                     {
-                        Currentday = ddayy1.Substring(8, 2);
+                        Currentday = sendDate.Substring(8, 2);
                         Console.WriteLine(day + "," + Currentday);
                         try
                         {
-                            DataTable strData = MySQL.ReadDataFromSQL(Program.SQLname, "protocolpost");
-                            NUM1 = strData.Rows.Count;
+                            DataTable postTable = MySQL.ReadDataFromSQL(Program.SQLname, "protocolpost");
+                            postRowCount = postTable.Rows.Count;
                             string databasetablename = "datarecord";
-                            DataTable ReadNewestData = MySQL.GetDatarecord(Program.SQLname, databasetablename, ddayy1);
+                            DataTable ReadNewestData = MySQL.GetDatarecord(Program.SQLname, databasetablename, sendDate);
 
                             DataTable AnalyzeString = MySQL.ReadDataFromSQL(Program.SQLname, "protocoloptions");
                             DataTable inverterparameter = MySQL.ReadDataFromSQL(Program.SQLname, "inverterparameter");
                             string timename = AnalyzeString.Rows[0][4].ToString();
                             string url = AnalyzeString.Rows[0][5].ToString();
-                            for (int i = 0; i < NUM1; i++)
+                            for (int i = 0; i < postRowCount; i++)
                             {
-                                if (strData.Rows[i][4].ToString() != null)
+                                if (postTable.Rows[i][4].ToString() != null)
                                 {
-                                    if (strData.Rows[i][4].ToString() == "KPI")
+                                    if (postTable.Rows[i][4].ToString() == "KPI")
                                     {
-                                        NUM++;
+                                        kpiCount++;
                                     }
                                 }
                             }
-                            for (int n = 0; n < strData.Rows.Count; n++)
+                            for (int n = 0; n < postTable.Rows.Count; n++)
                             {
-                                if (strData.Rows[n][4].ToString() == "KPI")
+                                if (postTable.Rows[n][4].ToString() == "KPI")
                                 {
-                                    if (strData.Rows[n][5].ToString() == "1")
+                                    if (postTable.Rows[n][5].ToString() == "1")
                                     {
-                                        t2.Add(strData.Rows[n][3].ToString());
+                                        kpiNames.Add(postTable.Rows[n][3].ToString());
                                     }
                                     else
                                     {
-                                        t4.Add(n);
+                                        unusedColumns.Add(n);
                                     }
 
                                 }
@@ -943,40 +943,39 @@ namespace InverterEdgeV32netcore
                                 {
                                     for (int m = 3; m < ReadNewestData.Columns.Count; m++)
                                     {
-                                        t1.Add(ReadNewestData.Rows[p][m].ToString());
+                                        postValues.Add(ReadNewestData.Rows[p][m].ToString());
                                     }
 
-                                    int smalln = 0;
-                                    for (int j = 0; j < t4.Count; j++)
+                                    int removedCount = 0;
+                                    for (int j = 0; j < unusedColumns.Count; j++)
                                     {
-                                        t1.RemoveAt(Convert.ToInt16(t4[j]) - smalln);//t4是反而没有使用的数据，需要扣除。
-                                        smalln++;
+                                        postValues.RemoveAt(Convert.ToInt16(unusedColumns[j]) - removedCount);//t4是反而没有使用的数据，需要扣除。
+                                        removedCount++;
 
 
                                     }
-                                    for (int j = 0; j < t1.Count; j++)
+                                    for (int j = 0; j < postValues.Count; j++)
                                     {
-                                        t3.Add(ReadNewestData.Rows[p][1].ToString() + "_" + ReadNewestData.Rows[p][3].ToString() + t2[j]?.ToString());
+                                        postNames.Add(ReadNewestData.Rows[p][1].ToString() + "_" + ReadNewestData.Rows[p][3].ToString() + kpiNames[j]?.ToString());
                                     }
 
-                                    string a1 = EventPublish.RealDataPost(url, t3, t1,
+                                    string postJson = EventPublish.RealDataPost(url, postNames, postValues,
                                         ReadNewestData.Rows[p][1].ToString(), ReadNewestData.Rows[p][2].ToString());
-                                    Dictionary<string, string> singgle = new Dictionary<string, string>();
-                                    singgle.Add("timestamp", Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss"));
-                                    singgle.Add("plc", a1);
-                                    Dictionary<string, string> singgle1 = singgle;
-                                    logger.WriteLog(Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss") + a1);
+                                    Dictionary<string, string> timestampData = new Dictionary<string, string>();
+                                    timestampData.Add("timestamp", Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss"));
+                                    timestampData.Add("plc", postJson);
+                                    logger.WriteLog(Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss") + postJson);
                                     timestamp = DateTime.Now.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss");
-                                    string a2 = EventPublish.Post(timename, singgle1);
-                                    logger.WriteLog("写入datarecord," + url + "," + timename + "," + ReadNewestData.Rows[p][2].ToString() + "," + a2 + "," + Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss"));
-                                    t1.Clear();
-                                    t3.Clear();
+                                    string postResult = EventPublish.Post(timename, timestampData);
+                                    logger.WriteLog("写入datarecord," + url + "," + timename + "," + ReadNewestData.Rows[p][2].ToString() + "," + postResult + "," + Convert.ToDateTime(ReadNewestData.Rows[p][3]).ToString("yyyy-MM-dd HH:mm:ss"));
+                                    postValues.Clear();
+                                    postNames.Clear();
                                 }
                             }
                         }
-                        catch (Exception ee)
+                        catch (Exception ex)
                         {
-                            logger.WriteLog("写入post-datarecord错误，" + ee.ToString());
+                            logger.WriteLog("写入post-datarecord错误，" + ex.ToString());
                         }
                         Currentday = day;
                         Console.WriteLine(day + "," + Currentday);
