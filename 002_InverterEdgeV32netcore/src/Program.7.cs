@@ -784,14 +784,14 @@ namespace InverterEdgeV32netcore
             /// each host. Bigger IP groups are placed first, which makes the largest hosts claim
             /// rows before the small ones fill the gaps.
             /// </summary>
-            private static InverterEdgeV32.ThreadParameterStruct[][] ReorganizeArray(InverterEdgeV32.ThreadParameterStruct[][] test)
+            private static InverterEdgeV32.ThreadParameterStruct[][] ReorganizeArray(InverterEdgeV32.ThreadParameterStruct[][] dataToThread)
             {
 
                 // 使用字典来根据 HostIP 分组
                 var groupedByIP = new Dictionary<string, List<InverterEdgeV32.ThreadParameterStruct>>();
 
                 // 遍历练数组，按 HostIP 将元素分组
-                foreach (var subArray in test)
+                foreach (var subArray in dataToThread)
                 {
                     foreach (var item in subArray)
                     {
@@ -817,7 +817,7 @@ namespace InverterEdgeV32netcore
                 InverterEdgeV32.ThreadParameterStruct[][] result;
                 // With more than 10 input rows the output starts at 10 rows. With 10 or fewer the
                 // input is returned as it is, without regrouping by IP.
-                if (test.Count() > 10)                //由于按IP队员分配变频器轮询可能打破理论最佳存分配数量，为了数量不让主线程假死，设置10个线程 
+                if (dataToThread.Count() > 10)                //由于按IP队员分配变频器轮询可能打破理论最佳存分配数量，为了数量不让主线程假死，设置10个线程 
                 {
                     result = new InverterEdgeV32.ThreadParameterStruct[10][];  //有剩余10个独立
                     int rowIndex = 0;//避免大量碎片化
@@ -861,10 +861,10 @@ namespace InverterEdgeV32netcore
                 }
                 else   //变频器数量在10以下直接轮循吧
                 {
-                    result = new InverterEdgeV32.ThreadParameterStruct[test.Count()][];
+                    result = new InverterEdgeV32.ThreadParameterStruct[dataToThread.Count()][];
                     // The freshly allocated array is replaced straight away by the input, so the
                     // caller gets back the same array object.
-                    result = test;
+                    result = dataToThread;
                 }
                 // Rows never filled, for example in the first 10 when there are few IP groups, are
                 // removed so callers see no null rows.
