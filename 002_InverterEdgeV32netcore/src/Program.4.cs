@@ -748,15 +748,15 @@ namespace InverterEdgeV32netcore
                             arrayCe[5] = "-";
                             arrayCe[6] = "DCM";
 
-                            ParameterStruct[] ParameterInf1 = new ParameterStruct[7];
+                            ParameterStruct[] ReadParameters = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                ParameterInf1[m].ParameterNo = "964";
-                                ParameterInf1[m].ParameterDataType = "u16";
-                                ParameterInf1[m].ParameterIndex = m;
-                                ParameterInf1[m].InverterNo = 1;
+                                ReadParameters[m].ParameterNo = "964";
+                                ReadParameters[m].ParameterDataType = "u16";
+                                ReadParameters[m].ParameterIndex = m;
+                                ReadParameters[m].InverterNo = 1;
                             }
-                            ReadWriteResult DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
+                            ReadWriteResult DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
                             string[] Answer = new string[4];
                             Answer = AessetType(DCMResult.Readresult);
                             for (int m = 0; m < 4; m++)
@@ -764,61 +764,61 @@ namespace InverterEdgeV32netcore
                                 arrayCe[7 + m] = Answer[m];
                             }
                             arrayCe[11] = "DCM";
-                            ParameterStruct[] ParametersInf1 = new ParameterStruct[2];
+                            ParameterStruct[] SelectorParameters = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
                             {
                                 // Index 1 and 2 of 9206 are written first, and 9208 is read 30 ms
                                 // later. The read depends on this selection, so the write and the
                                 // delay must come before it. ParameterValue is set by absolute
                                 // index, so each pass of the loop writes the same two values.
-                                ParametersInf1[m].ParameterNo = "9206";
-                                ParametersInf1[m].ParameterDataType = "u32";
-                                ParametersInf1[m].ParameterIndex = m + 1;
-                                ParametersInf1[m].InverterNo = 1;
-                                ParametersInf1[0].ParameterValue = "2";
-                                ParametersInf1[1].ParameterValue = "24";
+                                SelectorParameters[m].ParameterNo = "9206";
+                                SelectorParameters[m].ParameterDataType = "u32";
+                                SelectorParameters[m].ParameterIndex = m + 1;
+                                SelectorParameters[m].InverterNo = 1;
+                                SelectorParameters[0].ParameterValue = "2";
+                                SelectorParameters[1].ParameterValue = "24";
                             }
-                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SelectorParameters);
                             Delayms(30);
-                            ParameterInf1 = new ParameterStruct[16];
+                            ReadParameters = new ParameterStruct[16];
                             for (int m = 0; m < 16; m++)
                             {
-                                ParameterInf1[m].ParameterNo = "9208";
-                                ParameterInf1[m].ParameterDataType = "i16";
-                                ParameterInf1[m].ParameterIndex = m;
-                                ParameterInf1[m].InverterNo = 1;
+                                ReadParameters[m].ParameterNo = "9208";
+                                ReadParameters[m].ParameterDataType = "i16";
+                                ReadParameters[m].ParameterIndex = m;
+                                ReadParameters[m].InverterNo = 1;
                             }
                             // After selector 24, 16 values are read and stored in column 13. After
                             // selector 23, 18 values are read and stored in column 12.
-                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
-                            string[] Answer1 = new string[1];
-                            Answer1[0] = SNnumber(DCMResult.Readresult);
-                            arrayCe[13] = Answer1[0];
+                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
+                            string[] TemplateNumber = new string[1];
+                            TemplateNumber[0] = SNnumber(DCMResult.Readresult);
+                            arrayCe[13] = TemplateNumber[0];
 
-                            ParametersInf1 = new ParameterStruct[2];
+                            SelectorParameters = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
                             {
-                                ParametersInf1[m].ParameterNo = "9206";
-                                ParametersInf1[m].ParameterDataType = "u32";
-                                ParametersInf1[m].ParameterIndex = m + 1;
-                                ParametersInf1[m].InverterNo = 1;
-                                ParametersInf1[0].ParameterValue = "2";
-                                ParametersInf1[1].ParameterValue = "23";
+                                SelectorParameters[m].ParameterNo = "9206";
+                                SelectorParameters[m].ParameterDataType = "u32";
+                                SelectorParameters[m].ParameterIndex = m + 1;
+                                SelectorParameters[m].InverterNo = 1;
+                                SelectorParameters[0].ParameterValue = "2";
+                                SelectorParameters[1].ParameterValue = "23";
                             }
-                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SelectorParameters);
                             Delayms(30);
-                            ParameterInf1 = new ParameterStruct[18];
+                            ReadParameters = new ParameterStruct[18];
                             for (int m = 0; m < 18; m++)
                             {
-                                ParameterInf1[m].ParameterNo = "9208";
-                                ParameterInf1[m].ParameterDataType = "i16";
-                                ParameterInf1[m].ParameterIndex = m;
-                                ParameterInf1[m].InverterNo = 1;
+                                ReadParameters[m].ParameterNo = "9208";
+                                ReadParameters[m].ParameterDataType = "i16";
+                                ReadParameters[m].ParameterIndex = m;
+                                ReadParameters[m].InverterNo = 1;
                             }
-                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
-                            string[] Answer2 = new string[1];
-                            Answer2[0] = SNnumber(DCMResult.Readresult);
-                            arrayCe[12] = Answer2[0];
+                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
+                            string[] SerialNumber = new string[1];
+                            SerialNumber[0] = SNnumber(DCMResult.Readresult);
+                            arrayCe[12] = SerialNumber[0];
 
 
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[DCMasset.Length / 2];
