@@ -534,12 +534,12 @@ namespace InverterEdgeV32netcore
                             ///输出的列数与id有关系 输出的列为0.1.2.3.4为固定列 分别名称 设备网关 注册日期 IP 端口 P12 P13 P14 P15 S12 S13 这九列数据 均是从json中提取到 并且不变
                             ///输出的6.7.8.9 分别为盘柜号 确认的工程信息(id=11 或者id=600时从860 2 V1230 V1231中提取出来) 物料编码 SN
                             ///剩余的为名称 请求工厂置为0 则变为soft label 名称
-                            string[] arrayCe = new string[FieldName.Count];
-                            arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
-                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
-                            arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
-                            arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
-                            arrayCe[5] = configuration.Rows[i][4].ToString().Trim();
+                            string[] AssetRow = new string[FieldName.Count];
+                            AssetRow[0] = configuration.Rows[i][0].ToString().Trim();
+                            AssetRow[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            AssetRow[3] = configuration.Rows[i][2].ToString().Trim();
+                            AssetRow[4] = configuration.Rows[i][3].ToString().Trim();
+                            AssetRow[5] = configuration.Rows[i][4].ToString().Trim();
                             for (int j = 0; j < P107.Length / 2; j++)
                             {
                                 ParameterInf[j] = new ParameterStruct[ParameterNum];
@@ -598,7 +598,7 @@ namespace InverterEdgeV32netcore
                             AssetTypeInfo[1] = "V" + VersionResult.Readresult[0][0].ToString() + "." + VersionResult.Readresult[0].Substring(1, 2) + "." + VersionResult.Readresult[0].Substring(3, 2);
                             for (int m = 0; m < 4; m++)
                             {
-                                arrayCe[m + 7] = AssetTypeInfo[m];
+                                AssetRow[m + 7] = AssetTypeInfo[m];
                             }
                             //在V90这里读模块信息 业务逻辑如下:若是无论是S120还是V90 都只读取整流器和主轴的模块信息 不读取变频器的模块信息 而且一个柜子内整流器和主轴只用读取矢量和SN一次即可
                             //所有的物料编码和SN信息都取自Template模版
@@ -638,16 +638,16 @@ namespace InverterEdgeV32netcore
                                 // table.
                                 if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11")
                                 {
-                                    arrayCe[6] = Deviceinfo[i][j].VectorType;
+                                    AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     string Identify = configuration.Rows[i][4].ToString().Trim();
                                     // Columns 5 onward name the motor units in the order they are
                                     // found. MotorNameIndex advances once per unit written, so the first unit
                                     // takes column 5, the next column 6, and so on.
-                                    arrayCe[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
+                                    AssetRow[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
                                     MotorNameIndex++;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
-                                    arrayCe[11] = OrderInfo[0];
-                                    arrayCe[12] = OrderInfo[1];
+                                    AssetRow[11] = OrderInfo[0];
+                                    AssetRow[12] = OrderInfo[1];
                                     ParameterInf2 = new ParameterStruct[asset.Length / 2 - 2];
                                     for (int m = 0; m < (asset.Length / 2 - 2); m++)
                                     {
@@ -660,30 +660,30 @@ namespace InverterEdgeV32netcore
                                     ReadWriteResult ReadWrite = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf2);
                                     string[] motorinfo = MotorData(ReadWrite.Readresult);
 
-                                    arrayCe[13] = NumberTemplate[0];
+                                    AssetRow[13] = NumberTemplate[0];
 
                                     if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                     {
-                                        arrayCe[13] = NumberSN[j];
+                                        AssetRow[13] = NumberSN[j];
                                     }
                                     for (int m = 0; m < 4; m++)
                                     {
-                                        arrayCe[14 + m] = motorinfo[m];
+                                        AssetRow[14 + m] = motorinfo[m];
                                     }
                                     bool HaveAssetdata = false;
                                     for (int m1 = 0; m1 < assetinfomysql.Rows.Count; m1++)
                                     {
                                         
-                                        if (assetinfomysql.Rows[m1][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == arrayCe[1].ToString())
+                                        if (assetinfomysql.Rows[m1][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == AssetRow[1].ToString())
                                         {
                                             //2024.10.18新增读取驱动控制单元的SN
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
-                                                arrayCe[13] = assetinfomysql.Rows[m1][14].ToString();//SN号
+                                                AssetRow[13] = assetinfomysql.Rows[m1][14].ToString();//SN号
                                             }
                                             for (int m = 0; m < 18; m++)
                                             {
-                                                DataMySQL.Add(arrayCe[m]);
+                                                DataMySQL.Add(AssetRow[m]);
                                             }
                                             // Unread fields are null. They are stored as "-" so
                                             // the database never receives nulls for these 18
@@ -715,7 +715,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         for (int m = 0; m < 18; m++)
                                         {
-                                            DataMySQL.Add(arrayCe[m]);
+                                            DataMySQL.Add(AssetRow[m]);
                                         }
                                         for (int m = 0; m < DataMySQL.Count; m++)
                                         {
@@ -739,14 +739,14 @@ namespace InverterEdgeV32netcore
                         }
                         else if (configuration.Rows[i][1].ToString().Contains("DCM"))
                         {
-                            string[] arrayCe = new string[FieldName.Count];
-                            arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
-                            arrayCe[1] = configuration.Rows[i][5].ToString().Trim();
-                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
-                            arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
-                            arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
-                            arrayCe[5] = "-";
-                            arrayCe[6] = "DCM";
+                            string[] AssetRow = new string[FieldName.Count];
+                            AssetRow[0] = configuration.Rows[i][0].ToString().Trim();
+                            AssetRow[1] = configuration.Rows[i][5].ToString().Trim();
+                            AssetRow[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            AssetRow[3] = configuration.Rows[i][2].ToString().Trim();
+                            AssetRow[4] = configuration.Rows[i][3].ToString().Trim();
+                            AssetRow[5] = "-";
+                            AssetRow[6] = "DCM";
 
                             ParameterStruct[] ReadParameters = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
@@ -761,9 +761,9 @@ namespace InverterEdgeV32netcore
                             AssetTypeInfo = AessetType(DCMResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                arrayCe[7 + m] = AssetTypeInfo[m];
+                                AssetRow[7 + m] = AssetTypeInfo[m];
                             }
-                            arrayCe[11] = "DCM";
+                            AssetRow[11] = "DCM";
                             ParameterStruct[] SelectorParameters = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
                             {
@@ -793,7 +793,7 @@ namespace InverterEdgeV32netcore
                             DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
                             string[] TemplateNumber = new string[1];
                             TemplateNumber[0] = SNnumber(DCMResult.Readresult);
-                            arrayCe[13] = TemplateNumber[0];
+                            AssetRow[13] = TemplateNumber[0];
 
                             SelectorParameters = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
@@ -818,7 +818,7 @@ namespace InverterEdgeV32netcore
                             DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
                             string[] SerialNumber = new string[1];
                             SerialNumber[0] = SNnumber(DCMResult.Readresult);
-                            arrayCe[12] = SerialNumber[0];
+                            AssetRow[12] = SerialNumber[0];
 
 
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[DCMasset.Length / 2];
@@ -836,25 +836,25 @@ namespace InverterEdgeV32netcore
 
                             for (int m = 0; m < 4; m++)
                             {
-                                arrayCe[14 + m] = motorinfo[m];
+                                AssetRow[14 + m] = motorinfo[m];
 
                             }
-                            // The DCM row publishes the whole arrayCe (FieldName.Count entries),
+                            // The DCM row publishes the whole AssetRow (FieldName.Count entries),
                             // with index 18 set to "0". Configuration column 11 is not appended
                             // here.
-                            arrayCe[18] = "0";
+                            AssetRow[18] = "0";
                             bool HaveAssetdata = false;
                             for (int m = 0; m < assetinfomysql.Rows.Count; m++)
                             {
-                                if (assetinfomysql.Rows[m][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m][2].ToString() == arrayCe[1].ToString())
+                                if (assetinfomysql.Rows[m][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m][2].ToString() == AssetRow[1].ToString())
                                 {
                                     if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                     {
-                                        arrayCe[13] = assetinfomysql.Rows[m][14].ToString();//SN号
+                                        AssetRow[13] = assetinfomysql.Rows[m][14].ToString();//SN号
                                     }
-                                    for (int j = 0; j < arrayCe.Count(); j++)
+                                    for (int j = 0; j < AssetRow.Count(); j++)
                                     {
-                                        DataMySQL.Add(arrayCe[j]);
+                                        DataMySQL.Add(AssetRow[j]);
                                     }
                                     DataToProtocolStruct.SQLname = SQLname;
                                     DataToProtocolStruct.SQLTableName = SQLAsset;
@@ -870,9 +870,9 @@ namespace InverterEdgeV32netcore
                             }
                             if (HaveAssetdata == false)
                             {
-                                for (int j = 0; j < arrayCe.Count(); j++)
+                                for (int j = 0; j < AssetRow.Count(); j++)
                                 {
-                                    DataMySQL.Add(arrayCe[j]);
+                                    DataMySQL.Add(AssetRow[j]);
                                 }
                                 DataToProtocolStruct.SQLname = SQLname;
                                 DataToProtocolStruct.SQLTableName = SQLAsset;
@@ -884,12 +884,12 @@ namespace InverterEdgeV32netcore
                         }
                         else//将S120和S150统一成一个变量 S120:20    S150:30
                         {
-                            string[] arrayCe = new string[FieldName.Count];
-                            arrayCe[0] = configuration.Rows[i][0].ToString().Trim();
-                            arrayCe[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
-                            arrayCe[3] = configuration.Rows[i][2].ToString().Trim();
-                            arrayCe[4] = configuration.Rows[i][3].ToString().Trim();
-                            arrayCe[5] = configuration.Rows[i][4].ToString().Trim();
+                            string[] AssetRow = new string[FieldName.Count];
+                            AssetRow[0] = configuration.Rows[i][0].ToString().Trim();
+                            AssetRow[2] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                            AssetRow[3] = configuration.Rows[i][2].ToString().Trim();
+                            AssetRow[4] = configuration.Rows[i][3].ToString().Trim();
+                            AssetRow[5] = configuration.Rows[i][4].ToString().Trim();
                             for (int j = 0; j < P107.Length / 2; j++)
                             {
                                 ParameterInf[j] = new ParameterStruct[ParameterNum];
@@ -931,7 +931,7 @@ namespace InverterEdgeV32netcore
                             AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                arrayCe[m + 7] = AssetTypeInfo[m];
+                                AssetRow[m + 7] = AssetTypeInfo[m];
                             }
                             //在S120这里读模块信息 业务逻辑如下:若是无论是S120还是V90 都只读取整流器和主轴的模块信息 不读取变频器的模块信息 而且一个柜子内整流器和主轴只用读取矢量和SN一次即可
                             //所有的物料编码和SN信息都取自Template模版
@@ -1028,31 +1028,31 @@ namespace InverterEdgeV32netcore
                                 // type-specific ones are filled.
                                 if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "1" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "102" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "2")//2025.9.23新增创建102类型 用于整流单元主动直流侧无模块
                                 {
-                                    arrayCe[1] = configuration.Rows[i][3].ToString().Trim();
+                                    AssetRow[1] = configuration.Rows[i][3].ToString().Trim();
 
-                                    arrayCe[6] = Deviceinfo[i][j].VectorType;
+                                    AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     for (int m = 0; m < 7; m++)
                                     {
-                                        arrayCe[11 + m] = "-";
+                                        AssetRow[11 + m] = "-";
 
                                     }
-                                    arrayCe[12] = AssetTypeInfo[4];
-                                    arrayCe[13] = NumberTemplate[j];
+                                    AssetRow[12] = AssetTypeInfo[4];
+                                    AssetRow[13] = NumberTemplate[j];
 
                                     bool HaveAssetdata = false;
                                     for (int m1 = 0; m1 < assetinfomysql.Rows.Count; m1++)
                                     {
-                                        if (assetinfomysql.Rows[m1][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == arrayCe[1].ToString())
+                                        if (assetinfomysql.Rows[m1][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == AssetRow[1].ToString())
                                         {
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
                                                 //2024.10.18新增读取没更换之前的SN号 然后赋值给arrayCe
-                                                arrayCe[13] = assetinfomysql.Rows[m1][14].ToString();
-                                                logger.WriteLog("原来装置：" + arrayCe[1].ToString() + "的SN号：" + arrayCe[13]);
+                                                AssetRow[13] = assetinfomysql.Rows[m1][14].ToString();
+                                                logger.WriteLog("原来装置：" + AssetRow[1].ToString() + "的SN号：" + AssetRow[13]);
                                             }
                                             for (int m = 0; m < 18; m++)
                                             {
-                                                DataMySQL.Add(arrayCe[m]);
+                                                DataMySQL.Add(AssetRow[m]);
                                             }
                                             for (int m = 0; m < DataMySQL.Count; m++)
                                             {
@@ -1079,7 +1079,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         for (int m = 0; m < 18; m++)
                                         {
-                                            DataMySQL.Add(arrayCe[m]);
+                                            DataMySQL.Add(AssetRow[m]);
                                         }
                                         for (int m = 0; m < DataMySQL.Count; m++)
                                         {
@@ -1104,8 +1104,8 @@ namespace InverterEdgeV32netcore
                                 // column 4 and carry no motor data.
                                 if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "10" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "20" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "30" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "40")
                                 {
-                                    arrayCe[1] = configuration.Rows[i][4].ToString().Trim();
-                                    arrayCe[6] = Deviceinfo[i][j].VectorType;
+                                    AssetRow[1] = configuration.Rows[i][4].ToString().Trim();
+                                    AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
@@ -1119,14 +1119,14 @@ namespace InverterEdgeV32netcore
 
 
                                     string[] OrderInfo = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
-                                    arrayCe[11] = OrderInfo[0];
-                                    arrayCe[12] = OrderInfo[1];
+                                    AssetRow[11] = OrderInfo[0];
+                                    AssetRow[12] = OrderInfo[1];
 
-                                    arrayCe[13] = NumberTemplate[j];
+                                    AssetRow[13] = NumberTemplate[j];
 
                                     for (int m = 0; m < 4; m++)
                                     {
-                                        arrayCe[14 + m] = "-";
+                                        AssetRow[14 + m] = "-";
 
                                     }
 
@@ -1134,15 +1134,15 @@ namespace InverterEdgeV32netcore
                                     bool HaveAssetdata = false;
                                     for (int m = 0; m < assetinfomysql.Rows.Count; m++)
                                     {
-                                        if (assetinfomysql.Rows[m][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m][2].ToString() == arrayCe[1].ToString())
+                                        if (assetinfomysql.Rows[m][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m][2].ToString() == AssetRow[1].ToString())
                                         {
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
-                                                arrayCe[13] = assetinfomysql.Rows[m][14].ToString();//SN号
+                                                AssetRow[13] = assetinfomysql.Rows[m][14].ToString();//SN号
                                             }
                                             for (int j2 = 0; j2 < 18; j2++)
                                             {
-                                                DataMySQL.Add(arrayCe[j2]);
+                                                DataMySQL.Add(AssetRow[j2]);
                                             }
                                             for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                             {
@@ -1176,7 +1176,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         for (int j2 = 0; j2 < 18; j2++)
                                         {
-                                            DataMySQL.Add(arrayCe[j2]);
+                                            DataMySQL.Add(AssetRow[j2]);
                                         }
                                         for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                         {
@@ -1202,12 +1202,12 @@ namespace InverterEdgeV32netcore
                                 // 17 is set to "-".
                                 if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "41")
                                 {
-                                    arrayCe[1] = configuration.Rows[i][4].ToString().Trim();
-                                    arrayCe[6] = Deviceinfo[i][j].VectorType;
-                                    arrayCe[11] = "SINAMIVS GH150 BLMMV";
+                                    AssetRow[1] = configuration.Rows[i][4].ToString().Trim();
+                                    AssetRow[6] = Deviceinfo[i][j].VectorType;
+                                    AssetRow[11] = "SINAMIVS GH150 BLMMV";
                                     for (int m = 0; m < 6; m++)
                                     {
-                                        arrayCe[12 + m] = "-";
+                                        AssetRow[12 + m] = "-";
 
                                     }
 
@@ -1215,15 +1215,15 @@ namespace InverterEdgeV32netcore
                                     bool HaveAssetdata = false;
                                     for (int m = 0; m < assetinfomysql.Rows.Count; m++)
                                     {
-                                        if (assetinfomysql.Rows[m][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m][2].ToString() == arrayCe[1].ToString())
+                                        if (assetinfomysql.Rows[m][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m][2].ToString() == AssetRow[1].ToString())
                                         {
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
-                                                arrayCe[13] = assetinfomysql.Rows[m][14].ToString();//SN号
+                                                AssetRow[13] = assetinfomysql.Rows[m][14].ToString();//SN号
                                             }
                                             for (int j2 = 0; j2 < 18; j2++)
                                             {
-                                                DataMySQL.Add(arrayCe[j2]);
+                                                DataMySQL.Add(AssetRow[j2]);
                                             }
                                             for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                             {
@@ -1255,7 +1255,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         for (int j2 = 0; j2 < 18; j2++)
                                         {
-                                            DataMySQL.Add(arrayCe[j2]);
+                                            DataMySQL.Add(AssetRow[j2]);
                                         }
                                         for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                         {
@@ -1282,9 +1282,9 @@ namespace InverterEdgeV32netcore
                                 // order they are found, just as in the V90 branch.
                                 if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "12" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "15" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                 {
-                                    arrayCe[6] = Deviceinfo[i][j].VectorType;
+                                    AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     string Identify = configuration.Rows[i][4].ToString().Trim();
-                                    arrayCe[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
+                                    AssetRow[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
                                     MotorNameIndex++;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
@@ -1298,8 +1298,8 @@ namespace InverterEdgeV32netcore
 
 
                                     string[] OrderInfo = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
-                                    arrayCe[11] = OrderInfo[0];
-                                    arrayCe[12] = OrderInfo[1];
+                                    AssetRow[11] = OrderInfo[0];
+                                    AssetRow[12] = OrderInfo[1];
 
 
                                     ParameterStruct[] ParameterInf2 = new ParameterStruct[asset.Length / 2 - 2];
@@ -1312,31 +1312,31 @@ namespace InverterEdgeV32netcore
                                     }
                                     ReadWrite = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf2);
                                     string[] motorinfo = MotorData(ReadWrite.Readresult);
-                                    arrayCe[13] = NumberTemplate[j];
+                                    AssetRow[13] = NumberTemplate[j];
 
                                     // For types "16", "13", "14" and "18", the serial number read
                                     // under selector 23 replaces the template number.
                                     if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                     {
-                                        arrayCe[13] = NumberSN[j];
+                                        AssetRow[13] = NumberSN[j];
                                     }
                                     for (int m = 0; m < 4; m++)
                                     {
-                                        arrayCe[14 + m] = motorinfo[m];
+                                        AssetRow[14 + m] = motorinfo[m];
                                     }
 
                                     bool HaveAssetdata = false;
                                     for (int m1 = 0; m1 < assetinfomysql.Rows.Count; m1++)
                                     {
-                                        if (assetinfomysql.Rows[m1][1].ToString() == arrayCe[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == arrayCe[1].ToString())
+                                        if (assetinfomysql.Rows[m1][1].ToString() == AssetRow[0].ToString() && assetinfomysql.Rows[m1][2].ToString() == AssetRow[1].ToString())
                                         {
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
-                                                arrayCe[13] = assetinfomysql.Rows[m1][14].ToString();//SN号
+                                                AssetRow[13] = assetinfomysql.Rows[m1][14].ToString();//SN号
                                             }
                                             for (int j2 = 0; j2 < 18; j2++)
                                             {
-                                                DataMySQL.Add(arrayCe[j2]);
+                                                DataMySQL.Add(AssetRow[j2]);
                                             }
                                             for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                             {
@@ -1368,7 +1368,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         for (int j2 = 0; j2 < 18; j2++)
                                         {
-                                            DataMySQL.Add(arrayCe[j2]);
+                                            DataMySQL.Add(AssetRow[j2]);
                                         }
                                         for (int j2 = 0; j2 < DataMySQL.Count; j2++)
                                         {
