@@ -260,8 +260,8 @@ namespace InverterEdgeV32netcore
                             }
                             string[] OrderInfo = new string[20];
                             ParameterStruct[] Parameter = new ParameterStruct[2];
-                            ParameterStruct[] Parameter1 = new ParameterStruct[16];
-                            ParameterStruct[] Parameter2;
+                            ParameterStruct[] P7758Parameters = new ParameterStruct[16];
+                            ParameterStruct[] P8820Parameters;
                             string Answer2;
                             string Answer3;
                             // A type string containing "X" takes the G120X branch. There, order
@@ -269,26 +269,26 @@ namespace InverterEdgeV32netcore
                             // 32 to 47, instead of the asset table rows.
                             if (AssetTypeInfo[0].ToString().Contains("X"))
                             {
-                                Parameter2 = new ParameterStruct[18];
+                                P8820Parameters = new ParameterStruct[18];
                                 for (int m = 0; m < 18; m++)
                                 {
-                                    Parameter2[m].ParameterNo = "8820";
-                                    Parameter2[m].ParameterDataType = "i16";
-                                    Parameter2[m].ParameterIndex = m + 12;
-                                    Parameter2[m].InverterNo = 1;
+                                    P8820Parameters[m].ParameterNo = "8820";
+                                    P8820Parameters[m].ParameterDataType = "i16";
+                                    P8820Parameters[m].ParameterIndex = m + 12;
+                                    P8820Parameters[m].InverterNo = 1;
                                 }
-                                Answer2 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter2).Readresult);
+                                Answer2 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, P8820Parameters).Readresult);
                                 DataMySQL.Add("SINAMICS G120X/G120XA");
                                 DataMySQL.Add(Answer2);
-                                Parameter2 = new ParameterStruct[16];
+                                P8820Parameters = new ParameterStruct[16];
                                 for (int m = 0; m < 16; m++)
                                 {
-                                    Parameter2[m].ParameterNo = "8820";
-                                    Parameter2[m].ParameterDataType = "i16";
-                                    Parameter2[m].ParameterIndex = m + 32;
-                                    Parameter2[m].InverterNo = 1;
+                                    P8820Parameters[m].ParameterNo = "8820";
+                                    P8820Parameters[m].ParameterDataType = "i16";
+                                    P8820Parameters[m].ParameterIndex = m + 32;
+                                    P8820Parameters[m].InverterNo = 1;
                                 }
-                                Answer3 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter2).Readresult);
+                                Answer3 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, P8820Parameters).Readresult);
                                 DataMySQL.Add(Answer3);
                             }
                             else
@@ -305,12 +305,12 @@ namespace InverterEdgeV32netcore
                                 DataMySQL.Add(OrderInfo[1]);
                                 for (int m = 0; m < 16; m++)
                                 {
-                                    Parameter1[m].ParameterNo = "7758";
-                                    Parameter1[m].ParameterDataType = "u16";
-                                    Parameter1[m].ParameterIndex = m;
-                                    Parameter1[m].InverterNo = 1;
+                                    P7758Parameters[m].ParameterNo = "7758";
+                                    P7758Parameters[m].ParameterDataType = "u16";
+                                    P7758Parameters[m].ParameterIndex = m;
+                                    P7758Parameters[m].InverterNo = 1;
                                 }
-                                Answer2 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter1).Readresult);
+                                Answer2 = SNnumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, P7758Parameters).Readresult);
                                 DataMySQL.Add(Answer2);
                             }
 
@@ -616,8 +616,8 @@ namespace InverterEdgeV32netcore
                                 // This order-number read addresses drive object 2, not 1.
                                 OrderParameters[m].InverterNo = 2;
                             }
-                            ReadWriteResult ReadWriteResult2 = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, OrderParameters);
-                            string[] OrderInfo = V90OrderNumber(new string[3]{ReadWriteResult2.Readresult[0], ReadWriteResult2.Readresult[1],AssetTypeResult.Readresult[1]});//名称 物料编码 SN
+                            ReadWriteResult OrderResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, OrderParameters);
+                            string[] OrderInfo = V90OrderNumber(new string[3]{OrderResult.Readresult[0], OrderResult.Readresult[1],AssetTypeResult.Readresult[1]});//名称 物料编码 SN
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[16];
                             for (int m = 0; m < 16; m++)
                             {
@@ -941,75 +941,75 @@ namespace InverterEdgeV32netcore
                             string[] NumberSN = new string[NumberofMotor];
                             for (int j = 0; j < NumberofMotor; j++)
                             {
-                                ReadWriteResult ReadWriteResult2 = new ReadWriteResult();
-                                ParameterStruct[] Parameter2 = new ParameterStruct[1];
-                                Parameter2[0].ParameterNo = "121";
-                                Parameter2[0].ParameterDataType = "u16";
-                                Parameter2[0].ParameterIndex = 0;
-                                Parameter2[0].InverterNo = System.Convert.ToInt16(DO[j]);
+                                ReadWriteResult P121Result = new ReadWriteResult();
+                                ParameterStruct[] P121Parameter = new ParameterStruct[1];
+                                P121Parameter[0].ParameterNo = "121";
+                                P121Parameter[0].ParameterDataType = "u16";
+                                P121Parameter[0].ParameterIndex = 0;
+                                P121Parameter[0].InverterNo = System.Convert.ToInt16(DO[j]);
                                 // Drive object 1 is not queried. Its value is fixed to "1", and
                                 // that value is then used as the selector in the 9206 write.
-                                if (Parameter2[0].InverterNo != 1)
+                                if (P121Parameter[0].InverterNo != 1)
                                 {
-                                    ReadWriteResult2 = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter2);
+                                    P121Result = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, P121Parameter);
                                 }
                                 else
                                 {
-                                    ReadWriteResult2.Readresult = new string[1];
-                                    ReadWriteResult2.Readresult[0] = "1";
+                                    P121Result.Readresult = new string[1];
+                                    P121Result.Readresult[0] = "1";
                                 }
                                 // The 9206/9208 serial number read only runs when r2 is non-zero.
                                 // Otherwise both numbers become "--".
                                 if (System.Convert.ToInt32(Deviceinfo[i][0].r2) != 0)
                                 {
-                                    ParameterStruct[] parameters3 = new ParameterStruct[2];
+                                    ParameterStruct[] SNParameters = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
-                                        parameters3[m].ParameterNo = "9206";
-                                        parameters3[m].ParameterDataType = "u32";
-                                        parameters3[m].ParameterIndex = m + 1;
-                                        parameters3[m].InverterNo = 1;
-                                        parameters3[0].ParameterValue = ReadWriteResult2.Readresult[0].ToString();
-                                        parameters3[1].ParameterValue = "24";
+                                        SNParameters[m].ParameterNo = "9206";
+                                        SNParameters[m].ParameterDataType = "u32";
+                                        SNParameters[m].ParameterIndex = m + 1;
+                                        SNParameters[m].InverterNo = 1;
+                                        SNParameters[0].ParameterValue = P121Result.Readresult[0].ToString();
+                                        SNParameters[1].ParameterValue = "24";
                                     }
                                     // The selector is written with a 30 ms pause before 9208 is
                                     // read. Selector 24 gives the template number (16 values) and
                                     // selector 23 gives the serial number (18 values). Each read
                                     // must follow its own write.
-                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
+                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
                                     Delayms(30);
-                                    parameters3 = new ParameterStruct[16];
+                                    SNParameters = new ParameterStruct[16];
                                     for (int m = 0; m < 16; m++)
                                     {
-                                        parameters3[m].ParameterNo = "9208";
-                                        parameters3[m].ParameterDataType = "i16";
-                                        parameters3[m].ParameterIndex = m;
-                                        parameters3[m].InverterNo = 1;
+                                        SNParameters[m].ParameterNo = "9208";
+                                        SNParameters[m].ParameterDataType = "i16";
+                                        SNParameters[m].ParameterIndex = m;
+                                        SNParameters[m].InverterNo = 1;
                                     }
-                                    ReadWriteResult ReadWriteResult3 = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
-                                    NumberTemplate[j] = SNnumber(ReadWriteResult3.Readresult);
-                                    parameters3 = new ParameterStruct[2];
+                                    ReadWriteResult SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    NumberTemplate[j] = SNnumber(SNResult.Readresult);
+                                    SNParameters = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
-                                        parameters3[m].ParameterNo = "9206";
-                                        parameters3[m].ParameterDataType = "u32";
-                                        parameters3[m].ParameterIndex = m + 1;
-                                        parameters3[m].InverterNo = 1;
-                                        parameters3[0].ParameterValue = ReadWriteResult2.Readresult[0].ToString();
-                                        parameters3[1].ParameterValue = "23";
+                                        SNParameters[m].ParameterNo = "9206";
+                                        SNParameters[m].ParameterDataType = "u32";
+                                        SNParameters[m].ParameterIndex = m + 1;
+                                        SNParameters[m].InverterNo = 1;
+                                        SNParameters[0].ParameterValue = P121Result.Readresult[0].ToString();
+                                        SNParameters[1].ParameterValue = "23";
                                     }
-                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
+                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
                                     Delayms(30);
-                                    parameters3 = new ParameterStruct[18];
+                                    SNParameters = new ParameterStruct[18];
                                     for (int m = 0; m < 18; m++)
                                     {
-                                        parameters3[m].ParameterNo = "9208";
-                                        parameters3[m].ParameterDataType = "i16";
-                                        parameters3[m].ParameterIndex = m;
-                                        parameters3[m].InverterNo = 1;
+                                        SNParameters[m].ParameterNo = "9208";
+                                        SNParameters[m].ParameterDataType = "i16";
+                                        SNParameters[m].ParameterIndex = m;
+                                        SNParameters[m].InverterNo = 1;
                                     }
-                                    ReadWriteResult3 = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
-                                    NumberSN[j] = SNnumber(ReadWriteResult3.Readresult);
+                                    SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    NumberSN[j] = SNnumber(SNResult.Readresult);
                                 }
                                 else
                                 {
