@@ -1046,7 +1046,7 @@ namespace InverterEdgeV32netcore
                                         {
                                             if (System.Convert.ToInt32(Deviceinfo[i][0].r2) == 0)//等于0继续使用原来数据库中的SN 不等于0读取实际的SN
                                             {
-                                                //2024.10.18新增读取没更换之前的SN号 然后赋值给arrayCe
+                                                //2024.10.18新增读取没更换之前的SN号 然后赋值给AssetRow
                                                 AssetRow[13] = assetinfomysql.Rows[m1][14].ToString();
                                                 logger.WriteLog("原来装置：" + AssetRow[1].ToString() + "的SN号：" + AssetRow[13]);
                                             }

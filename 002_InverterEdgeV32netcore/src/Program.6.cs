@@ -949,7 +949,7 @@ namespace InverterEdgeV32netcore
                                     int removedCount = 0;
                                     for (int j = 0; j < unusedColumns.Count; j++)
                                     {
-                                        postValues.RemoveAt(Convert.ToInt16(unusedColumns[j]) - removedCount);//t4是反而没有使用的数据，需要扣除。
+                                        postValues.RemoveAt(Convert.ToInt16(unusedColumns[j]) - removedCount);//unusedColumns是反而没有使用的数据，需要扣除。
                                         removedCount++;
 
 

@@ -672,7 +672,7 @@ namespace InverterEdgeV32netcore
             #region
 
 
-            public static bool boolValue = false;
+            public static bool configChanged = false;
             public static object lockObj = new object(); // 用于线程同步
 
             #endregion

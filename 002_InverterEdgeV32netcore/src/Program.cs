@@ -131,7 +131,7 @@ namespace InverterEdgeV32netcore
                                 // platform paths end this process and nothing after them runs.
                                 MySQL.UpdateLifeDays(SQLname, SQLInverterConfig, "UpdateFlag", "1", "0");
                                 MySQL.TruncateTable(SQLname, SQLAsset);
-                                boolValue = true;
+                                configChanged = true;
                                 logger.WriteLog("配置发生变化");
 
                                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
