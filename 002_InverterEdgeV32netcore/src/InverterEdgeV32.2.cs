@@ -39,29 +39,29 @@ namespace InverterEdgeV32netcore
                 ArrayList OpenRecord = new ArrayList();
                 ArrayList CloseRecord = new ArrayList();
 
-                System.Data.DataTable dt = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
+                System.Data.DataTable storedSummaries = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
 
                 // faultParameterNo and alarmParameterNo are two-column tables (parameter number,
                 // data type), so Length / 2 is their row count.
-                MethodLibrary.ParameterStruct[][] Param = new MethodLibrary.ParameterStruct[faultParameterNo.Length/2][];
+                MethodLibrary.ParameterStruct[][] FaultParam = new MethodLibrary.ParameterStruct[faultParameterNo.Length/2][];
 
-                MethodLibrary.ParameterStruct[] Parameter = new MethodLibrary.ParameterStruct[20];
+                MethodLibrary.ParameterStruct[] FaultRequest = new MethodLibrary.ParameterStruct[20];
 
-                MethodLibrary.ParameterStruct[][] Param1 = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2][];
+                MethodLibrary.ParameterStruct[][] AlarmParam = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2][];
 
-                MethodLibrary.ParameterStruct[] Parameter1 = new MethodLibrary.ParameterStruct[20];
+                MethodLibrary.ParameterStruct[] AlarmRequest = new MethodLibrary.ParameterStruct[20];
 
-                MethodLibrary.ReadWriteResult[] Readresult = new MethodLibrary.ReadWriteResult[faultParameterNo.Length / 2];
+                MethodLibrary.ReadWriteResult[] FaultReadresult = new MethodLibrary.ReadWriteResult[faultParameterNo.Length / 2];
 
-                MethodLibrary.ReadWriteResult[] Readresult1 = new MethodLibrary.ReadWriteResult[faultParameterNo.Length / 2];
+                MethodLibrary.ReadWriteResult[] AlarmReadresult = new MethodLibrary.ReadWriteResult[faultParameterNo.Length / 2];
                 //预先存储数据库稳定和Alarm000相关数据
                 string[][] decisionFaultNo2111 = new string[Fault.Count()][];
                 string[][] decisionAlarmfunctionType = new string[Fault.Count()][];
                 string[][] decisionAlarmseverity2111 = new string[Fault.Count()][];
                 bool[][] KeepAlarmStable = new bool[Fault.Count()][];
                 bool[][] KeepFaultStable = new bool[Fault.Count()][];
-                EventPublish.DataToProtocolStruct structObj = new EventPublish.DataToProtocolStruct();
-                EventPublish.DataToProtocolStruct structObj1 = new EventPublish.DataToProtocolStruct();
+                EventPublish.DataToProtocolStruct lastFaultTable = new EventPublish.DataToProtocolStruct();
+                EventPublish.DataToProtocolStruct faultTable = new EventPublish.DataToProtocolStruct();
                 Stopwatch stopwatch = new Stopwatch();
                 string[][] ARI = new string[Fault.Count()][];
                 try
@@ -85,7 +85,7 @@ namespace InverterEdgeV32netcore
                             bool SummaryChange = false;
                             // Look up the stored summary row of this device and drive. Columns 4
                             // to 6 hold the last fault and columns 7 to 9 the last alarm.
-                            System.Data.DataRow[] dr = dt.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
+                            System.Data.DataRow[] dr = storedSummaries.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
                             int FaultNo = 0;
                             string FaultNo2111, FaultSeverity, FaultFunctionType;
                             if (dr.Count() != 0)
@@ -143,11 +143,11 @@ namespace InverterEdgeV32netcore
                                     // SummaryChange stays set.
                                     if (LastFaultValue[0] != "")
                                     {
-                                        structObj.SQLname = SQLname;
-                                        structObj.SQLTableName = SQLLastFaultSheetName;
-                                        structObj.DatatoMySQL = OpenRecord;
-                                        structObj.Update = false;
-                                        EventPublish.DataToProtocols(structObj);
+                                        lastFaultTable.SQLname = SQLname;
+                                        lastFaultTable.SQLTableName = SQLLastFaultSheetName;
+                                        lastFaultTable.DatatoMySQL = OpenRecord;
+                                        lastFaultTable.Update = false;
+                                        EventPublish.DataToProtocols(lastFaultTable);
                                         OpenRecord.Clear();
                                     }
 
@@ -173,8 +173,8 @@ namespace InverterEdgeV32netcore
                                     // pass skip it.
                                     if ((dr[0].ItemArray[4].ToString() != LastFaultValue[0].ToString()) || (dr[0].ItemArray[5].ToString() != LastFaultValue[1].ToString())|| (dr[0].ItemArray[7].ToString() != LastFaultValue[3].ToString()) || (dr[0].ItemArray[8].ToString() != LastFaultValue[4].ToString())  )
                                     {
-                                        structObj.SQLname = SQLname;
-                                        structObj.SQLTableName = SQLLastFaultSheetName;
+                                        lastFaultTable.SQLname = SQLname;
+                                        lastFaultTable.SQLTableName = SQLLastFaultSheetName;
                                         // In an update, slots 6 to 8, 10 and 12 keep the stored
                                         // columns 7, 8, 9, 11 and 13 instead of the freshly read
                                         // values. The fault half of the summary is refreshed while
@@ -184,11 +184,11 @@ namespace InverterEdgeV32netcore
                                         OpenRecord[8] = dr[0].ItemArray[9].ToString();
                                         OpenRecord[10] = dr[0].ItemArray[11].ToString();
                                         OpenRecord[12] = dr[0].ItemArray[13].ToString();
-                                        structObj.DatatoMySQL = OpenRecord;
-                                        structObj.Update = true;
-                                        structObj.InverterName = Fault[i][j].VectorName;
-                                        structObj.DeviceName = Fault[i][j].DeviceName;
-                                        EventPublish.DataToProtocols(structObj);
+                                        lastFaultTable.DatatoMySQL = OpenRecord;
+                                        lastFaultTable.Update = true;
+                                        lastFaultTable.InverterName = Fault[i][j].VectorName;
+                                        lastFaultTable.DeviceName = Fault[i][j].DeviceName;
+                                        EventPublish.DataToProtocols(lastFaultTable);
                                         SummaryChange = true;
                                         OpenRecord.Clear();
                                     }
@@ -214,28 +214,28 @@ namespace InverterEdgeV32netcore
                                 {
                                     // Each parameter row holds 64 slots because the history index
                                     // range read later runs from 0 to 63.
-                                    Param[n] = new MethodLibrary.ParameterStruct[64];
-                                    Parameter = new MethodLibrary.ParameterStruct[1];
-                                    Param[0] = new MethodLibrary.ParameterStruct[1];
-                                    Param[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                    Param[0][0].ParameterNo = faultParameterNo[0, 0];
-                                    Param[0][0].ParameterIndex = 0;
-                                    Param[0][0].ParameterDataType = faultParameterNo[0, 1];
-                                    Parameter[0] = Param[0][0];
+                                    FaultParam[n] = new MethodLibrary.ParameterStruct[64];
+                                    FaultRequest = new MethodLibrary.ParameterStruct[1];
+                                    FaultParam[0] = new MethodLibrary.ParameterStruct[1];
+                                    FaultParam[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                    FaultParam[0][0].ParameterNo = faultParameterNo[0, 0];
+                                    FaultParam[0][0].ParameterIndex = 0;
+                                    FaultParam[0][0].ParameterDataType = faultParameterNo[0, 1];
+                                    FaultRequest[0] = FaultParam[0][0];
                                     // Parameter row 0 is read on its own with index 0. This
                                     // happens again on every pass of the loop.
-                                    Param[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter).Readresult[0];
+                                    FaultParam[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest).Readresult[0];
 
-                                    Parameter = new MethodLibrary.ParameterStruct[8];
+                                    FaultRequest = new MethodLibrary.ParameterStruct[8];
 
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        Param[n][k] = new MethodLibrary.ParameterStruct();
-                                        Param[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                        Param[n][k].ParameterNo = faultParameterNo[n, 0];
-                                        Param[n][k].ParameterDataType = faultParameterNo[n, 1];
-                                        Param[n][k].ParameterIndex = 8 * k;
-                                        Parameter[k] = Param[n][k];
+                                        FaultParam[n][k] = new MethodLibrary.ParameterStruct();
+                                        FaultParam[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                        FaultParam[n][k].ParameterNo = faultParameterNo[n, 0];
+                                        FaultParam[n][k].ParameterDataType = faultParameterNo[n, 1];
+                                        FaultParam[n][k].ParameterIndex = 8 * k;
+                                        FaultRequest[k] = FaultParam[n][k];
                                     }
 
                                     // S200 drives do not read parameter row 5; zeros stand in so
@@ -244,34 +244,34 @@ namespace InverterEdgeV32netcore
                                     {
                                         if (Fault[i][j].VectorType == "S200")
                                         {
-                                            Readresult[n].Readresult = new string[Parameter.Count()];
-                                            for (int h = 0; h < Parameter.Count(); h++)
+                                            FaultReadresult[n].Readresult = new string[FaultRequest.Count()];
+                                            for (int h = 0; h < FaultRequest.Count(); h++)
                                             {
-                                                Readresult[n].Readresult[h] = "0";
+                                                FaultReadresult[n].Readresult[h] = "0";
                                             }
 
                                         }
                                         else
                                         {
-                                            Readresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                         }
                                     }
                                     else
                                     {
-                                        Readresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                        FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                     }
 
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        Param[n][k].ParameterValue = Readresult[n].Readresult[k];
+                                        FaultParam[n][k].ParameterValue = FaultReadresult[n].Readresult[k];
                                     }
                                 }
                                 // Count the sampled fault codes that are not "0". Only this count
                                 // bounds the search for the last known fault below.
                                 for (int k = 0; k < 8; k++)
                                 {
-                                    Param[1][k].ParameterValue = Readresult[1].Readresult[k];
-                                    if (Readresult[1].Readresult[k] != "0")
+                                    FaultParam[1][k].ParameterValue = FaultReadresult[1].Readresult[k];
+                                    if (FaultReadresult[1].Readresult[k] != "0")
                                     {
                                         FaultNo++;
                                     }
@@ -287,12 +287,12 @@ namespace InverterEdgeV32netcore
                                 {
                                     if (FaultNo != 0)
                                     {
-                                        if (Param[1][k].ParameterValue != "0" && LastFault(Param[1][k].ParameterValue, FaultNo2111, Param[7][k].ParameterValue, Param[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
+                                        if (FaultParam[1][k].ParameterValue != "0" && LastFault(FaultParam[1][k].ParameterValue, FaultNo2111, FaultParam[7][k].ParameterValue, FaultParam[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
                                         {
                                             
-                                            if (Param[1][k].ParameterIndex > 8)
+                                            if (FaultParam[1][k].ParameterIndex > 8)
                                             {
-                                                HasFaultNo = Param[1][k].ParameterIndex - 8;
+                                                HasFaultNo = FaultParam[1][k].ParameterIndex - 8;
                                                 break;
                                             }
                                             else
@@ -304,7 +304,7 @@ namespace InverterEdgeV32netcore
                                         }
                                         else
                                         {
-                                            if (Param[1][0].ParameterValue == "0")
+                                            if (FaultParam[1][0].ParameterValue == "0")
                                             {
                                                 HasFaultNo = 8 * FaultNo;
                                             }
@@ -331,119 +331,119 @@ namespace InverterEdgeV32netcore
                                         // call, so for example 23 entries are read as 16 + 7.
                                         for (int k = 0; k < HasFaultNo + 7; k++)
                                         {
-                                            Param[n][k] = new MethodLibrary.ParameterStruct();
-                                            Param[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                            Param[n][k].ParameterNo = faultParameterNo[n, 0];
-                                            Param[n][k].ParameterDataType = faultParameterNo[n, 1];
-                                            Param[n][k].ParameterIndex = k;
+                                            FaultParam[n][k] = new MethodLibrary.ParameterStruct();
+                                            FaultParam[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                            FaultParam[n][k].ParameterNo = faultParameterNo[n, 0];
+                                            FaultParam[n][k].ParameterDataType = faultParameterNo[n, 1];
+                                            FaultParam[n][k].ParameterIndex = k;
                                         }
                                         if (HasFaultNo + 7 < 16)
                                         {
-                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7];
                                             for (int k = 0; k < HasFaultNo + 7; k++)
                                             {
-                                                Parameter[k] = Param[n][k];
+                                                FaultRequest[k] = FaultParam[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 0; k < HasFaultNo + 7; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                         }
                                         if (HasFaultNo + 7 < 32 && HasFaultNo + 7 > 16)
                                         {
-                                            Parameter = new MethodLibrary.ParameterStruct[16];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Parameter[k] = Param[n][k];
+                                                FaultRequest[k] = FaultParam[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
-                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 16];
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < HasFaultNo + 7; k++)
                                             {
-                                                Parameter[k - 16] = Param[n][k];
+                                                FaultRequest[k - 16] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 16; k < HasFaultNo + 7; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 16];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
                                         }
                                         if (HasFaultNo + 7 < 48 && HasFaultNo + 7 > 32)
                                         {
-                                            Parameter = new MethodLibrary.ParameterStruct[16];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Parameter[k] = Param[n][k];
+                                                FaultRequest[k] = FaultParam[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                Parameter[k - 16] = Param[n][k];
+                                                FaultRequest[k - 16] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 16];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
-                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 32];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 32];
                                             for (int k = 32; k < HasFaultNo + 7; k++)
                                             {
-                                                Parameter[k - 32] = Param[n][k];
+                                                FaultRequest[k - 32] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 32; k < HasFaultNo + 7; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 32];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
                                             }
                                         }
                                         if (HasFaultNo + 7 > 48)
                                         {
-                                            Parameter = new MethodLibrary.ParameterStruct[16];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Parameter[k] = Param[n][k];
+                                                FaultRequest[k] = FaultParam[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                Parameter[k - 16] = Param[n][k];
+                                                FaultRequest[k - 16] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 16];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
                                             for (int k = 32; k < 48; k++)
                                             {
-                                                Parameter[k - 32] = Param[n][k];
+                                                FaultRequest[k - 32] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 32; k < 48; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 32];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
                                             }
-                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 48];
+                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 48];
                                             for (int k = 48; k < HasFaultNo + 7; k++)
                                             {
-                                                Parameter[k - 48] = Param[n][k];
+                                                FaultRequest[k - 48] = FaultParam[n][k];
                                             }
-                                            Readresult2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
                                             for (int k = 48; k < HasFaultNo + 7; k++)
                                             {
-                                                Param[n][k].ParameterValue = Readresult2.Readresult[k - 48];
+                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 48];
                                             }
                                         }
 
@@ -452,7 +452,7 @@ namespace InverterEdgeV32netcore
                                     // The code is prefixed with "F" to mark it as a fault.
                                     for (int k = 0; k < HasFaultNo + 7; k++)
                                     {
-                                        if (Param[1][k].ParameterValue != "0")
+                                        if (FaultParam[1][k].ParameterValue != "0")
                                         {
 
                                             FaultRecord.Add(Fault[i][j].DeviceName);
@@ -462,17 +462,17 @@ namespace InverterEdgeV32netcore
                                             // "14:03:27 512ms". The milliseconds are not
                                             // zero-padded.
                                             FaultRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
-                                            FaultRecord.Add("F" + Param[1][k].ParameterValue);
-                                            FaultRecord.Add(Param[2][k].ParameterValue);
+                                            FaultRecord.Add("F" + FaultParam[1][k].ParameterValue);
+                                            FaultRecord.Add(FaultParam[2][k].ParameterValue);
                                             // FaultTime turns the raw time parameters into entries
                                             // 0 and 1 plus the value stored in entry 2. An entry 1
                                             // of "0" means no usable time, and the fault is not
                                             // recorded.
-                                            string[] Result = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, Param[7][k].ParameterValue, Param[8][k].ParameterValue, Param[3][k].ParameterValue, Param[4][k].ParameterValue);
-                                            if (Result[1] != "0")
+                                            string[] FaultTimes = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, FaultParam[7][k].ParameterValue, FaultParam[8][k].ParameterValue, FaultParam[3][k].ParameterValue, FaultParam[4][k].ParameterValue);
+                                            if (FaultTimes[1] != "0")
                                             {
-                                                FaultRecord.Add(Result[0]);
-                                                FaultRecord.Add(Result[1]);
+                                                FaultRecord.Add(FaultTimes[0]);
+                                                FaultRecord.Add(FaultTimes[1]);
                                                 // S200 drives have no real row-5 value, so "0" is
                                                 // stored in that column.
                                                 if (Fault[i][j].VectorType == "S200")
@@ -482,19 +482,19 @@ namespace InverterEdgeV32netcore
                                                 }
                                                 else
                                                 {
-                                                    FaultRecord.Add(Param[5][k].ParameterValue);
+                                                    FaultRecord.Add(FaultParam[5][k].ParameterValue);
 
                                                 }
-                                                FaultRecord.Add(Param[6][k].ParameterValue);
-                                                FaultRecord.Add(Result[2]);
+                                                FaultRecord.Add(FaultParam[6][k].ParameterValue);
+                                                FaultRecord.Add(FaultTimes[2]);
                                                 // Records end with "-" in the last column, the same
                                                 // as alarm records.
                                                 FaultRecord.Add("-");
-                                                structObj1.SQLname = SQLname;
-                                                structObj1.SQLTableName = SQLFaultSheetName;
-                                                structObj1.DatatoMySQL = FaultRecord;
-                                                structObj1.Update = false;
-                                                EventPublish.DataToProtocols(structObj1);
+                                                faultTable.SQLname = SQLname;
+                                                faultTable.SQLTableName = SQLFaultSheetName;
+                                                faultTable.DatatoMySQL = FaultRecord;
+                                                faultTable.Update = false;
+                                                EventPublish.DataToProtocols(faultTable);
                                                 FaultRecord.Clear();
                                             }
                                         }
@@ -518,56 +518,56 @@ namespace InverterEdgeV32netcore
                             if (Fault[i][j].VectorType.IndexOf("CU", StringComparison.OrdinalIgnoreCase) < 0 && !KeepFaultStable[i][j])
                             {
                                 int AlarmNo = 0;
-                                bool flag = false;
-                                Param1[0] = new MethodLibrary.ParameterStruct[1];
-                                Parameter1 = new MethodLibrary.ParameterStruct[1];
-                                Param1[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                Param1[0][0].ParameterNo = alarmParameterNo[0, 0];
-                                Param1[0][0].ParameterIndex = 0;
-                                Param1[0][0].ParameterDataType = alarmParameterNo[0, 1];
-                                Parameter1[0] = Param1[0][0];
+                                bool knownAlarm = false;
+                                AlarmParam[0] = new MethodLibrary.ParameterStruct[1];
+                                AlarmRequest = new MethodLibrary.ParameterStruct[1];
+                                AlarmParam[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                AlarmParam[0][0].ParameterNo = alarmParameterNo[0, 0];
+                                AlarmParam[0][0].ParameterIndex = 0;
+                                AlarmParam[0][0].ParameterDataType = alarmParameterNo[0, 1];
+                                AlarmRequest[0] = AlarmParam[0][0];
                                 // The value at index 0 of alarm parameter row 0 decides whether
                                 // any alarm history is read; "0" skips the drive.
-                                Param1[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter1).Readresult[0];
+                                AlarmParam[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmRequest).Readresult[0];
 
-                                Parameter1 = new MethodLibrary.ParameterStruct[8];
+                                AlarmRequest = new MethodLibrary.ParameterStruct[8];
                                 //通过参数索引获取     
-                                if (Param1[0][0].ParameterValue != "0")
+                                if (AlarmParam[0][0].ParameterValue != "0")
                                 {
-                                    Param1[1] = new MethodLibrary.ParameterStruct[8];
+                                    AlarmParam[1] = new MethodLibrary.ParameterStruct[8];
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        Param1[1][k] = new MethodLibrary.ParameterStruct();
-                                        Param1[1][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                        Param1[1][k].ParameterNo = alarmParameterNo[1, 0];
-                                        Param1[1][k].ParameterDataType = alarmParameterNo[1, 1];
+                                        AlarmParam[1][k] = new MethodLibrary.ParameterStruct();
+                                        AlarmParam[1][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                        AlarmParam[1][k].ParameterNo = alarmParameterNo[1, 0];
+                                        AlarmParam[1][k].ParameterDataType = alarmParameterNo[1, 1];
                                         // Sample alarm codes at indices 0, 8, ..., 56, as in the
                                         // fault pass.
-                                        Param1[1][k].ParameterIndex = k * 8;
-                                        Parameter1[k] = Param1[1][k];
+                                        AlarmParam[1][k].ParameterIndex = k * 8;
+                                        AlarmRequest[k] = AlarmParam[1][k];
                                     }
-                                    Readresult1[1] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter1);
+                                    AlarmReadresult[1] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmRequest);
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        Param1[1][k].ParameterValue = Readresult1[1].Readresult[k];
+                                        AlarmParam[1][k].ParameterValue = AlarmReadresult[1].Readresult[k];
                                     }
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        if (Param1[1][k].ParameterValue != "0")
+                                        if (AlarmParam[1][k].ParameterValue != "0")
                                         {
                                             AlarmNo++;
                                         }
-                                        Param1[k] = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
+                                        AlarmParam[k] = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
                                     }
-                                    bool flag3 = false;
-                                    bool flag4 = false;
+                                    bool knownAlarmFound = false;
+                                    bool summaryUpdated = false;
                                     // Walk the first eight alarm entries from index 7 down to 0.
                                     // Parameter "2111" is always read at index 0, and every other
                                     // parameter at index k.
                                     for (int k = 7; k >= 0; k--)
                                     {
                                         MethodLibrary.ParameterStruct[] AlarmParameter = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
-                                        MethodLibrary.ReadWriteResult result = new MethodLibrary.ReadWriteResult();
+                                        MethodLibrary.ReadWriteResult alarmEntry = new MethodLibrary.ReadWriteResult();
                                         for (int n = 0; n < alarmParameterNo.Length / 2; n++)
                                         {
                                             AlarmParameter[n] = new MethodLibrary.ParameterStruct();
@@ -583,24 +583,24 @@ namespace InverterEdgeV32netcore
                                             }
                                             AlarmParameter[n].ParameterDataType = alarmParameterNo[n, 1];
                                         }
-                                        result = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmParameter);
-                                        // flag is true when this alarm matches the one stored in
+                                        alarmEntry = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmParameter);
+                                        // knownAlarm is true when this alarm matches the one stored in
                                         // the summary. Reaching it ends the walk, since older
                                         // entries were already recorded.
-                                        flag = LastFault(result.Readresult[1], decisionFaultNo2111[i][j], result.Readresult[7], result.Readresult[3], decisionAlarmfunctionType[i][j], decisionAlarmseverity2111[i][j]);
-                                        flag3 = flag;
-                                        // flag4 lets the summary row be rewritten at most once per
+                                        knownAlarm = LastFault(alarmEntry.Readresult[1], decisionFaultNo2111[i][j], alarmEntry.Readresult[7], alarmEntry.Readresult[3], decisionAlarmfunctionType[i][j], decisionAlarmseverity2111[i][j]);
+                                        knownAlarmFound = knownAlarm;
+                                        // summaryUpdated lets the summary row be rewritten at most once per
                                         // drive, with the first unknown alarm found.
-                                        if ((!flag4) && result.Readresult[1] != "0")
+                                        if ((!summaryUpdated) && alarmEntry.Readresult[1] != "0")
                                         {
-                                            if (!flag)
+                                            if (!knownAlarm)
                                             {
                                                 // The table is read again because the fault pass may
                                                 // have just changed this drive's row. The update
                                                 // needs the current fault columns 4 to 6.
-                                                System.Data.DataTable dt1 = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
-                                                flag4 = true;
-                                                System.Data.DataRow[] dr = dt1.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
+                                                System.Data.DataTable freshSummaries = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
+                                                summaryUpdated = true;
+                                                System.Data.DataRow[] dr = freshSummaries.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
                                                 OpenRecord = new ArrayList();
                                                 OpenRecord.Add(Fault[i][j].DeviceName);
 
@@ -612,13 +612,13 @@ namespace InverterEdgeV32netcore
                                                 OpenRecord.Add(dr[0].ItemArray[4].ToString());
                                                 OpenRecord.Add(dr[0].ItemArray[5].ToString());
                                                 OpenRecord.Add(dr[0].ItemArray[6].ToString());
-                                                OpenRecord.Add(result.Readresult[1]);
-                                                OpenRecord.Add(result.Readresult[3]);
-                                                OpenRecord.Add(result.Readresult[7]);
+                                                OpenRecord.Add(alarmEntry.Readresult[1]);
+                                                OpenRecord.Add(alarmEntry.Readresult[3]);
+                                                OpenRecord.Add(alarmEntry.Readresult[7]);
                                                 OpenRecord.Add(dr[0].ItemArray[10].ToString());
                                                 // Logs alarm parameters 3 and 7 with the stored
                                                 // fault number, joined by "_".
-                                                logger.WriteLog(result.Readresult[3] + "_" + result.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
+                                                logger.WriteLog(alarmEntry.Readresult[3] + "_" + alarmEntry.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
                                                 if (ARI[i][j]!="")
                                                 {
                                                     OpenRecord.Add(ARI[i][j]);
@@ -630,21 +630,21 @@ namespace InverterEdgeV32netcore
                                                 }
                                                 OpenRecord.Add("0");
                                                 OpenRecord.Add("0");
-                                                structObj.SQLname = SQLname;
-                                                structObj.SQLTableName = SQLLastFaultSheetName;
-                                                structObj.DatatoMySQL = OpenRecord;
-                                                structObj.DeviceName = Fault[i][j].DeviceName;
-                                                structObj.InverterName = Fault[i][j].VectorName;
-                                                structObj.Update = true;
-                                                EventPublish.DataToProtocols(structObj);
+                                                lastFaultTable.SQLname = SQLname;
+                                                lastFaultTable.SQLTableName = SQLLastFaultSheetName;
+                                                lastFaultTable.DatatoMySQL = OpenRecord;
+                                                lastFaultTable.DeviceName = Fault[i][j].DeviceName;
+                                                lastFaultTable.InverterName = Fault[i][j].VectorName;
+                                                lastFaultTable.Update = true;
+                                                EventPublish.DataToProtocols(lastFaultTable);
                                                 OpenRecord.Clear();
                                             }
                                         }
                                         // Unknown alarms with a non-"0" code are appended to the
                                         // history with an "A" prefix.
-                                        if (result.Readresult[1] != "0")
+                                        if (alarmEntry.Readresult[1] != "0")
                                         {
-                                            if (flag)
+                                            if (knownAlarm)
                                             {
                                                 break;
                                             }
@@ -654,23 +654,23 @@ namespace InverterEdgeV32netcore
                                                 CloseRecord.Add(Fault[i][j].VectorName);
                                                 CloseRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                                 CloseRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
-                                                CloseRecord.Add("A" + result.Readresult[1]);
-                                                CloseRecord.Add(result.Readresult[2]);
-                                                string[] Result2 = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, result.Readresult[7], result.Readresult[8], result.Readresult[3], result.Readresult[4]);
-                                                CloseRecord.Add(Result2[0]);
-                                                CloseRecord.Add(Result2[1]);
-                                                CloseRecord.Add(result.Readresult[5]);
-                                                CloseRecord.Add(result.Readresult[6]);
+                                                CloseRecord.Add("A" + alarmEntry.Readresult[1]);
+                                                CloseRecord.Add(alarmEntry.Readresult[2]);
+                                                string[] AlarmTimes = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, alarmEntry.Readresult[7], alarmEntry.Readresult[8], alarmEntry.Readresult[3], alarmEntry.Readresult[4]);
+                                                CloseRecord.Add(AlarmTimes[0]);
+                                                CloseRecord.Add(AlarmTimes[1]);
+                                                CloseRecord.Add(alarmEntry.Readresult[5]);
+                                                CloseRecord.Add(alarmEntry.Readresult[6]);
                                                 // decimal.Parse throws on a non-numeric entry 2.
                                                 // That exception lands in the outer catch and ends
                                                 // the whole run, not only this drive.
-                                                CloseRecord.Add(decimal.Parse(Result2[2]).ToString("0.00"));
+                                                CloseRecord.Add(decimal.Parse(AlarmTimes[2]).ToString("0.00"));
                                                 CloseRecord.Add("-");
-                                                structObj1.SQLname = SQLname;
-                                                structObj1.SQLTableName = SQLFaultSheetName;
-                                                structObj1.DatatoMySQL = CloseRecord;
-                                                structObj1.Update = false;
-                                                EventPublish.DataToProtocols(structObj1);
+                                                faultTable.SQLname = SQLname;
+                                                faultTable.SQLTableName = SQLFaultSheetName;
+                                                faultTable.DatatoMySQL = CloseRecord;
+                                                faultTable.Update = false;
+                                                EventPublish.DataToProtocols(faultTable);
                                                 CloseRecord.Clear();
                                             }
                                         }
@@ -679,15 +679,15 @@ namespace InverterEdgeV32netcore
 
                                     // When none of indices 0 to 7 matched the stored alarm,
                                     // continue with indices 8 to 63 in ascending order.
-                                    if (!flag3)
+                                    if (!knownAlarmFound)
                                     {
-                                        bool flag2 = false;
+                                        bool stopScan = false;
                                         for (int m = 1; m < 8; m++)
                                         {
                                             for (int k = 0; k < 8; k++)
                                             {
                                                 MethodLibrary.ParameterStruct[] AlarmParameter = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
-                                                MethodLibrary.ReadWriteResult result2 = new MethodLibrary.ReadWriteResult();
+                                                MethodLibrary.ReadWriteResult alarmEntry = new MethodLibrary.ReadWriteResult();
                                                 for (int n = 0; n < alarmParameterNo.Length / 2; n++)
                                                 {
                                                     AlarmParameter[n] = new MethodLibrary.ParameterStruct();
@@ -705,23 +705,23 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     AlarmParameter[n].ParameterDataType = alarmParameterNo[n, 1];
                                                 }
-                                                result2 = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmParameter);
-                                                flag = LastFault(result2.Readresult[1], decisionFaultNo2111[i][j], result2.Readresult[7], result2.Readresult[3], decisionAlarmfunctionType[i][j], decisionAlarmseverity2111[i][j]);
-                                                flag3 = flag;
+                                                alarmEntry = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmParameter);
+                                                knownAlarm = LastFault(alarmEntry.Readresult[1], decisionFaultNo2111[i][j], alarmEntry.Readresult[7], alarmEntry.Readresult[3], decisionAlarmfunctionType[i][j], decisionAlarmseverity2111[i][j]);
+                                                knownAlarmFound = knownAlarm;
                                                 // Record each unknown, non-empty alarm. A known
                                                 // alarm or a "0" code stops the scan of all
-                                                // remaining blocks through flag2.
-                                                if ((!flag) && result2.Readresult[1] != "0")
+                                                // remaining blocks through stopScan.
+                                                if ((!knownAlarm) && alarmEntry.Readresult[1] != "0")
                                                 {
                                                     CloseRecord.Add(Fault[i][j].DeviceName);
                                                     CloseRecord.Add(Fault[i][j].VectorName);
                                                     CloseRecord.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
                                                     CloseRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
-                                                    CloseRecord.Add("A" + result2.Readresult[1]);
-                                                    CloseRecord.Add(result2.Readresult[2]);
-                                                    string[] Result2 = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, result2.Readresult[7], result2.Readresult[8], result2.Readresult[3], result2.Readresult[4]);
-                                                    CloseRecord.Add(Result2[0]);
-                                                    CloseRecord.Add(Result2[1]);
+                                                    CloseRecord.Add("A" + alarmEntry.Readresult[1]);
+                                                    CloseRecord.Add(alarmEntry.Readresult[2]);
+                                                    string[] AlarmTimes = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, alarmEntry.Readresult[7], alarmEntry.Readresult[8], alarmEntry.Readresult[3], alarmEntry.Readresult[4]);
+                                                    CloseRecord.Add(AlarmTimes[0]);
+                                                    CloseRecord.Add(AlarmTimes[1]);
                                                     // S200 alarms store "0" in the row-5 column, as in
                                                     // the fault records.
                                                     if (Fault[i][j].VectorType == "S200")
@@ -731,33 +731,33 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                         CloseRecord.Add(result2.Readresult[5]);
+                                                         CloseRecord.Add(alarmEntry.Readresult[5]);
 
                                                     }
-                                                    CloseRecord.Add(result2.Readresult[6]);
-                                                    CloseRecord.Add(decimal.Parse(Result2[2]).ToString("0.00"));
+                                                    CloseRecord.Add(alarmEntry.Readresult[6]);
+                                                    CloseRecord.Add(decimal.Parse(AlarmTimes[2]).ToString("0.00"));
                                                     CloseRecord.Add("-");
-                                                    structObj1.SQLname = SQLname;
-                                                    structObj1.SQLTableName = SQLFaultSheetName;
-                                                    structObj1.DatatoMySQL = CloseRecord;
-                                                    structObj1.Update = false;
-                                                    EventPublish.DataToProtocols(structObj1);
+                                                    faultTable.SQLname = SQLname;
+                                                    faultTable.SQLTableName = SQLFaultSheetName;
+                                                    faultTable.DatatoMySQL = CloseRecord;
+                                                    faultTable.Update = false;
+                                                    EventPublish.DataToProtocols(faultTable);
                                                     CloseRecord.Clear();
                                                 }
                                                 else
                                                 {
-                                                    flag2 = true;
+                                                    stopScan = true;
                                                     break;
                                                 }
 
                                                 // This summary update runs only when the first walk
                                                 // rewrote nothing for this drive.
-                                                if ((!flag4) && result2.Readresult[1] != "0")
+                                                if ((!summaryUpdated) && alarmEntry.Readresult[1] != "0")
                                                 {
-                                                    flag4 = true;
+                                                    summaryUpdated = true;
 
-                                                    System.Data.DataTable dt1 = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
-                                                    System.Data.DataRow[] dr = dt1.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
+                                                    System.Data.DataTable freshSummaries = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);
+                                                    System.Data.DataRow[] dr = freshSummaries.Select("设备名称 = '" + Fault[i][j].DeviceName + " ' and 变频器名称 = '" + Fault[i][j].VectorName + "'");
                                                     OpenRecord = new ArrayList();
                                                     OpenRecord.Add(Fault[i][j].DeviceName);
 
@@ -766,11 +766,11 @@ namespace InverterEdgeV32netcore
                                                     OpenRecord.Add(dr[0].ItemArray[4].ToString());
                                                     OpenRecord.Add(dr[0].ItemArray[5].ToString());
                                                     OpenRecord.Add(dr[0].ItemArray[6].ToString());
-                                                    OpenRecord.Add(result2.Readresult[1]);
-                                                    OpenRecord.Add(result2.Readresult[3]);
-                                                    OpenRecord.Add(result2.Readresult[7]);
+                                                    OpenRecord.Add(alarmEntry.Readresult[1]);
+                                                    OpenRecord.Add(alarmEntry.Readresult[3]);
+                                                    OpenRecord.Add(alarmEntry.Readresult[7]);
                                                     OpenRecord.Add(dr[0].ItemArray[10].ToString());
-                                                    logger.WriteLog(result2.Readresult[3]+ "_" + result2.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
+                                                    logger.WriteLog(alarmEntry.Readresult[3]+ "_" + alarmEntry.Readresult[7]+"_"+ dr[0].ItemArray[4].ToString());
                                                     if (ARI[i][j] != "")
                                                     {
                                                         OpenRecord.Add(ARI[i][j]);
@@ -781,17 +781,17 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     OpenRecord.Add("0");
                                                     OpenRecord.Add("0");
-                                                    structObj.SQLname = SQLname;
-                                                    structObj.SQLTableName = SQLLastFaultSheetName;
-                                                    structObj.DatatoMySQL = OpenRecord;
-                                                    structObj.DeviceName = Fault[i][j].DeviceName;
-                                                    structObj.InverterName = Fault[i][j].VectorName;
-                                                    structObj.Update = true;
-                                                    EventPublish.DataToProtocols(structObj);
+                                                    lastFaultTable.SQLname = SQLname;
+                                                    lastFaultTable.SQLTableName = SQLLastFaultSheetName;
+                                                    lastFaultTable.DatatoMySQL = OpenRecord;
+                                                    lastFaultTable.DeviceName = Fault[i][j].DeviceName;
+                                                    lastFaultTable.InverterName = Fault[i][j].VectorName;
+                                                    lastFaultTable.Update = true;
+                                                    EventPublish.DataToProtocols(lastFaultTable);
                                                     OpenRecord.Clear();
                                                 }
                                             }
-                                            if (flag2)
+                                            if (stopScan)
                                             {
                                                 break;
                                             }
