@@ -23,7 +23,7 @@ namespace InverterEdgeV32netcore
                 string[] laststr = new string[8];
                 try
                 {
-                    MethodLibrary.ReadWriteResult StopParameterValue;
+                    MethodLibrary.ReadWriteResult faultResult;
                     MethodLibrary.ParameterStruct[][] GetLastFault = new MethodLibrary.ParameterStruct[faultParameterNo.Length / 2][];
                     MethodLibrary.ParameterStruct[][] GetLastAlarm = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2][];
 
@@ -34,20 +34,20 @@ namespace InverterEdgeV32netcore
                     GetLastFault[0][0].ParameterIndex = 0;
                     GetLastFault[0][0].ParameterNo = faultParameterNo[0, 0];
                     GetLastFault[0][0].ParameterDataType = faultParameterNo[0, 1];
-                    StopParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastFault[0]);
+                    faultResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastFault[0]);
                     MethodLibrary.ParameterStruct[] UStest = new MethodLibrary.ParameterStruct[1];
                     UStest[0].InverterNo = inverterNO;
                     UStest[0].ParameterDataType = "u16";
                     UStest[0].ParameterIndex = 0;
                     UStest[0].ParameterNo = "945";
-                    int j = 0;
+                    int faultIndex = 0;
                     if (MethodLibrary.ReadInverterParameterwithIndexbyS7(client, UStest).Readresult[0] != "0")
                     {
-                        j = 8;
+                        faultIndex = 8;
                     }
                     else
                     {
-                        j = 8;
+                        faultIndex = 8;
                     }
                     GetLastFault[1] = new MethodLibrary.ParameterStruct[faultParameterNo.Length / 2];
                     // Slot 0 of the batch is always faultParameterNo[0]. It is rewritten on every
@@ -60,18 +60,18 @@ namespace InverterEdgeV32netcore
                         GetLastFault[1][0].ParameterNo = faultParameterNo[0, 0];
                         GetLastFault[1][0].ParameterDataType = faultParameterNo[0, 1];
                         GetLastFault[1][i].InverterNo = inverterNO;
-                        GetLastFault[1][i].ParameterIndex = j;
+                        GetLastFault[1][i].ParameterIndex = faultIndex;
                         GetLastFault[1][i].ParameterNo = faultParameterNo[i, 0];
                         GetLastFault[1][i].ParameterDataType = faultParameterNo[i, 1];
 
                     }
-                    StopParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastFault[1]);
+                    faultResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastFault[1]);
 
                     GetLastAlarm[0] = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
-                    MethodLibrary.ReadWriteResult ReadWriteResult1 = new MethodLibrary.ReadWriteResult();
+                    MethodLibrary.ReadWriteResult alarmResult = new MethodLibrary.ReadWriteResult();
                     // Alarm history indices are scanned from 7 down to 0. The scan stops at the
                     // first index whose first result is empty, or whose second result is non-zero.
-                    // ReadWriteResult1 keeps the last read made.
+                    // alarmResult keeps the last read made.
                     for (int i = 7; i >= 0; i--)
                     {
                         MethodLibrary.ParameterStruct[] ParameterValue = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
@@ -91,8 +91,8 @@ namespace InverterEdgeV32netcore
                             }
                             GetLastAlarm[0][k].ParameterDataType = alarmParameterNo[k, 1];
                         }
-                        ReadWriteResult1 = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastAlarm[0]);
-                        if (ReadWriteResult1.Readresult[0].ToString() == "" || ReadWriteResult1.Readresult[1].ToString() != "0")
+                        alarmResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetLastAlarm[0]);
+                        if (alarmResult.Readresult[0].ToString() == "" || alarmResult.Readresult[1].ToString() != "0")
                         {
                             break;
                         }
@@ -103,27 +103,27 @@ namespace InverterEdgeV32netcore
                     // && binds tighter than ||. The block runs when the fault result's element 0
                     // is non-zero, or when both element 0 and element 4 of the alarm result are
                     // non-zero. Otherwise laststr is returned with all eight entries null.
-                    if (StopParameterValue.Readresult[0] != "0" || ReadWriteResult1.Readresult[0] != "0" && ReadWriteResult1.Readresult[4] != "0")
+                    if (faultResult.Readresult[0] != "0" || alarmResult.Readresult[0] != "0" && alarmResult.Readresult[4] != "0")
                     {
 
                         // Empty read results are replaced by "0", so the values copied into
                         // laststr are never empty strings.
                         for (int i = 0; i < faultParameterNo.Length / 2; i++)
                         {
-                            if (StopParameterValue.Readresult[i] == "")
+                            if (faultResult.Readresult[i] == "")
                             {
-                                StopParameterValue.Readresult[i] = "0";
+                                faultResult.Readresult[i] = "0";
                             }
-                            if (ReadWriteResult1.Readresult[i] == "")
+                            if (alarmResult.Readresult[i] == "")
                             {
-                                ReadWriteResult1.Readresult[i] = "0";
+                                alarmResult.Readresult[i] = "0";
                             }
                         }
 
                         // Output layout: 0 to 2 hold fault results 1, 3 and 7. Entries 3 to 5 hold
                         // alarm results 1, 3 and 7. Entry 6 holds fault result 0, and entry 7
                         // holds alarm result 0.
-                        laststr[0] = StopParameterValue.Readresult[1]; laststr[1] = StopParameterValue.Readresult[3]; laststr[2] = StopParameterValue.Readresult[7]; laststr[3] = ReadWriteResult1.Readresult[1]; laststr[4] = ReadWriteResult1.Readresult[3]; laststr[5] = ReadWriteResult1.Readresult[7]; laststr[6] = StopParameterValue.Readresult[0]; laststr[7] = ReadWriteResult1.Readresult[0];
+                        laststr[0] = faultResult.Readresult[1]; laststr[1] = faultResult.Readresult[3]; laststr[2] = faultResult.Readresult[7]; laststr[3] = alarmResult.Readresult[1]; laststr[4] = alarmResult.Readresult[3]; laststr[5] = alarmResult.Readresult[7]; laststr[6] = faultResult.Readresult[0]; laststr[7] = alarmResult.Readresult[0];
                     }
                 }
                 catch (Exception ex)
@@ -172,46 +172,46 @@ namespace InverterEdgeV32netcore
                 try
                 {
                     string[] Nowtime = new string[2];
-                    MethodLibrary.ParameterStruct[] GetNowTime = new MethodLibrary.ParameterStruct[2];
-                    MethodLibrary.ReadWriteResult[] GetNowTime1 = new MethodLibrary.ReadWriteResult[2];
-                    MethodLibrary.ParameterStruct[] GetNowTime2 = new MethodLibrary.ParameterStruct[2];
-                    MethodLibrary.ReadWriteResult[] GetNowTime3 = new MethodLibrary.ReadWriteResult[2];
+                    MethodLibrary.ParameterStruct[] S120TimeRequest = new MethodLibrary.ParameterStruct[2];
+                    MethodLibrary.ReadWriteResult[] S120TimeResult = new MethodLibrary.ReadWriteResult[2];
+                    MethodLibrary.ParameterStruct[] G120TimeRequest = new MethodLibrary.ParameterStruct[2];
+                    MethodLibrary.ReadWriteResult[] G120TimeResult = new MethodLibrary.ReadWriteResult[2];
                     // Both the 3102 and 2114 requests read index 0 and index 1 in one batch, and
                     // always address inverter 1.
                     for (int i = 0; i < 2; i++)
                     {
-                        GetNowTime[i].InverterNo = 1;
-                        GetNowTime[i].ParameterNo = "3102";
-                        GetNowTime[i].ParameterDataType = "u32";
-                        GetNowTime[i].ParameterIndex = i;
-                        GetNowTime2[i].InverterNo = 1;
-                        GetNowTime2[i].ParameterNo = "2114";
-                        GetNowTime2[i].ParameterDataType = "u32";
-                        GetNowTime2[i].ParameterIndex = i;
+                        S120TimeRequest[i].InverterNo = 1;
+                        S120TimeRequest[i].ParameterNo = "3102";
+                        S120TimeRequest[i].ParameterDataType = "u32";
+                        S120TimeRequest[i].ParameterIndex = i;
+                        G120TimeRequest[i].InverterNo = 1;
+                        G120TimeRequest[i].ParameterNo = "2114";
+                        G120TimeRequest[i].ParameterDataType = "u32";
+                        G120TimeRequest[i].ParameterIndex = i;
                     }
                     switch (cutype)
                     {
                         case "G120":
                             // A single read fetches both indices. Index 0 holds the milliseconds
-                            // and index 1 holds the day, as used in u2.
+                            // and index 1 holds the day, as used in spanMs.
                             for (int i = 0; i < 1; i++)
                             {
-                                GetNowTime3[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetNowTime2);
-                                Nowtime[i] = GetNowTime3[i].Readresult[i];
+                                G120TimeResult[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, G120TimeRequest);
+                                Nowtime[i] = G120TimeResult[i].Readresult[i];
                             }
-                            uint u1120 = Convert.ToUInt32(GetNowTime3[0].Readresult[1]);
-                            uint u0120 = Convert.ToUInt32(GetNowTime3[0].Readresult[0]);
-                            Nowtime[0] = u0120.ToString();
-                            Nowtime[1] = u1120.ToString();
-                            logger.WriteLog(u1120.ToString() + ":" + GetNowTime3[0].Readresult[1].ToString());
+                            uint g120Day = Convert.ToUInt32(G120TimeResult[0].Readresult[1]);
+                            uint g120Ms = Convert.ToUInt32(G120TimeResult[0].Readresult[0]);
+                            Nowtime[0] = g120Ms.ToString();
+                            Nowtime[1] = g120Day.ToString();
+                            logger.WriteLog(g120Day.ToString() + ":" + G120TimeResult[0].Readresult[1].ToString());
                             break;
                         case "S120":
                             // Each pass repeats the full read and keeps only element i. Nowtime[0]
                             // therefore ends up as milliseconds and Nowtime[1] as the day.
                             for (int i = 0; i < 2; i++)
                             {
-                                GetNowTime1[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetNowTime);
-                                Nowtime[i] = GetNowTime1[i].Readresult[i];
+                                S120TimeResult[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, S120TimeRequest);
+                                Nowtime[i] = S120TimeResult[i].Readresult[i];
                             }
                             break;
                         default:
@@ -222,42 +222,42 @@ namespace InverterEdgeV32netcore
                             break;
                     }
 
-                    // u2 is the span in milliseconds from the coming record to the drive's current
+                    // spanMs is the span in milliseconds from the coming record to the drive's current
                     // clock, counted as whole days plus milliseconds within the day. For example,
                     // now at day 20000 and 3600000 ms, with coming at day 19999 and 0 ms, gives
-                    // 86400000 + 3600000 = 90000000 ms. That splits into u3 = 1 day and u4 = 1
+                    // 86400000 + 3600000 = 90000000 ms. That splits into spanDays = 1 day and spanHours = 1
                     // hour, with 0 minutes and 0 seconds.
-                    long u2 = (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(cometimeday)) * 86400000 + Convert.ToInt64(Nowtime[0]) - Convert.ToInt64(comtimems);
+                    long spanMs = (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(cometimeday)) * 86400000 + Convert.ToInt64(Nowtime[0]) - Convert.ToInt64(comtimems);
                     // This path is taken only when the drive's current day is not earlier than the
                     // coming day. The span is then subtracted from the PC's local clock, so the
                     // result is in PC time rather than drive time.
                     if (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(cometimeday) >= 0)
                     {
-                        uint u3 = (uint)(u2 / 86400000);
-                        uint u4 = (uint)(u2 % 86400000 / 3600000);
-                        uint u5 = (uint)(u2 % 86400000 % 3600000 / 60000);
-                        uint u6 = (uint)(u2 % 86400000 % 3600000 % 60000 / 1000);
-                        DateTime dateTime1 = DateTime.Now;
-                        dateTime1 = dateTime1.ToLocalTime();
-                        dateTime1 = dateTime1.AddDays(-u3);
-                        dateTime1 = dateTime1.AddHours(-u4);
-                        dateTime1 = dateTime1.AddMinutes(-u5);
-                        dateTime1 = dateTime1.AddSeconds(-u6);
+                        uint spanDays = (uint)(spanMs / 86400000);
+                        uint spanHours = (uint)(spanMs % 86400000 / 3600000);
+                        uint spanMinutes = (uint)(spanMs % 86400000 % 3600000 / 60000);
+                        uint spanSeconds = (uint)(spanMs % 86400000 % 3600000 % 60000 / 1000);
+                        DateTime pcTime = DateTime.Now;
+                        pcTime = pcTime.ToLocalTime();
+                        pcTime = pcTime.AddDays(-spanDays);
+                        pcTime = pcTime.AddHours(-spanHours);
+                        pcTime = pcTime.AddMinutes(-spanMinutes);
+                        pcTime = pcTime.AddSeconds(-spanSeconds);
 
 
-                        faulttime[0] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                        u2 = (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(gotimeday)) * 86400000 + Convert.ToInt64(Nowtime[0]) - Convert.ToInt64(gotimems);
-                        u3 = (uint)(u2 / 86400000);
-                        u4 = (uint)(u2 % 86400000 / 3600000);
-                        u5 = (uint)(u2 % 86400000 % 3600000 / 60000);
-                        u6 = (uint)(u2 % 86400000 % 3600000 % 60000 / 1000);
-                        dateTime1 = DateTime.Now;
-                        dateTime1 = dateTime1.ToLocalTime();
-                        dateTime1 = dateTime1.AddDays(-u3);
-                        dateTime1 = dateTime1.AddHours(-u4);
-                        dateTime1 = dateTime1.AddMinutes(-u5);
-                        dateTime1 = dateTime1.AddSeconds(-u6);
-                        faulttime[1] = dateTime1.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                        faulttime[0] = pcTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                        spanMs = (Convert.ToInt64(Nowtime[1]) - Convert.ToInt64(gotimeday)) * 86400000 + Convert.ToInt64(Nowtime[0]) - Convert.ToInt64(gotimems);
+                        spanDays = (uint)(spanMs / 86400000);
+                        spanHours = (uint)(spanMs % 86400000 / 3600000);
+                        spanMinutes = (uint)(spanMs % 86400000 % 3600000 / 60000);
+                        spanSeconds = (uint)(spanMs % 86400000 % 3600000 % 60000 / 1000);
+                        pcTime = DateTime.Now;
+                        pcTime = pcTime.ToLocalTime();
+                        pcTime = pcTime.AddDays(-spanDays);
+                        pcTime = pcTime.AddHours(-spanHours);
+                        pcTime = pcTime.AddMinutes(-spanMinutes);
+                        pcTime = pcTime.AddSeconds(-spanSeconds);
+                        faulttime[1] = pcTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -290,13 +290,13 @@ namespace InverterEdgeV32netcore
                         faulttime[0] = origin.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
                         // 提供毫秒数
-                        long millisecondsGo1 = long.Parse(gotimems) / 1000;
+                        long totalSecondsGo = long.Parse(gotimems) / 1000;
 
                         // 转换为天、小时、分钟和秒数
                         long millisecondsDayGo = (uint)Convert.ToInt64(gotimeday);
 
-                        millisecondshoursComing = (uint)(millisecondsGo1 / 3600);  // 1小时 = 3600秒
-                        remainingSecondshoursComing = millisecondsGo1 % 3600;  // 剩余的秒数
+                        millisecondshoursComing = (uint)(totalSecondsGo / 3600);  // 1小时 = 3600秒
+                        remainingSecondshoursComing = totalSecondsGo % 3600;  // 剩余的秒数
 
                         millisecondsMinutesComing = (uint)(remainingSecondshoursComing / 60);  // 1分钟 = 60秒
                         millisecondsSecondsComing = (uint)(remainingSecondshoursComing % 60);  // 剩余的秒数
@@ -313,16 +313,16 @@ namespace InverterEdgeV32netcore
 
 
                     }
-                    long cutime = long.Parse(gotimeday);
-                    long UC; UC = long.Parse(cometimeday);
+                    long goDay = long.Parse(gotimeday);
+                    long comeDay; comeDay = long.Parse(cometimeday);
                     // Duration is computed only when going is on the same day as coming or up to
                     // 49 days later. Any other gap reports "0" and logs the two day values.
-                    if (50 > cutime - UC && cutime - UC >= 0)
+                    if (50 > goDay - comeDay && goDay - comeDay >= 0)
                     {
                         // Duration is given in minutes with two decimals. For example, the same
                         // day with go ms minus come ms equal to 150000 gives 2.50.
-                        u2 = (Convert.ToUInt32(gotimeday) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(gotimems) - Convert.ToUInt32(comtimems);
-                        faulttime[2] = (Convert.ToDouble(u2) / 60000).ToString("0.00");
+                        spanMs = (Convert.ToUInt32(gotimeday) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(gotimems) - Convert.ToUInt32(comtimems);
+                        faulttime[2] = (Convert.ToDouble(spanMs) / 60000).ToString("0.00");
                     }
                     else
                     {
@@ -345,13 +345,13 @@ namespace InverterEdgeV32netcore
             public static void SynchronizationInverterSystemTimeS120(MethodLibrary.S7Struct client)
             {
                 string ResultData = "同步时间";
-                DateTime d1 = new DateTime(1970, 01, 01);
+                DateTime epoch = new DateTime(1970, 01, 01);
                 DateTime now = DateTime.Now.ToLocalTime();
                 // Whole days from local 1970-01-01 up to now.
-                uint days = Convert.ToUInt32(Math.Floor((now - d1).TotalDays));
+                uint days = Convert.ToUInt32(Math.Floor((now - epoch).TotalDays));
                 // Milliseconds since local midnight. For example, 12:30:15.250 gives 45015250.
                 uint ms = Convert.ToUInt32(now.Hour * 3600000 + now.Minute * 60000 + now.Second * 1000 + now.Millisecond);
-                MethodLibrary.ReadWriteResult SetimeValue, SetimeValue1;
+                MethodLibrary.ReadWriteResult sourceRead, sourceWrite;
                 MethodLibrary.ParameterStruct[] Systemtmiesource = new MethodLibrary.ParameterStruct[2];
                 MethodLibrary.ParameterStruct[] SynchronizationInverterSystemTimeparameterStructDays = new MethodLibrary.ParameterStruct[1];
                 MethodLibrary.ParameterStruct[] SynchronizationInverterSystemTimeparameterStructMs = new MethodLibrary.ParameterStruct[1];
@@ -379,22 +379,22 @@ namespace InverterEdgeV32netcore
                 SynchronizationInverterSystemTimeparameterStructMs[0].ParameterValue = ms.ToString();
                 MethodLibrary.ReadWriteResult SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructDays, SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructMs;
                 SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructMs = new MethodLibrary.ReadWriteResult();
-                SetimeValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, Systemtmiesource);
+                sourceRead = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, Systemtmiesource);
                 // Time is written straight away only when the first parameter of Systemtmiesource
                 // already reads back as "1". Otherwise both source parameters are written first,
                 // and the days and milliseconds are sent only if that write succeeds.
-                if (SetimeValue.Readresult[0] == "1")
+                if (sourceRead.Readresult[0] == "1")
                 {
                     SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructDays = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, SynchronizationInverterSystemTimeparameterStructDays);
                     SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructMs = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, SynchronizationInverterSystemTimeparameterStructMs);
                     ResultData = SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructMs.log + "同步时间";
                     logger.WriteLog(ResultData);
                 }
-                if (SetimeValue.Readresult[0] != "1")
+                if (sourceRead.Readresult[0] != "1")
                 {
 
-                    SetimeValue1 = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, Systemtmiesource);
-                    if (SetimeValue1.success)
+                    sourceWrite = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, Systemtmiesource);
+                    if (sourceWrite.success)
                     {
                         SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructDays = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, SynchronizationInverterSystemTimeparameterStructDays);
                         SynchronizationInverterSystemTimeReadWriteResultSetimeparameterStructMs = MethodLibrary.WriteInverterParameterwithIndexbyS7(client, SynchronizationInverterSystemTimeparameterStructMs);
@@ -403,8 +403,8 @@ namespace InverterEdgeV32netcore
                     }
                     else
                     {
-                        SetimeValue1.log = "时间同步失败";
-                        ResultData = SetimeValue1.log;
+                        sourceWrite.log = "时间同步失败";
+                        ResultData = sourceWrite.log;
                         logger.WriteLog(ResultData);
 
 
