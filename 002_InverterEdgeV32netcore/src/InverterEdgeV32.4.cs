@@ -14,8 +14,7 @@ namespace InverterEdgeV32netcore
                 sInfo.FileName = "AnalyzingMyDrive_V3.0.exe";
 
                 // The tool runs with the application's bin folder as its working directory.
-                string dirPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "bin";
-                sInfo.WorkingDirectory = dirPath;
+                sInfo.WorkingDirectory = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "bin";
 
                 try
                 {
@@ -25,8 +24,7 @@ namespace InverterEdgeV32netcore
                 }
                 catch (System.ComponentModel.Win32Exception err)
                 {
-                    var info = "系统找不到指定的文件。/r{0}" + err.ToString();
-                    logger.WriteLog(info);
+                    logger.WriteLog("系统找不到指定的文件。/r{0}" + err.ToString());
                     return;
                 }
             }
