@@ -78,17 +78,17 @@ namespace InverterEdgeV32netcore
                     }
                 }
 
-                public delegate void MyValueChanged(DataToEvent aa);
+                public delegate void MyValueChanged(DataToEvent data);
                 public event MyValueChanged OnMyValueChanged;
 
                 // 方法內呼叫委派
-                private void WhenMyValueChange(DataToEvent aa)
+                private void WhenMyValueChange(DataToEvent data)
                 {
                     // 如果事件不是null
                     if (OnMyValueChanged != null)
                     {
                         // 調用事件
-                        OnMyValueChanged(aa);
+                        OnMyValueChanged(data);
                     }
                 }
             }
@@ -126,17 +126,17 @@ namespace InverterEdgeV32netcore
                     }
                     }
 
-                    public delegate void MyValueChanged(ThreadParameterStruct[][] aa);
+                    public delegate void MyValueChanged(ThreadParameterStruct[][] data);
                     public event MyValueChanged OnMyValueChanged;
 
                     // 方法內呼叫委派
-                    private void WhenMyValueChange(ThreadParameterStruct[][] aa)
+                    private void WhenMyValueChange(ThreadParameterStruct[][] data)
                     {
                         // 如果事件不是null
                         if (OnMyValueChanged != null)
                         {
                             // 調用事件
-                            OnMyValueChanged(aa);
+                            OnMyValueChanged(data);
                         }
                     }
             }
