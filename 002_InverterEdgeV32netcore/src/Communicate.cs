@@ -31,7 +31,7 @@ namespace InverterEdgeV32netcore
 {
     class EventPublish
     {
-        public delegate Task myDelegate(DataToProtocol str);
+        public delegate Task myDelegate(DataToProtocol message);
 
         //需要发布的方法，public
         public static event myDelegate myEvent;
@@ -43,13 +43,13 @@ namespace InverterEdgeV32netcore
         /// <summary>
         /// 此方法会传递事件到订阅者
         /// </summary>
-        public static void OnMsgComming(DataToProtocol devicename)
+        public static void OnMsgComming(DataToProtocol message)
         {
-            if (devicename != null)
+            if (message != null)
             {
                 // The event is raised without a check for subscribers, so it needs at least one
                 // handler attached.
-                myEvent(devicename);
+                myEvent(message);
             }
 
         }
@@ -125,44 +125,44 @@ namespace InverterEdgeV32netcore
             Dictionary<string, string> dic = new Dictionary<string, string>();
             try
             {
-                DataTable dataset = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolSet);
-                DataTable dataset2 = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolVariable);
+                DataTable protocolSet = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolSet);
+                DataTable protocolVariables = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolVariable);
                 // These counts are offsets for each group's values in the ordered variable table.
                 // Rows whose type column is none of the four do not count.
-                totalnum = dataset2.Rows.Count;
+                totalnum = protocolVariables.Rows.Count;
                 for (int i = 0; i < totalnum; i++)
                 {
-                    if (dataset2.Rows[i][4].ToString() != null)
+                    if (protocolVariables.Rows[i][4].ToString() != null)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "KPI") kpi++;
-                        if (dataset2.Rows[i][4].ToString() == "MOMO") momo++;
-                        if (dataset2.Rows[i][4].ToString() == "ALM") alm++;
-                        if (dataset2.Rows[i][4].ToString() == "SLM") slm++;
+                        if (protocolVariables.Rows[i][4].ToString() == "KPI") kpi++;
+                        if (protocolVariables.Rows[i][4].ToString() == "MOMO") momo++;
+                        if (protocolVariables.Rows[i][4].ToString() == "ALM") alm++;
+                        if (protocolVariables.Rows[i][4].ToString() == "SLM") slm++;
                     }
                 }
                 // The device id is taken from the first row of the protocol settings table. An
                 // empty table throws here, and the catch below queues the empty dic.
-                string deviceid = dataset.Rows[0][5].ToString();
+                string deviceid = protocolSet.Rows[0][5].ToString();
                 for (int i = 0; i < data.Datatopost.Count(); i++)
                 {
                     Postdata.Add(data.Datatopost[i]);
                 }
-                string t = data.SQLTabelname;
+                string tableName = data.SQLTabelname;
                 // The check on "realdata" must exclude the suffixed tables, or the alarm, status
                 // and other realdata tables would all take this branch instead of the else-if
                 // branches below.
-                if (t.Contains("realdata") && !t.Contains("blm") && !t.Contains("alm") && !t.Contains("slm") && !t.Contains("cu"))
+                if (tableName.Contains("realdata") && !tableName.Contains("blm") && !tableName.Contains("alm") && !tableName.Contains("slm") && !tableName.Contains("cu"))
                 {
                     // The first four values of a realdata row are not variable values, so they are
                     // dropped before the indexes below line up with the variable table.
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < dataset2.Rows.Count; i++)
+                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "MOMO")
+                        if (protocolVariables.Rows[i][4].ToString() == "MOMO")
                         {
-                            if (dataset2.Rows[i][5].ToString() == "1")
+                            if (protocolVariables.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -183,16 +183,16 @@ namespace InverterEdgeV32netcore
                         delete++;
                     }
                 }
-                else if (t.Contains("realdata_alm"))
+                else if (tableName.Contains("realdata_alm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < dataset2.Rows.Count; i++)
+                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "ALM")
+                        if (protocolVariables.Rows[i][4].ToString() == "ALM")
                         {
-                            if (dataset2.Rows[i][5].ToString() == "1")
+                            if (protocolVariables.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -211,16 +211,16 @@ namespace InverterEdgeV32netcore
                         delete++;
                     }
                 }
-                else if (t.Contains("realdata_blm"))
+                else if (tableName.Contains("realdata_blm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < dataset2.Rows.Count; i++)
+                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "BLM")
+                        if (protocolVariables.Rows[i][4].ToString() == "BLM")
                         {
-                            if (dataset2.Rows[i][5].ToString() == "1")
+                            if (protocolVariables.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -237,16 +237,16 @@ namespace InverterEdgeV32netcore
                         delete++;
                     }
                 }
-                else if (t.Contains("realdata_slm"))
+                else if (tableName.Contains("realdata_slm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < dataset2.Rows.Count; i++)
+                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "SLM")
+                        if (protocolVariables.Rows[i][4].ToString() == "SLM")
                         {
-                            if (dataset2.Rows[i][5].ToString() == "1")
+                            if (protocolVariables.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -262,18 +262,18 @@ namespace InverterEdgeV32netcore
                         delete++;
                     }
                 }
-                else if (t.Contains("datarecord"))
+                else if (tableName.Contains("datarecord"))
                 {
                     // datarecord rows carry only two leading non-variable values. KPI rows come
                     // first in the variable table, so no group count is subtracted.
                     for (int i = 0; i < 2; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < dataset2.Rows.Count; i++)
+                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
                     {
-                        if (dataset2.Rows[i][4].ToString() == "KPI")
+                        if (protocolVariables.Rows[i][4].ToString() == "KPI")
                         {
-                            if (dataset2.Rows[i][5].ToString() == "1")
+                            if (protocolVariables.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -288,16 +288,15 @@ namespace InverterEdgeV32netcore
                         delete++;
                     }
                 }
-                if (data.SQLTabelname.Contains("realdata") && !t.Contains("blm") && !t.Contains("alm") && !t.Contains("slm") && !t.Contains("cu") && Postdata != null)
+                if (data.SQLTabelname.Contains("realdata") && !tableName.Contains("blm") && !tableName.Contains("alm") && !tableName.Contains("slm") && !tableName.Contains("cu") && Postdata != null)
                 {
                     // Postdata must have as many entries as PostAddress from here on, since
                     // RealDataPost pairs them by index.
-                    string str_t = RealDataPost(deviceid, PostAddress, Postdata, data.DeviceName, data.InverterName);
-                    Dictionary<string, string> dic_temp = new Dictionary<string, string> {
+                    string plcJson = RealDataPost(deviceid, PostAddress, Postdata, data.DeviceName, data.InverterName);
+                    dic = new Dictionary<string, string> {
                                     { "timestamp",DateTime.Now.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss")},
-                                    { "plc",str_t }
+                                    { "plc",plcJson }
                             };
-                    dic = dic_temp;
                     Post(data.URL, dic);
                 }
 
@@ -306,12 +305,11 @@ namespace InverterEdgeV32netcore
                     // Alarm-type tables are only posted when their first remaining value is "0".
                     if (Postdata != null && Postdata[0].ToString() == "0")
                     {
-                        string str_t = RealDataPost(deviceid, PostAddress, Postdata, data.DeviceName, data.InverterName);
-                        Dictionary<string, string> dic_temp = new Dictionary<string, string> {
+                        string plcJson = RealDataPost(deviceid, PostAddress, Postdata, data.DeviceName, data.InverterName);
+                        dic = new Dictionary<string, string> {
                             { "timestamp",DateTime.Now.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss")},
-                            { "plc",str_t }
+                            { "plc",plcJson }
                     };
-                        dic = dic_temp;
                         Post(data.URL, dic);
                     }
                 }
@@ -384,7 +382,6 @@ namespace InverterEdgeV32netcore
         public static string Post(string url, Dictionary<string, string> dic)
         {
             string result = "";
-            Dictionary<string, string> dic1 = new Dictionary<string, string>();
             try
             {
                 GC.Collect();
@@ -425,11 +422,10 @@ namespace InverterEdgeV32netcore
                 catch (WebException e)
                 {
                     Online = false;
-                    dic1 = dic;
                     // A failed response queues the same dictionary again. During resending it goes
                     // to the end of the queue, so the queue is not emptied while the server stays
                     // unreachable.
-                    offlinedata.Add(dic1);
+                    offlinedata.Add(dic);
                     InverterEdgeV32.Program.logger.WriteLog("getresponse,离线数据数量" + offlinedata.Count.ToString() + "," + e.ToString());
                 }
 
@@ -456,20 +452,20 @@ namespace InverterEdgeV32netcore
                 string plcStr = "";
                 string Quote = "\"";
                 string deviceId = Quote + DeviceID + Quote;
-                ArrayList adrtemp = new ArrayList();
+                ArrayList quotedNames = new ArrayList();
                 if (devicename != null)
                 {
                     int num = postdata.Count;
                     for (int i = 0; i < num; i++)
                     {
-                        adrtemp.Add(Quote + postdata[i].ToString() + Quote);
+                        quotedNames.Add(Quote + postdata[i].ToString() + Quote);
                         // This overwrites the caller's value list in place with quoted strings, so
                         // the list cannot be reused unquoted afterwards.
                         value[i] = Quote + value[i].ToString() + Quote;
                     }
                     for (int i = 0; i < num; i++)
                     {
-                        plcStr += adrtemp[i].ToString() + ":" + value[i]?.ToString() + ',';
+                        plcStr += quotedNames[i].ToString() + ":" + value[i]?.ToString() + ',';
                     }
                     // With no names, plcStr is empty and Substring(0, -1) throws. The catch then
                     // makes this method return "".
@@ -507,11 +503,11 @@ namespace InverterEdgeV32netcore
         {
             public event DataToPublish publishevent;
             public delegate void DataToPublish(DataToProtocol value);
-            public void OnMsgComming(DataToProtocol devicename)
+            public void OnMsgComming(DataToProtocol message)
             {
-                if (devicename != null)
+                if (message != null)
                 {
-                    publishevent(devicename);
+                    publishevent(message);
                 }
             }
 
@@ -635,26 +631,26 @@ namespace InverterEdgeV32netcore
                         {
                             DataToMQTT dataToMQTT = new();
 
-                            string str1 = "";
+                            string seconds = "";
                             // The period is a number with an h, m or s suffix, for example "2h" ->
                             // 7200, "5m" -> 300, "30s" -> 30. Any other suffix gives 0.
                             switch (during.Substring(during.Length - 1, 1))
                             {
                                 case "h":
-                                    str1 = (Convert.ToInt32(during.Substring(0, during.Length - 1)) * 3600).ToString();
+                                    seconds = (Convert.ToInt32(during.Substring(0, during.Length - 1)) * 3600).ToString();
                                     break;
                                 case "m":
-                                    str1 = (Convert.ToInt32(during.Substring(0, during.Length - 1)) * 60).ToString();
+                                    seconds = (Convert.ToInt32(during.Substring(0, during.Length - 1)) * 60).ToString();
                                     break;
                                 case "s":
-                                    str1 = during.Substring(0, during.Length - 1);
+                                    seconds = during.Substring(0, during.Length - 1);
                                     break;
                                 default:
                                     break;
                             }
-                            if (str1 == "")
-                                str1 = "0";
-                            msg.DuringTime = Convert.ToInt32(str1);
+                            if (seconds == "")
+                                seconds = "0";
+                            msg.DuringTime = Convert.ToInt32(seconds);
                             if (msg.SQLTabelname.Contains("realdata"))
                             {
                                 // This drops the last seven characters of the table name to get
