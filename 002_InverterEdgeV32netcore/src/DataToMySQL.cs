@@ -137,12 +137,12 @@ namespace InverterEdgeV32netcore
                     stopWatch.Stop();
                     TimeSpan postTime = stopWatch.Elapsed;
 
-                    System.IO.Stream s;
-                    s = response.GetResponseStream();
-                    StreamReader Reader = new StreamReader(s, Encoding.GetEncoding("utf-8"));
+                    System.IO.Stream responseStream;
+                    responseStream = response.GetResponseStream();
+                    StreamReader Reader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
                     string strValue = Reader.ReadToEnd();
                     Reader.Close();
-                    s.Close();
+                    responseStream.Close();
                     return strValue;
                 }
                 catch (Exception ex)
@@ -214,8 +214,8 @@ namespace InverterEdgeV32netcore
             public static string RealDataPost(string DeviceID, ArrayList postdata, ArrayList value, string devicename, string invertername)
             {
                 string jsonstr = "";
-                string w = "\"";
-                string DeviceID_Str = w + DeviceID + w;
+                string quote = "\"";
+                string DeviceID_Str = quote + DeviceID + quote;
 
                 ArrayList postdataArray = new ArrayList();
                 string PostString = "";
@@ -225,10 +225,10 @@ namespace InverterEdgeV32netcore
                     invertername = postdata[1].ToString() + "_";
                     for (int i = 0; i < postdata.Count; i++)
                     {
-                        postdataArray.Add(w + devicename + invertername + postdata[i].ToString() + w);
+                        postdataArray.Add(quote + devicename + invertername + postdata[i].ToString() + quote);
                         // Quotes each value in place, so the caller's value list is changed. value
                         // needs at least as many entries as postdata.
-                        value[i] = w + value[i].ToString() + w;
+                        value[i] = quote + value[i].ToString() + quote;
 
                     }
                     for (int j = 0; j < postdata.Count; j++)
