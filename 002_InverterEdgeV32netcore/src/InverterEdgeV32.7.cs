@@ -43,29 +43,29 @@ namespace InverterEdgeV32netcore
                             parameter[a].r2
                         };
                     }
-                    MyClass myClass = new MyClass();
-                    myClass.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
-                    MyClass myClass_MM = new MyClass();
-                    myClass_MM.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
-                    MyClass myClass_BLM = new MyClass();
-                    myClass_BLM.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
-                    MyClass myClass_SLM = new MyClass();
-                    myClass_SLM.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
-                    MyClass myClass_ALM = new MyClass();
-                    myClass_ALM.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
-                    MyClass[] myClass_MM1 = new MyClass[parameter.Count()];
-                    MyClass myClass_MM1FF = new MyClass();
-                    myClass_MM1FF.OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
+                    StatusClass statusClass = new StatusClass();
+                    statusClass.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
+                    StatusClass statusClass_MM = new StatusClass();
+                    statusClass_MM.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
+                    StatusClass statusClass_BLM = new StatusClass();
+                    statusClass_BLM.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
+                    StatusClass statusClass_SLM = new StatusClass();
+                    statusClass_SLM.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
+                    StatusClass statusClass_ALM = new StatusClass();
+                    statusClass_ALM.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
+                    StatusClass[] statusClass_MM1 = new StatusClass[parameter.Count()];
+                    StatusClass statusClass_MM1FF = new StatusClass();
+                    statusClass_MM1FF.OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
                     for (int a = 0; a < parameter.Count(); a++)
                     {
-                        myClass_MM1[a] = new MyClass();
-                        myClass_MM1[a].OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
+                        statusClass_MM1[a] = new StatusClass();
+                        statusClass_MM1[a].OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
                     }
-                    MyClass[] myClass_MM2 = new MyClass[parameter.Count()];
+                    StatusClass[] statusClass_MM2 = new StatusClass[parameter.Count()];
                     for (int a = 0; a < parameter.Count(); a++)
                     {
-                        myClass_MM2[a] = new MyClass();
-                        myClass_MM2[a].OnMyValueChanged += new MyClass.MyValueChanged(r2Changed);
+                        statusClass_MM2[a] = new StatusClass();
+                        statusClass_MM2[a].OnMyValueChanged += new StatusClass.MyValueChanged(r2Changed);
                     }
                     FaultClass FaultClassCU = new FaultClass();
                     FaultClassCU.OnMyValueChanged += new FaultClass.MyValueChanged(FaultAlarmRecord);
@@ -229,10 +229,10 @@ namespace InverterEdgeV32netcore
                                                     // it compares the prefixed text.
                                                     formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass.r2Data.r2status = dataRow[4].ToString();
-                                                myClass.r2Data.DataToSQL = formattedRow;
-                                                myClass.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass.MyValue = dataRow[4].ToString();
+                                                statusClass.r2Data.r2status = dataRow[4].ToString();
+                                                statusClass.r2Data.DataToSQL = formattedRow;
+                                                statusClass.r2Data.VectorType = parameter[a].VectorType;
+                                                statusClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                                 // faultParameters[0] references the live parameter
                                                 // array itself.
@@ -474,10 +474,10 @@ namespace InverterEdgeV32netcore
                                                 {
                                                     formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass.r2Data.r2status = dataRow[4].ToString();
-                                                myClass.r2Data.DataToSQL = formattedRow;
-                                                myClass.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass.MyValue = dataRow[4].ToString();
+                                                statusClass.r2Data.r2status = dataRow[4].ToString();
+                                                statusClass.r2Data.DataToSQL = formattedRow;
+                                                statusClass.r2Data.VectorType = parameter[a].VectorType;
+                                                statusClass.MyValue = dataRow[4].ToString();
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                                 faultParameters[0] = parameter;
                                                 FaultClassCU.r2Data = faultParameters;
@@ -565,12 +565,12 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM.r2Data.DataToSQL = formattedRow;
-                                            myClass_MM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM.r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_MM.r2Data.DataToSQL = formattedRow;
+                                            statusClass_MM.r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_MM.r2Data.r2status = dataRow[4].ToString();
                                             // MyValue is assigned last so the r2Changed handler
                                             // sees the DataToSQL and VectorType set just above.
-                                            myClass_MM.MyValue = dataRow[4].ToString();
+                                            statusClass_MM.MyValue = dataRow[4].ToString();
                                             //形成文件结果
                                             protocolData.SQLname = SQLname;
                                             protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
@@ -651,10 +651,10 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_BLM.r2Data.DataToSQL = formattedRow;
-                                            myClass_BLM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_BLM.r2Data.r2status = dataRow[4].ToString();
-                                            myClass_BLM.MyValue = dataRow[4].ToString();
+                                            statusClass_BLM.r2Data.DataToSQL = formattedRow;
+                                            statusClass_BLM.r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_BLM.r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_BLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                             faultParameters[0] = parameter;
@@ -744,10 +744,10 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_SLM.r2Data.DataToSQL = formattedRow;
-                                            myClass_SLM.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_SLM.r2Data.r2status = dataRow[4].ToString();
-                                            myClass_SLM.MyValue = dataRow[4].ToString();
+                                            statusClass_SLM.r2Data.DataToSQL = formattedRow;
+                                            statusClass_SLM.r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_SLM.r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_SLM.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                             faultParameters[0] = parameter;
@@ -846,10 +846,10 @@ namespace InverterEdgeV32netcore
                                                 {
                                                     formattedRow[6] = ("A" + formattedRow[6].ToString());
                                                 }
-                                                myClass_ALM.r2Data.DataToSQL = formattedRow;
-                                                myClass_ALM.r2Data.VectorType = parameter[a].VectorType;
-                                                myClass_ALM.r2Data.r2status = dataRow[4].ToString();
-                                                myClass_ALM.MyValue = dataRow[4].ToString();
+                                                statusClass_ALM.r2Data.DataToSQL = formattedRow;
+                                                statusClass_ALM.r2Data.VectorType = parameter[a].VectorType;
+                                                statusClass_ALM.r2Data.r2status = dataRow[4].ToString();
+                                                statusClass_ALM.MyValue = dataRow[4].ToString();
                                                 //错误1
                                                 ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                                 faultParameters[0] = parameter;
@@ -1043,10 +1043,10 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM2[a].r2Data.r2status = dataRow[4].ToString();
-                                            myClass_MM2[a].r2Data.DataToSQL = formattedRow;
-                                            myClass_MM2[a].r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM2[a].MyValue = dataRow[4].ToString();
+                                            statusClass_MM2[a].r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_MM2[a].r2Data.DataToSQL = formattedRow;
+                                            statusClass_MM2[a].r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_MM2[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                             faultParameters[0] = parameter;
@@ -1237,10 +1237,10 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM1[a].r2Data.r2status = dataRow[4].ToString();
-                                            myClass_MM1[a].r2Data.DataToSQL = formattedRow;
-                                            myClass_MM1[a].r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM1[a].MyValue = dataRow[4].ToString();
+                                            statusClass_MM1[a].r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_MM1[a].r2Data.DataToSQL = formattedRow;
+                                            statusClass_MM1[a].r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_MM1[a].MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                             faultParameters[0] = parameter;
@@ -1445,10 +1445,10 @@ namespace InverterEdgeV32netcore
                                             {
                                                 formattedRow[6] = ("A" + formattedRow[6].ToString());
                                             }
-                                            myClass_MM1FF.r2Data.r2status = dataRow[4].ToString();
-                                            myClass_MM1FF.r2Data.DataToSQL = formattedRow;
-                                            myClass_MM1FF.r2Data.VectorType = parameter[a].VectorType;
-                                            myClass_MM1FF.MyValue = dataRow[4].ToString();
+                                            statusClass_MM1FF.r2Data.r2status = dataRow[4].ToString();
+                                            statusClass_MM1FF.r2Data.DataToSQL = formattedRow;
+                                            statusClass_MM1FF.r2Data.VectorType = parameter[a].VectorType;
+                                            statusClass_MM1FF.MyValue = dataRow[4].ToString();
                                             //错误1
                                             ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
                                             faultParameters[0] = parameter;

@@ -44,7 +44,7 @@ namespace InverterEdgeV32netcore
                 public static int Aux1CheckInterval = 600000;      // 十分鐘
             }
 
-            public class MyClass
+            public class StatusClass
             {
                 /// <summary>
                 /// 事件:拿來給DataToEvent這個型別增加委派功用
