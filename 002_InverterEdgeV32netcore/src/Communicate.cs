@@ -125,24 +125,24 @@ namespace InverterEdgeV32netcore
             Dictionary<string, string> dic = new Dictionary<string, string>();
             try
             {
-                DataTable protocolSet = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolSet);
-                DataTable protocolVariables = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolVariable);
+                DataTable dataset = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolSet);
+                DataTable dataset2 = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, DataInterface.SQLprotocolVariable);
                 // These counts are offsets for each group's values in the ordered variable table.
                 // Rows whose type column is none of the four do not count.
-                totalnum = protocolVariables.Rows.Count;
+                totalnum = dataset2.Rows.Count;
                 for (int i = 0; i < totalnum; i++)
                 {
-                    if (protocolVariables.Rows[i][4].ToString() != null)
+                    if (dataset2.Rows[i][4].ToString() != null)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "KPI") kpi++;
-                        if (protocolVariables.Rows[i][4].ToString() == "MOMO") momo++;
-                        if (protocolVariables.Rows[i][4].ToString() == "ALM") alm++;
-                        if (protocolVariables.Rows[i][4].ToString() == "SLM") slm++;
+                        if (dataset2.Rows[i][4].ToString() == "KPI") kpi++;
+                        if (dataset2.Rows[i][4].ToString() == "MOMO") momo++;
+                        if (dataset2.Rows[i][4].ToString() == "ALM") alm++;
+                        if (dataset2.Rows[i][4].ToString() == "SLM") slm++;
                     }
                 }
                 // The device id is taken from the first row of the protocol settings table. An
                 // empty table throws here, and the catch below queues the empty dic.
-                string deviceid = protocolSet.Rows[0][5].ToString();
+                string deviceid = dataset.Rows[0][5].ToString();
                 for (int i = 0; i < data.Datatopost.Count(); i++)
                 {
                     Postdata.Add(data.Datatopost[i]);
@@ -156,13 +156,13 @@ namespace InverterEdgeV32netcore
                     // The first four values of a realdata row are not variable values, so they are
                     // dropped before the indexes below line up with the variable table.
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
+                    for (int i = 0; i < dataset2.Rows.Count; i++)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "MOMO")
+                        if (dataset2.Rows[i][4].ToString() == "MOMO")
                         {
-                            if (protocolVariables.Rows[i][5].ToString() == "1")
+                            if (dataset2.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -186,13 +186,13 @@ namespace InverterEdgeV32netcore
                 else if (tableName.Contains("realdata_alm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
+                    for (int i = 0; i < dataset2.Rows.Count; i++)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "ALM")
+                        if (dataset2.Rows[i][4].ToString() == "ALM")
                         {
-                            if (protocolVariables.Rows[i][5].ToString() == "1")
+                            if (dataset2.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -214,13 +214,13 @@ namespace InverterEdgeV32netcore
                 else if (tableName.Contains("realdata_blm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
+                    for (int i = 0; i < dataset2.Rows.Count; i++)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "BLM")
+                        if (dataset2.Rows[i][4].ToString() == "BLM")
                         {
-                            if (protocolVariables.Rows[i][5].ToString() == "1")
+                            if (dataset2.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -240,13 +240,13 @@ namespace InverterEdgeV32netcore
                 else if (tableName.Contains("realdata_slm"))
                 {
                     for (int i = 0; i < 4; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
+                    for (int i = 0; i < dataset2.Rows.Count; i++)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "SLM")
+                        if (dataset2.Rows[i][4].ToString() == "SLM")
                         {
-                            if (protocolVariables.Rows[i][5].ToString() == "1")
+                            if (dataset2.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {
@@ -267,13 +267,13 @@ namespace InverterEdgeV32netcore
                     // datarecord rows carry only two leading non-variable values. KPI rows come
                     // first in the variable table, so no group count is subtracted.
                     for (int i = 0; i < 2; i++) Postdata.RemoveAt(0);
-                    for (int i = 0; i < protocolVariables.Rows.Count; i++)
+                    for (int i = 0; i < dataset2.Rows.Count; i++)
                     {
-                        if (protocolVariables.Rows[i][4].ToString() == "KPI")
+                        if (dataset2.Rows[i][4].ToString() == "KPI")
                         {
-                            if (protocolVariables.Rows[i][5].ToString() == "1")
+                            if (dataset2.Rows[i][5].ToString() == "1")
                             {
-                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + protocolVariables.Rows[i][3].ToString()); //添加发送数据名称
+                                PostAddress.Add(data.DeviceName + "_" + data.InverterName + dataset2.Rows[i][3].ToString()); //添加发送数据名称
                             }
                             else
                             {

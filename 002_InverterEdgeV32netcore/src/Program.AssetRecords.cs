@@ -243,22 +243,22 @@ namespace InverterEdgeV32netcore
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
                             DataMySQL.Add(Deviceinfo[i][0].VectorType);
-                            ParameterStruct[] TypeParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                TypeParameters[m].ParameterNo = "964";
-                                TypeParameters[m].ParameterDataType = "u16";
-                                TypeParameters[m].ParameterIndex = m;
-                                TypeParameters[m].InverterNo = 1;
+                                ParametersInf1[m].ParameterNo = "964";
+                                ParametersInf1[m].ParameterDataType = "u16";
+                                ParametersInf1[m].ParameterIndex = m;
+                                ParametersInf1[m].InverterNo = 1;
                             }
-                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, TypeParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
+                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(AssetTypeResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                DataMySQL.Add(AssetTypeInfo[m]);
+                                DataMySQL.Add(Answer[m]);
                             }
-                            string[] OrderInfo = new string[20];
+                            string[] Answer1 = new string[20];
                             ParameterStruct[] Parameter = new ParameterStruct[2];
                             ParameterStruct[] P7758Parameters = new ParameterStruct[16];
                             ParameterStruct[] P8820Parameters;
@@ -267,7 +267,7 @@ namespace InverterEdgeV32netcore
                             // A type string containing "X" takes the G120X branch. There, order
                             // and serial numbers come from parameter 8820, at indices 12 to 29 and
                             // 32 to 47, instead of the asset table rows.
-                            if (AssetTypeInfo[0].ToString().Contains("X"))
+                            if (Answer[0].ToString().Contains("X"))
                             {
                                 P8820Parameters = new ParameterStruct[18];
                                 for (int m = 0; m < 18; m++)
@@ -300,9 +300,9 @@ namespace InverterEdgeV32netcore
                                     Parameter[m].ParameterIndex = 0;
                                     Parameter[m].InverterNo = 1;
                                 }
-                                OrderInfo = OrderNumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter).Readresult);//名称 物料编码 SN
-                                DataMySQL.Add(OrderInfo[0]);
-                                DataMySQL.Add(OrderInfo[1]);
+                                Answer1 = OrderNumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter).Readresult);//名称 物料编码 SN
+                                DataMySQL.Add(Answer1[0]);
+                                DataMySQL.Add(Answer1[1]);
                                 for (int m = 0; m < 16; m++)
                                 {
                                     P7758Parameters[m].ParameterNo = "7758";
@@ -372,20 +372,20 @@ namespace InverterEdgeV32netcore
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
                             DataMySQL.Add(Deviceinfo[i][0].VectorType);
-                            ParameterStruct[] TypeParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                TypeParameters[m].ParameterNo = "964";
-                                TypeParameters[m].ParameterDataType = "u16";
-                                TypeParameters[m].ParameterIndex = m;
-                                TypeParameters[m].InverterNo = 1;
+                                ParametersInf1[m].ParameterNo = "964";
+                                ParametersInf1[m].ParameterDataType = "u16";
+                                ParametersInf1[m].ParameterIndex = m;
+                                ParametersInf1[m].InverterNo = 1;
                             }
-                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, TypeParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
+                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(AssetTypeResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                DataMySQL.Add(AssetTypeInfo[m]);
+                                DataMySQL.Add(Answer[m]);
                             }
                             ParameterStruct[] Parameter = new ParameterStruct[2];
 
@@ -396,9 +396,9 @@ namespace InverterEdgeV32netcore
                                 Parameter[m].ParameterIndex = 0;
                                 Parameter[m].InverterNo = 1;
                             }
-                            string[] OrderInfo = new string[20];
-                            OrderInfo = OrderNumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter).Readresult);//名称 物料编码 SN
-                            DataMySQL.Add(OrderInfo[0]);
+                            string[] Answer1 = new string[20];
+                            Answer1 = OrderNumber(ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter).Readresult);//名称 物料编码 SN
+                            DataMySQL.Add(Answer1[0]);
                             // For G220, the article and serial numbers come from Deviceinfo rather
                             // than from a parameter read. Only the name is taken from OrderNumber.
                             DataMySQL.Add(Deviceinfo[i][0].DeviceArticleNumber);
@@ -451,20 +451,20 @@ namespace InverterEdgeV32netcore
                             DataMySQL.Add(configuration.Rows[i][3].ToString().Trim());//端口
                             DataMySQL.Add("-");
                             DataMySQL.Add(Deviceinfo[i][0].VectorType);
-                            ParameterStruct[] TypeParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                TypeParameters[m].ParameterNo = "964";
-                                TypeParameters[m].ParameterDataType = "u16";
-                                TypeParameters[m].ParameterIndex = m;
-                                TypeParameters[m].InverterNo = 1;
+                                ParametersInf1[m].ParameterNo = "964";
+                                ParametersInf1[m].ParameterDataType = "u16";
+                                ParametersInf1[m].ParameterIndex = m;
+                                ParametersInf1[m].InverterNo = 1;
                             }
-                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, TypeParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
+                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(AssetTypeResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                DataMySQL.Add(AssetTypeInfo[m]);
+                                DataMySQL.Add(Answer[m]);
                             }
                             DataMySQL.Add("S200");
                             // A null article or serial number is stored as "-" so the row keeps
@@ -572,18 +572,18 @@ namespace InverterEdgeV32netcore
                                 }
                             }
                             //只用取出P960作为SN号用 不用重启
-                            ParameterStruct[] TypeParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                TypeParameters[m].ParameterNo = "964";
-                                TypeParameters[m].ParameterDataType = "u16";
-                                TypeParameters[m].ParameterIndex = m;
-                                TypeParameters[m].InverterNo = 1;
+                                ParametersInf1[m].ParameterNo = "964";
+                                ParametersInf1[m].ParameterDataType = "u16";
+                                ParametersInf1[m].ParameterIndex = m;
+                                ParametersInf1[m].InverterNo = 1;
                             }
                             //2024.9.4同样命名template的名称失效 采用下一步方案：先去读取变频器的actualvalue第一位 判断矢控或V/F 再用关键字“S2,S7,Fn.vn,FN”命名
-                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, TypeParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
+                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(AssetTypeResult.Readresult);
                             ParameterStruct[] ParameterVersion = new ParameterStruct[1];
                             ParameterVersion[0] = new ParameterStruct();
                             ParameterVersion[0].ParameterDataType = "float";
@@ -595,10 +595,10 @@ namespace InverterEdgeV32netcore
                             // becomes "V4.07.00", that is the first digit, then digits 1-2, then
                             // digits 3-4. A result shorter than 5 characters throws and ends the
                             // pass.
-                            AssetTypeInfo[1] = "V" + VersionResult.Readresult[0][0].ToString() + "." + VersionResult.Readresult[0].Substring(1, 2) + "." + VersionResult.Readresult[0].Substring(3, 2);
+                            Answer[1] = "V" + VersionResult.Readresult[0][0].ToString() + "." + VersionResult.Readresult[0].Substring(1, 2) + "." + VersionResult.Readresult[0].Substring(3, 2);
                             for (int m = 0; m < 4; m++)
                             {
-                                AssetRow[m + 7] = AssetTypeInfo[m];
+                                AssetRow[m + 7] = Answer[m];
                             }
                             //在V90这里读模块信息 业务逻辑如下:若是无论是S120还是V90 都只读取整流器和主轴的模块信息 不读取变频器的模块信息 而且一个柜子内整流器和主轴只用读取矢量和SN一次即可
                             //所有的物料编码和SN信息都取自Template模版
@@ -617,7 +617,7 @@ namespace InverterEdgeV32netcore
                                 OrderParameters[m].InverterNo = 2;
                             }
                             ReadWriteResult OrderResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, OrderParameters);
-                            string[] OrderInfo = V90OrderNumber(new string[3]{OrderResult.Readresult[0], OrderResult.Readresult[1],AssetTypeResult.Readresult[1]});//名称 物料编码 SN
+                            string[] Answer1 = V90OrderNumber(new string[3]{OrderResult.Readresult[0], OrderResult.Readresult[1],AssetTypeResult.Readresult[1]});//名称 物料编码 SN
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[16];
                             for (int m = 0; m < 16; m++)
                             {
@@ -630,7 +630,7 @@ namespace InverterEdgeV32netcore
                             // Only element 0 of NumberTemplate and NumberSN is filled in this
                             // branch; every type-11 unit takes NumberTemplate[0].
                             NumberTemplate[0] = Answer2;
-                            NumberSN[0] = OrderInfo[1];
+                            NumberSN[0] = Answer1[1];
                             int MotorNameIndex = 0;
                             for (int j = 0; j < NumberofMotor; j++)
                             {
@@ -646,8 +646,8 @@ namespace InverterEdgeV32netcore
                                     AssetRow[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
                                     MotorNameIndex++;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
-                                    AssetRow[11] = OrderInfo[0];
-                                    AssetRow[12] = OrderInfo[1];
+                                    AssetRow[11] = Answer1[0];
+                                    AssetRow[12] = Answer1[1];
                                     ParameterInf2 = new ParameterStruct[asset.Length / 2 - 2];
                                     for (int m = 0; m < (asset.Length / 2 - 2); m++)
                                     {
@@ -757,11 +757,11 @@ namespace InverterEdgeV32netcore
                                 ReadParameters[m].InverterNo = 1;
                             }
                             ReadWriteResult DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(DCMResult.Readresult);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(DCMResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                AssetRow[7 + m] = AssetTypeInfo[m];
+                                AssetRow[7 + m] = Answer[m];
                             }
                             AssetRow[11] = "DCM";
                             ParameterStruct[] SelectorParameters = new ParameterStruct[2];
@@ -918,20 +918,20 @@ namespace InverterEdgeV32netcore
                                 }
                             }
                             //只用取出P960作为SN号用 不用重启
-                            ParameterStruct[] TypeParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                TypeParameters[m].ParameterNo = "964";
-                                TypeParameters[m].ParameterDataType = "u16";
-                                TypeParameters[m].ParameterIndex = m;
-                                TypeParameters[m].InverterNo = 1;
+                                ParametersInf1[m].ParameterNo = "964";
+                                ParametersInf1[m].ParameterDataType = "u16";
+                                ParametersInf1[m].ParameterIndex = m;
+                                ParametersInf1[m].InverterNo = 1;
                             }
-                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, TypeParameters);
-                            string[] AssetTypeInfo = new string[4];
-                            AssetTypeInfo = AessetType(AssetTypeResult.Readresult);
+                            ReadWriteResult AssetTypeResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
+                            string[] Answer = new string[4];
+                            Answer = AessetType(AssetTypeResult.Readresult);
                             for (int m = 0; m < 4; m++)
                             {
-                                AssetRow[m + 7] = AssetTypeInfo[m];
+                                AssetRow[m + 7] = Answer[m];
                             }
                             //在S120这里读模块信息 业务逻辑如下:若是无论是S120还是V90 都只读取整流器和主轴的模块信息 不读取变频器的模块信息 而且一个柜子内整流器和主轴只用读取矢量和SN一次即可
                             //所有的物料编码和SN信息都取自Template模版
@@ -962,53 +962,53 @@ namespace InverterEdgeV32netcore
                                 // Otherwise both numbers become "--".
                                 if (System.Convert.ToInt32(Deviceinfo[i][0].r2) != 0)
                                 {
-                                    ParameterStruct[] SNParameters = new ParameterStruct[2];
+                                    ParameterStruct[] parameters3 = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
-                                        SNParameters[m].ParameterNo = "9206";
-                                        SNParameters[m].ParameterDataType = "u32";
-                                        SNParameters[m].ParameterIndex = m + 1;
-                                        SNParameters[m].InverterNo = 1;
-                                        SNParameters[0].ParameterValue = P121Result.Readresult[0].ToString();
-                                        SNParameters[1].ParameterValue = "24";
+                                        parameters3[m].ParameterNo = "9206";
+                                        parameters3[m].ParameterDataType = "u32";
+                                        parameters3[m].ParameterIndex = m + 1;
+                                        parameters3[m].InverterNo = 1;
+                                        parameters3[0].ParameterValue = P121Result.Readresult[0].ToString();
+                                        parameters3[1].ParameterValue = "24";
                                     }
                                     // The selector is written with a 30 ms pause before 9208 is
                                     // read. Selector 24 gives the template number (16 values) and
                                     // selector 23 gives the serial number (18 values). Each read
                                     // must follow its own write.
-                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
                                     Delayms(30);
-                                    SNParameters = new ParameterStruct[16];
+                                    parameters3 = new ParameterStruct[16];
                                     for (int m = 0; m < 16; m++)
                                     {
-                                        SNParameters[m].ParameterNo = "9208";
-                                        SNParameters[m].ParameterDataType = "i16";
-                                        SNParameters[m].ParameterIndex = m;
-                                        SNParameters[m].InverterNo = 1;
+                                        parameters3[m].ParameterNo = "9208";
+                                        parameters3[m].ParameterDataType = "i16";
+                                        parameters3[m].ParameterIndex = m;
+                                        parameters3[m].InverterNo = 1;
                                     }
-                                    ReadWriteResult SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    ReadWriteResult SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
                                     NumberTemplate[j] = SNnumber(SNResult.Readresult);
-                                    SNParameters = new ParameterStruct[2];
+                                    parameters3 = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
-                                        SNParameters[m].ParameterNo = "9206";
-                                        SNParameters[m].ParameterDataType = "u32";
-                                        SNParameters[m].ParameterIndex = m + 1;
-                                        SNParameters[m].InverterNo = 1;
-                                        SNParameters[0].ParameterValue = P121Result.Readresult[0].ToString();
-                                        SNParameters[1].ParameterValue = "23";
+                                        parameters3[m].ParameterNo = "9206";
+                                        parameters3[m].ParameterDataType = "u32";
+                                        parameters3[m].ParameterIndex = m + 1;
+                                        parameters3[m].InverterNo = 1;
+                                        parameters3[0].ParameterValue = P121Result.Readresult[0].ToString();
+                                        parameters3[1].ParameterValue = "23";
                                     }
-                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
                                     Delayms(30);
-                                    SNParameters = new ParameterStruct[18];
+                                    parameters3 = new ParameterStruct[18];
                                     for (int m = 0; m < 18; m++)
                                     {
-                                        SNParameters[m].ParameterNo = "9208";
-                                        SNParameters[m].ParameterDataType = "i16";
-                                        SNParameters[m].ParameterIndex = m;
-                                        SNParameters[m].InverterNo = 1;
+                                        parameters3[m].ParameterNo = "9208";
+                                        parameters3[m].ParameterDataType = "i16";
+                                        parameters3[m].ParameterIndex = m;
+                                        parameters3[m].InverterNo = 1;
                                     }
-                                    SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SNParameters);
+                                    SNResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, parameters3);
                                     NumberSN[j] = SNnumber(SNResult.Readresult);
                                 }
                                 else
@@ -1036,7 +1036,7 @@ namespace InverterEdgeV32netcore
                                         AssetRow[11 + m] = "-";
 
                                     }
-                                    AssetRow[12] = AssetTypeInfo[4];
+                                    AssetRow[12] = Answer[4];
                                     AssetRow[13] = NumberTemplate[j];
 
                                     bool HaveAssetdata = false;
@@ -1118,9 +1118,9 @@ namespace InverterEdgeV32netcore
                                     ReadWriteResult ReadWrite = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter);
 
 
-                                    string[] OrderInfo = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
-                                    AssetRow[11] = OrderInfo[0];
-                                    AssetRow[12] = OrderInfo[1];
+                                    string[] Answer1 = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
+                                    AssetRow[11] = Answer1[0];
+                                    AssetRow[12] = Answer1[1];
 
                                     AssetRow[13] = NumberTemplate[j];
 
@@ -1297,9 +1297,9 @@ namespace InverterEdgeV32netcore
                                     ReadWriteResult ReadWrite = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter);
 
 
-                                    string[] OrderInfo = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
-                                    AssetRow[11] = OrderInfo[0];
-                                    AssetRow[12] = OrderInfo[1];
+                                    string[] Answer1 = OrderNumber(ReadWrite.Readresult);//名称 物料编码 SN
+                                    AssetRow[11] = Answer1[0];
+                                    AssetRow[12] = Answer1[1];
 
 
                                     ParameterStruct[] ParameterInf2 = new ParameterStruct[asset.Length / 2 - 2];

@@ -30,8 +30,8 @@ namespace InverterEdgeV32netcore
             /// </summary>
             public static void EventToSQL(DataToEnventSQL r2EventToSQL)
             {
-                ArrayList eventRecord = new ArrayList();
-                EventPublish.DataToProtocolStruct eventTable = new EventPublish.DataToProtocolStruct();
+                ArrayList arraylist = new ArrayList();
+                EventPublish.DataToProtocolStruct p = new EventPublish.DataToProtocolStruct();
                 String[] eventInfo = new string[9];
 
                 String date;
@@ -43,18 +43,18 @@ namespace InverterEdgeV32netcore
                 // yyyy_MM and there is one event table per month. The invariant culture keeps the
                 // '/' whatever the current culture's date separator is.
                 monthSuffix = date.ToString().Substring(0, 7).Replace("/", "_");
-                eventRecord.Add(r2EventToSQL.Devicename);
-                eventRecord.Add(r2EventToSQL.Vectorname);
-                eventRecord.Add(date);
+                arraylist.Add(r2EventToSQL.Devicename);
+                arraylist.Add(r2EventToSQL.Vectorname);
+                arraylist.Add(date);
                 // Milliseconds are not padded, so 7 ms past 10:04:05 reads "10:04:05 7ms".
-                eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
                 // Runs before the try, so a null device or vector name reaches the caller's
                 // handler instead of the log below.
-                eventTable.DeviceName = r2EventToSQL.Devicename.ToString();
-                eventTable.InverterName = r2EventToSQL.Vectorname.ToString();
-                eventTable.SQLname = InverterEdgeV32.Program.SQLname;
-                eventTable.SQLTableName = SQLEventDataSheetName + monthSuffix;
-                eventTable.Update = false;
+                p.DeviceName = r2EventToSQL.Devicename.ToString();
+                p.InverterName = r2EventToSQL.Vectorname.ToString();
+                p.SQLname = InverterEdgeV32.Program.SQLname;
+                p.SQLTableName = SQLEventDataSheetName + monthSuffix;
+                p.Update = false;
                 try
                 {
                     // Readings of 0.000 or 30000, or any containing an upper-case F, count as no
@@ -84,33 +84,33 @@ namespace InverterEdgeV32netcore
                             // elsewhere. Eventr2 must return at least nine entries in this mode.
                             if (r2EventToSQL.Version)
                             {
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(eventInfo[8]);
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(eventInfo[8]);
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
                             }
                             else
                             {
                                 // Older layout, ten fields: the header, the two labels from the
                                 // lookup, and then "0" in the fifth field after the header. Fault
                                 // records put "2" in that field and alarm records "1".
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
-                                eventRecord.Add("0");
-                                eventRecord.Add("0");
-                                eventRecord.Add("0");
-                                eventRecord.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
+                                arraylist.Add("0");
+                                arraylist.Add("0");
+                                arraylist.Add("0");
+                                arraylist.Add("-");
                             }
                             // One list object is handed on for every record and then cleared for
                             // the next. Each record therefore relies on DataToProtocols having
                             // used the contents by the time it returns.
-                            eventTable.DatatoMySQL = eventRecord;
-                            EventPublish.DataToProtocols(eventTable);
-                            eventRecord.Clear();
+                            p.DatatoMySQL = arraylist;
+                            EventPublish.DataToProtocols(p);
+                            arraylist.Clear();
                         }
                         if (r2EventToSQL.Alarmcode == "0" && r2EventToSQL.Faultcode != "0")
                         {
@@ -119,7 +119,7 @@ namespace InverterEdgeV32netcore
                             {
                                 // Drops the header added at the top, since every fault record
                                 // below adds its own.
-                                eventRecord.Clear();
+                                arraylist.Clear();
                                 // Each entry from SplitByColon becomes its own twelve-field record
                                 // with its own header and timestamp. An entry is split at '-': the
                                 // part before is the code, and the part after fills the detail
@@ -133,21 +133,21 @@ namespace InverterEdgeV32netcore
                                     // as "12", and "12.000" as "12000" because the point is
                                     // dropped too.
                                     eventInfo = EventFault(Regex.Replace(faultParts[0], @"\D", ""));
-                                    eventRecord.Add(r2EventToSQL.Devicename);
-                                    eventRecord.Add(r2EventToSQL.Vectorname);
-                                    eventRecord.Add(date);
-                                    eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
-                                    eventRecord.Add(eventInfo[4]);
-                                    eventRecord.Add(eventInfo[5]);
-                                    eventRecord.Add(eventInfo[2]);
-                                    eventRecord.Add(faultParts[1].ToString());
-                                    eventRecord.Add(eventInfo[3]);
-                                    eventRecord.Add("-");
-                                    eventRecord.Add(eventInfo[0]);
-                                    eventRecord.Add(eventInfo[1]);
-                                    eventTable.DatatoMySQL = eventRecord;
-                                    EventPublish.DataToProtocols(eventTable);
-                                    eventRecord.Clear();
+                                    arraylist.Add(r2EventToSQL.Devicename);
+                                    arraylist.Add(r2EventToSQL.Vectorname);
+                                    arraylist.Add(date);
+                                    arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    arraylist.Add(eventInfo[4]);
+                                    arraylist.Add(eventInfo[5]);
+                                    arraylist.Add(eventInfo[2]);
+                                    arraylist.Add(faultParts[1].ToString());
+                                    arraylist.Add(eventInfo[3]);
+                                    arraylist.Add("-");
+                                    arraylist.Add(eventInfo[0]);
+                                    arraylist.Add(eventInfo[1]);
+                                    p.DatatoMySQL = arraylist;
+                                    EventPublish.DataToProtocols(p);
+                                    arraylist.Clear();
                                 }
                             }
                             else
@@ -155,15 +155,15 @@ namespace InverterEdgeV32netcore
 
                                 // In the older layout the whole fault reading goes into one
                                 // record, unsplit, with "2" marking a fault.
-                                eventRecord.Add("故障");
-                                eventRecord.Add("Fault");
-                                eventRecord.Add(r2EventToSQL.Faultcode);
-                                eventRecord.Add("0");
-                                eventRecord.Add("2");
-                                eventRecord.Add("-");
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
+                                arraylist.Add("故障");
+                                arraylist.Add("Fault");
+                                arraylist.Add(r2EventToSQL.Faultcode);
+                                arraylist.Add("0");
+                                arraylist.Add("2");
+                                arraylist.Add("-");
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
 
 
                             }
@@ -174,7 +174,7 @@ namespace InverterEdgeV32netcore
                             // The count is looked up by the alarm's event ID, device and vector
                             // name, in this month's table only. It is read before anything from
                             // this call is published.
-                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, eventTable.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
+                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, p.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
                             if (r2EventToSQL.Version)
                             {
                                 eventInfo = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
@@ -189,69 +189,69 @@ namespace InverterEdgeV32netcore
                                     alarmCodeCountSQL++;
                                 }
 
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
                             }
                             else
                             {
                                 // The older alarm record carries the lookup count as returned and
                                 // the alarm reading from DataToSQL entry 6, with "1" marking an
                                 // alarm.
-                                eventRecord.Add("报警");
-                                eventRecord.Add("Alarm");
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(r2EventToSQL.DataToSQL[6].ToString());
-                                eventRecord.Add("1");
-                                eventRecord.Add("-");
+                                arraylist.Add("报警");
+                                arraylist.Add("Alarm");
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(r2EventToSQL.DataToSQL[6].ToString());
+                                arraylist.Add("1");
+                                arraylist.Add("-");
                             }
 
-                            eventTable.DatatoMySQL = eventRecord;
-                            EventPublish.DataToProtocols(eventTable);
-                            eventRecord.Clear();
+                            p.DatatoMySQL = arraylist;
+                            EventPublish.DataToProtocols(p);
+                            arraylist.Clear();
                         }
                         if (r2EventToSQL.Alarmcode != "0" && r2EventToSQL.Faultcode != "0")
                         {
                             // Read before the fault records below are published.
-                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, eventTable.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
+                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, p.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
                             if (r2EventToSQL.Version)
                             {
 
 
-                                eventRecord.Clear();
+                                arraylist.Clear();
                                 foreach (String faultEntry in SplitByColon(r2EventToSQL.Faultcode))
                                 {
                                     String[] faultParts = faultEntry.ToString().Split('-');
                                     eventInfo = EventFault(Regex.Replace(faultParts[0], @"\D", ""));
-                                    eventRecord.Add(r2EventToSQL.Devicename);
-                                    eventRecord.Add(r2EventToSQL.Vectorname);
-                                    eventRecord.Add(date);
-                                    eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
-                                    eventRecord.Add(eventInfo[4]);
-                                    eventRecord.Add(eventInfo[5]);
-                                    eventRecord.Add(eventInfo[2]);
-                                    eventRecord.Add(faultParts[1].ToString());
-                                    eventRecord.Add(eventInfo[3]);
-                                    eventRecord.Add("-");
-                                    eventRecord.Add(eventInfo[0]);
-                                    eventRecord.Add(eventInfo[1]);
-                                    eventTable.DatatoMySQL = eventRecord;
-                                    EventPublish.DataToProtocols(eventTable);
-                                    eventRecord.Clear();
+                                    arraylist.Add(r2EventToSQL.Devicename);
+                                    arraylist.Add(r2EventToSQL.Vectorname);
+                                    arraylist.Add(date);
+                                    arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    arraylist.Add(eventInfo[4]);
+                                    arraylist.Add(eventInfo[5]);
+                                    arraylist.Add(eventInfo[2]);
+                                    arraylist.Add(faultParts[1].ToString());
+                                    arraylist.Add(eventInfo[3]);
+                                    arraylist.Add("-");
+                                    arraylist.Add(eventInfo[0]);
+                                    arraylist.Add(eventInfo[1]);
+                                    p.DatatoMySQL = arraylist;
+                                    EventPublish.DataToProtocols(p);
+                                    arraylist.Clear();
                                 }
 
 
                                 // The fault loop left the list empty, so the alarm record needs
                                 // its header again.
-                                eventRecord.Add(r2EventToSQL.Devicename);
-                                eventRecord.Add(r2EventToSQL.Vectorname);
-                                eventRecord.Add(date);
-                                eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                arraylist.Add(r2EventToSQL.Devicename);
+                                arraylist.Add(r2EventToSQL.Vectorname);
+                                arraylist.Add(date);
+                                arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
 
                                 eventInfo = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
                                 if (alarmCodeCountSQL == -1)
@@ -263,45 +263,45 @@ namespace InverterEdgeV32netcore
                                     alarmCodeCountSQL++;
                                 }
 
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
                             }
                             else
                             {
-                                eventRecord.Add("故障");
-                                eventRecord.Add("Fault");
-                                eventRecord.Add(r2EventToSQL.DataToSQL[5].ToString());
-                                eventRecord.Add("0");
-                                eventRecord.Add("2");
-                                eventRecord.Add("-");
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
+                                arraylist.Add("故障");
+                                arraylist.Add("Fault");
+                                arraylist.Add(r2EventToSQL.DataToSQL[5].ToString());
+                                arraylist.Add("0");
+                                arraylist.Add("2");
+                                arraylist.Add("-");
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
                                 // This alarm record's header comes from DataToSQL entries 0 to 3,
                                 // not from the names, date and time built at the top.
-                                eventRecord.Add(r2EventToSQL.DataToSQL[0]);
-                                eventRecord.Add(r2EventToSQL.DataToSQL[1]);
-                                eventRecord.Add(r2EventToSQL.DataToSQL[2]);
-                                eventRecord.Add(r2EventToSQL.DataToSQL[3]);
-                                eventRecord.Add("报警");
-                                eventRecord.Add("Alarm");
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(r2EventToSQL.DataToSQL[6].ToString());
-                                eventRecord.Add("1");
-                                eventRecord.Add("-");
+                                arraylist.Add(r2EventToSQL.DataToSQL[0]);
+                                arraylist.Add(r2EventToSQL.DataToSQL[1]);
+                                arraylist.Add(r2EventToSQL.DataToSQL[2]);
+                                arraylist.Add(r2EventToSQL.DataToSQL[3]);
+                                arraylist.Add("报警");
+                                arraylist.Add("Alarm");
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(r2EventToSQL.DataToSQL[6].ToString());
+                                arraylist.Add("1");
+                                arraylist.Add("-");
                             }
 
                             // Publishes the alarm record built by either branch; the fault records
                             // were already published above.
-                            eventTable.DatatoMySQL = eventRecord;
-                            EventPublish.DataToProtocols(eventTable);
-                            eventRecord.Clear();
+                            p.DatatoMySQL = arraylist;
+                            EventPublish.DataToProtocols(p);
+                            arraylist.Clear();
                         }
                     }
 
@@ -318,67 +318,67 @@ namespace InverterEdgeV32netcore
 
                             if (r2EventToSQL.Version)
                             {
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(eventInfo[8]);
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(eventInfo[8]);
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
                             }
                             else
                             {
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
-                                eventRecord.Add("0");
-                                eventRecord.Add("0");
-                                eventRecord.Add("0");
-                                eventRecord.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
+                                arraylist.Add("0");
+                                arraylist.Add("0");
+                                arraylist.Add("0");
+                                arraylist.Add("-");
                             }
-                            eventTable.DatatoMySQL = eventRecord;
-                            EventPublish.DataToProtocols(eventTable);
-                            eventRecord.Clear();
+                            p.DatatoMySQL = arraylist;
+                            EventPublish.DataToProtocols(p);
+                            arraylist.Clear();
                         }
                         if (r2EventToSQL.Alarmcode == "0" && r2EventToSQL.Faultcode != "0")
                         {
 
                             if (r2EventToSQL.Version)
                             {
-                                eventRecord.Clear();
+                                arraylist.Clear();
                                 foreach (String faultEntry in SplitByColon(r2EventToSQL.Faultcode))
                                 {
                                     String[] faultParts = faultEntry.ToString().Split('-');
 
                                     eventInfo = EventFault(Regex.Replace(faultParts[0], @"\D", ""));
-                                    eventRecord.Add(r2EventToSQL.Devicename);
-                                    eventRecord.Add(r2EventToSQL.Vectorname);
-                                    eventRecord.Add(date);
-                                    eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
-                                    eventRecord.Add(eventInfo[4]);
-                                    eventRecord.Add(eventInfo[5]);
-                                    eventRecord.Add(eventInfo[2]);
-                                    eventRecord.Add(faultParts[1].ToString());
-                                    eventRecord.Add(eventInfo[3]);
-                                    eventRecord.Add("-");
-                                    eventRecord.Add(eventInfo[0]);
-                                    eventRecord.Add(eventInfo[1]);
-                                    eventTable.DatatoMySQL = eventRecord;
-                                    EventPublish.DataToProtocols(eventTable);
-                                    eventRecord.Clear();
+                                    arraylist.Add(r2EventToSQL.Devicename);
+                                    arraylist.Add(r2EventToSQL.Vectorname);
+                                    arraylist.Add(date);
+                                    arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    arraylist.Add(eventInfo[4]);
+                                    arraylist.Add(eventInfo[5]);
+                                    arraylist.Add(eventInfo[2]);
+                                    arraylist.Add(faultParts[1].ToString());
+                                    arraylist.Add(eventInfo[3]);
+                                    arraylist.Add("-");
+                                    arraylist.Add(eventInfo[0]);
+                                    arraylist.Add(eventInfo[1]);
+                                    p.DatatoMySQL = arraylist;
+                                    EventPublish.DataToProtocols(p);
+                                    arraylist.Clear();
                                 }
                             }
                             else
                             {
-                                eventRecord.Add("故障");
-                                eventRecord.Add("Fault");
-                                eventRecord.Add(r2EventToSQL.Faultcode);
-                                eventRecord.Add("0");
-                                eventRecord.Add("2");
-                                eventRecord.Add("-");
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
+                                arraylist.Add("故障");
+                                arraylist.Add("Fault");
+                                arraylist.Add(r2EventToSQL.Faultcode);
+                                arraylist.Add("0");
+                                arraylist.Add("2");
+                                arraylist.Add("-");
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
 
 
                             }
@@ -386,7 +386,7 @@ namespace InverterEdgeV32netcore
                         }
                         if (r2EventToSQL.Alarmcode != "0" && r2EventToSQL.Faultcode == "0")
                         {
-                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, eventTable.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
+                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, p.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
                             if (r2EventToSQL.Version)
                             {
                                 eventInfo = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
@@ -399,62 +399,62 @@ namespace InverterEdgeV32netcore
                                     alarmCodeCountSQL++;
                                 }
 
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
                             }
                             else
                             {
                                 // In this block the older alarm record writes a fixed "0" in the
                                 // count field.
-                                eventRecord.Add("报警");
-                                eventRecord.Add("Alarm");
-                                eventRecord.Add("0");
-                                eventRecord.Add(r2EventToSQL.Alarmcode);
-                                eventRecord.Add("1");
-                                eventRecord.Add("-");
+                                arraylist.Add("报警");
+                                arraylist.Add("Alarm");
+                                arraylist.Add("0");
+                                arraylist.Add(r2EventToSQL.Alarmcode);
+                                arraylist.Add("1");
+                                arraylist.Add("-");
                             }
 
-                            eventTable.DatatoMySQL = eventRecord;
-                            EventPublish.DataToProtocols(eventTable);
-                            eventRecord.Clear();
+                            p.DatatoMySQL = arraylist;
+                            EventPublish.DataToProtocols(p);
+                            arraylist.Clear();
                         }
                         if (r2EventToSQL.Alarmcode != "0" && r2EventToSQL.Faultcode != "0")
                         {
-                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, eventTable.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
+                            int alarmCodeCountSQL = MySQL.GetAlarmFromEventRecord(SQLname, p.SQLTableName, r2EventToSQL.Alarmcode, r2EventToSQL.Devicename, r2EventToSQL.Vectorname);
                             if (r2EventToSQL.Version)
                             {
-                                eventRecord.Clear();
+                                arraylist.Clear();
                                 foreach (String faultEntry in SplitByColon(r2EventToSQL.Faultcode))
                                 {
                                     String[] faultParts = faultEntry.ToString().Split('-');
                                     eventInfo = EventFault(Regex.Replace(faultParts[0], @"\D", ""));
-                                    eventRecord.Add(r2EventToSQL.Devicename);
-                                    eventRecord.Add(r2EventToSQL.Vectorname);
-                                    eventRecord.Add(date);
-                                    eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
-                                    eventRecord.Add(eventInfo[4]);
-                                    eventRecord.Add(eventInfo[5]);
-                                    eventRecord.Add(eventInfo[2]);
-                                    eventRecord.Add(faultParts[1].ToString());
-                                    eventRecord.Add(eventInfo[3]);
-                                    eventRecord.Add("-");
-                                    eventRecord.Add(eventInfo[0]);
-                                    eventRecord.Add(eventInfo[1]);
-                                    eventTable.DatatoMySQL = eventRecord;
-                                    EventPublish.DataToProtocols(eventTable);
-                                    eventRecord.Clear();
+                                    arraylist.Add(r2EventToSQL.Devicename);
+                                    arraylist.Add(r2EventToSQL.Vectorname);
+                                    arraylist.Add(date);
+                                    arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    arraylist.Add(eventInfo[4]);
+                                    arraylist.Add(eventInfo[5]);
+                                    arraylist.Add(eventInfo[2]);
+                                    arraylist.Add(faultParts[1].ToString());
+                                    arraylist.Add(eventInfo[3]);
+                                    arraylist.Add("-");
+                                    arraylist.Add(eventInfo[0]);
+                                    arraylist.Add(eventInfo[1]);
+                                    p.DatatoMySQL = arraylist;
+                                    EventPublish.DataToProtocols(p);
+                                    arraylist.Clear();
                                 }
 
-                                eventRecord.Add(r2EventToSQL.Devicename);
-                                eventRecord.Add(r2EventToSQL.Vectorname);
-                                eventRecord.Add(date);
-                                eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                arraylist.Add(r2EventToSQL.Devicename);
+                                arraylist.Add(r2EventToSQL.Vectorname);
+                                arraylist.Add(date);
+                                arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
 
                                 eventInfo = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
                                 if (alarmCodeCountSQL == -1)
@@ -466,42 +466,42 @@ namespace InverterEdgeV32netcore
                                     alarmCodeCountSQL++;
                                 }
 
-                                eventRecord.Add(eventInfo[4]);
-                                eventRecord.Add(eventInfo[5]);
-                                eventRecord.Add(eventInfo[2]);
-                                eventRecord.Add(alarmCodeCountSQL.ToString());
-                                eventRecord.Add(eventInfo[3]);
-                                eventRecord.Add("-");
-                                eventRecord.Add(eventInfo[0]);
-                                eventRecord.Add(eventInfo[1]);
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
+                                arraylist.Add(eventInfo[4]);
+                                arraylist.Add(eventInfo[5]);
+                                arraylist.Add(eventInfo[2]);
+                                arraylist.Add(alarmCodeCountSQL.ToString());
+                                arraylist.Add(eventInfo[3]);
+                                arraylist.Add("-");
+                                arraylist.Add(eventInfo[0]);
+                                arraylist.Add(eventInfo[1]);
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
                             }
                             else
                             {
-                                eventRecord.Add("故障");
-                                eventRecord.Add("Fault");
-                                eventRecord.Add(r2EventToSQL.Faultcode);
-                                eventRecord.Add("0");
-                                eventRecord.Add("2");
-                                eventRecord.Add("-");
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
-                                eventRecord.Add(r2EventToSQL.Devicename);
-                                eventRecord.Add(r2EventToSQL.Vectorname);
-                                eventRecord.Add(date);
-                                eventRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
-                                eventRecord.Add("报警");
-                                eventRecord.Add("Alarm");
-                                eventRecord.Add("0");
-                                eventRecord.Add(r2EventToSQL.Alarmcode);
-                                eventRecord.Add("1");
-                                eventRecord.Add("-");
-                                eventTable.DatatoMySQL = eventRecord;
-                                EventPublish.DataToProtocols(eventTable);
-                                eventRecord.Clear();
+                                arraylist.Add("故障");
+                                arraylist.Add("Fault");
+                                arraylist.Add(r2EventToSQL.Faultcode);
+                                arraylist.Add("0");
+                                arraylist.Add("2");
+                                arraylist.Add("-");
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
+                                arraylist.Add(r2EventToSQL.Devicename);
+                                arraylist.Add(r2EventToSQL.Vectorname);
+                                arraylist.Add(date);
+                                arraylist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                arraylist.Add("报警");
+                                arraylist.Add("Alarm");
+                                arraylist.Add("0");
+                                arraylist.Add(r2EventToSQL.Alarmcode);
+                                arraylist.Add("1");
+                                arraylist.Add("-");
+                                p.DatatoMySQL = arraylist;
+                                EventPublish.DataToProtocols(p);
+                                arraylist.Clear();
                             }
                         }
                     }
@@ -510,7 +510,7 @@ namespace InverterEdgeV32netcore
                 {
                     // Logs the list as it stood at the failure: the record being built, or nothing
                     // if the list had just been cleared. Records already handed on stay handed on.
-                    logger.WriteLog(string.Join(",",(String[])eventRecord.ToArray(typeof(string))));
+                    logger.WriteLog(string.Join(",",(String[])arraylist.ToArray(typeof(string))));
                 }
             }
             /// <summary>

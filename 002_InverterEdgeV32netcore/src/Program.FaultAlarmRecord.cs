@@ -43,13 +43,13 @@ namespace InverterEdgeV32netcore
 
                 // faultParameterNo and alarmParameterNo are two-column tables (parameter number,
                 // data type), so Length / 2 is their row count.
-                MethodLibrary.ParameterStruct[][] FaultParam = new MethodLibrary.ParameterStruct[faultParameterNo.Length/2][];
+                MethodLibrary.ParameterStruct[][] Param = new MethodLibrary.ParameterStruct[faultParameterNo.Length/2][];
 
-                MethodLibrary.ParameterStruct[] FaultRequest = new MethodLibrary.ParameterStruct[20];
+                MethodLibrary.ParameterStruct[] Parameter = new MethodLibrary.ParameterStruct[20];
 
-                MethodLibrary.ParameterStruct[][] AlarmParam = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2][];
+                MethodLibrary.ParameterStruct[][] Param1 = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2][];
 
-                MethodLibrary.ParameterStruct[] AlarmRequest = new MethodLibrary.ParameterStruct[20];
+                MethodLibrary.ParameterStruct[] Parameter1 = new MethodLibrary.ParameterStruct[20];
 
                 MethodLibrary.ReadWriteResult[] FaultReadresult = new MethodLibrary.ReadWriteResult[faultParameterNo.Length / 2];
 
@@ -60,8 +60,8 @@ namespace InverterEdgeV32netcore
                 string[][] decisionAlarmseverity2111 = new string[Fault.Count()][];
                 bool[][] KeepAlarmStable = new bool[Fault.Count()][];
                 bool[][] KeepFaultStable = new bool[Fault.Count()][];
-                EventPublish.DataToProtocolStruct lastFaultTable = new EventPublish.DataToProtocolStruct();
-                EventPublish.DataToProtocolStruct faultTable = new EventPublish.DataToProtocolStruct();
+                EventPublish.DataToProtocolStruct structObj = new EventPublish.DataToProtocolStruct();
+                EventPublish.DataToProtocolStruct structObj1 = new EventPublish.DataToProtocolStruct();
                 Stopwatch stopwatch = new Stopwatch();
                 string[][] ARI = new string[Fault.Count()][];
                 try
@@ -143,11 +143,11 @@ namespace InverterEdgeV32netcore
                                     // SummaryChange stays set.
                                     if (LastFaultValue[0] != "")
                                     {
-                                        lastFaultTable.SQLname = SQLname;
-                                        lastFaultTable.SQLTableName = SQLLastFaultSheetName;
-                                        lastFaultTable.DatatoMySQL = OpenRecord;
-                                        lastFaultTable.Update = false;
-                                        EventPublish.DataToProtocols(lastFaultTable);
+                                        structObj.SQLname = SQLname;
+                                        structObj.SQLTableName = SQLLastFaultSheetName;
+                                        structObj.DatatoMySQL = OpenRecord;
+                                        structObj.Update = false;
+                                        EventPublish.DataToProtocols(structObj);
                                         OpenRecord.Clear();
                                     }
 
@@ -173,8 +173,8 @@ namespace InverterEdgeV32netcore
                                     // pass skip it.
                                     if ((dr[0].ItemArray[4].ToString() != LastFaultValue[0].ToString()) || (dr[0].ItemArray[5].ToString() != LastFaultValue[1].ToString())|| (dr[0].ItemArray[7].ToString() != LastFaultValue[3].ToString()) || (dr[0].ItemArray[8].ToString() != LastFaultValue[4].ToString())  )
                                     {
-                                        lastFaultTable.SQLname = SQLname;
-                                        lastFaultTable.SQLTableName = SQLLastFaultSheetName;
+                                        structObj.SQLname = SQLname;
+                                        structObj.SQLTableName = SQLLastFaultSheetName;
                                         // In an update, slots 6 to 8, 10 and 12 keep the stored
                                         // columns 7, 8, 9, 11 and 13 instead of the freshly read
                                         // values. The fault half of the summary is refreshed while
@@ -184,11 +184,11 @@ namespace InverterEdgeV32netcore
                                         OpenRecord[8] = dr[0].ItemArray[9].ToString();
                                         OpenRecord[10] = dr[0].ItemArray[11].ToString();
                                         OpenRecord[12] = dr[0].ItemArray[13].ToString();
-                                        lastFaultTable.DatatoMySQL = OpenRecord;
-                                        lastFaultTable.Update = true;
-                                        lastFaultTable.InverterName = Fault[i][j].VectorName;
-                                        lastFaultTable.DeviceName = Fault[i][j].DeviceName;
-                                        EventPublish.DataToProtocols(lastFaultTable);
+                                        structObj.DatatoMySQL = OpenRecord;
+                                        structObj.Update = true;
+                                        structObj.InverterName = Fault[i][j].VectorName;
+                                        structObj.DeviceName = Fault[i][j].DeviceName;
+                                        EventPublish.DataToProtocols(structObj);
                                         SummaryChange = true;
                                         OpenRecord.Clear();
                                     }
@@ -214,28 +214,28 @@ namespace InverterEdgeV32netcore
                                 {
                                     // Each parameter row holds 64 slots because the history index
                                     // range read later runs from 0 to 63.
-                                    FaultParam[n] = new MethodLibrary.ParameterStruct[64];
-                                    FaultRequest = new MethodLibrary.ParameterStruct[1];
-                                    FaultParam[0] = new MethodLibrary.ParameterStruct[1];
-                                    FaultParam[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                    FaultParam[0][0].ParameterNo = faultParameterNo[0, 0];
-                                    FaultParam[0][0].ParameterIndex = 0;
-                                    FaultParam[0][0].ParameterDataType = faultParameterNo[0, 1];
-                                    FaultRequest[0] = FaultParam[0][0];
+                                    Param[n] = new MethodLibrary.ParameterStruct[64];
+                                    Parameter = new MethodLibrary.ParameterStruct[1];
+                                    Param[0] = new MethodLibrary.ParameterStruct[1];
+                                    Param[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                    Param[0][0].ParameterNo = faultParameterNo[0, 0];
+                                    Param[0][0].ParameterIndex = 0;
+                                    Param[0][0].ParameterDataType = faultParameterNo[0, 1];
+                                    Parameter[0] = Param[0][0];
                                     // Parameter row 0 is read on its own with index 0. This
                                     // happens again on every pass of the loop.
-                                    FaultParam[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest).Readresult[0];
+                                    Param[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter).Readresult[0];
 
-                                    FaultRequest = new MethodLibrary.ParameterStruct[8];
+                                    Parameter = new MethodLibrary.ParameterStruct[8];
 
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        FaultParam[n][k] = new MethodLibrary.ParameterStruct();
-                                        FaultParam[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                        FaultParam[n][k].ParameterNo = faultParameterNo[n, 0];
-                                        FaultParam[n][k].ParameterDataType = faultParameterNo[n, 1];
-                                        FaultParam[n][k].ParameterIndex = 8 * k;
-                                        FaultRequest[k] = FaultParam[n][k];
+                                        Param[n][k] = new MethodLibrary.ParameterStruct();
+                                        Param[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                        Param[n][k].ParameterNo = faultParameterNo[n, 0];
+                                        Param[n][k].ParameterDataType = faultParameterNo[n, 1];
+                                        Param[n][k].ParameterIndex = 8 * k;
+                                        Parameter[k] = Param[n][k];
                                     }
 
                                     // S200 drives do not read parameter row 5; zeros stand in so
@@ -244,8 +244,8 @@ namespace InverterEdgeV32netcore
                                     {
                                         if (Fault[i][j].VectorType == "S200")
                                         {
-                                            FaultReadresult[n].Readresult = new string[FaultRequest.Count()];
-                                            for (int h = 0; h < FaultRequest.Count(); h++)
+                                            FaultReadresult[n].Readresult = new string[Parameter.Count()];
+                                            for (int h = 0; h < Parameter.Count(); h++)
                                             {
                                                 FaultReadresult[n].Readresult[h] = "0";
                                             }
@@ -253,24 +253,24 @@ namespace InverterEdgeV32netcore
                                         }
                                         else
                                         {
-                                            FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                         }
                                     }
                                     else
                                     {
-                                        FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                        FaultReadresult[n] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                     }
 
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        FaultParam[n][k].ParameterValue = FaultReadresult[n].Readresult[k];
+                                        Param[n][k].ParameterValue = FaultReadresult[n].Readresult[k];
                                     }
                                 }
                                 // Count the sampled fault codes that are not "0". Only this count
                                 // bounds the search for the last known fault below.
                                 for (int k = 0; k < 8; k++)
                                 {
-                                    FaultParam[1][k].ParameterValue = FaultReadresult[1].Readresult[k];
+                                    Param[1][k].ParameterValue = FaultReadresult[1].Readresult[k];
                                     if (FaultReadresult[1].Readresult[k] != "0")
                                     {
                                         FaultNo++;
@@ -287,12 +287,12 @@ namespace InverterEdgeV32netcore
                                 {
                                     if (FaultNo != 0)
                                     {
-                                        if (FaultParam[1][k].ParameterValue != "0" && LastFault(FaultParam[1][k].ParameterValue, FaultNo2111, FaultParam[7][k].ParameterValue, FaultParam[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
+                                        if (Param[1][k].ParameterValue != "0" && LastFault(Param[1][k].ParameterValue, FaultNo2111, Param[7][k].ParameterValue, Param[3][k].ParameterValue, FaultSeverity, FaultFunctionType))
                                         {
                                             
-                                            if (FaultParam[1][k].ParameterIndex > 8)
+                                            if (Param[1][k].ParameterIndex > 8)
                                             {
-                                                HasFaultNo = FaultParam[1][k].ParameterIndex - 8;
+                                                HasFaultNo = Param[1][k].ParameterIndex - 8;
                                                 break;
                                             }
                                             else
@@ -304,7 +304,7 @@ namespace InverterEdgeV32netcore
                                         }
                                         else
                                         {
-                                            if (FaultParam[1][0].ParameterValue == "0")
+                                            if (Param[1][0].ParameterValue == "0")
                                             {
                                                 HasFaultNo = 8 * FaultNo;
                                             }
@@ -331,119 +331,119 @@ namespace InverterEdgeV32netcore
                                         // call, so for example 23 entries are read as 16 + 7.
                                         for (int k = 0; k < HasFaultNo + 7; k++)
                                         {
-                                            FaultParam[n][k] = new MethodLibrary.ParameterStruct();
-                                            FaultParam[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                            FaultParam[n][k].ParameterNo = faultParameterNo[n, 0];
-                                            FaultParam[n][k].ParameterDataType = faultParameterNo[n, 1];
-                                            FaultParam[n][k].ParameterIndex = k;
+                                            Param[n][k] = new MethodLibrary.ParameterStruct();
+                                            Param[n][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                            Param[n][k].ParameterNo = faultParameterNo[n, 0];
+                                            Param[n][k].ParameterDataType = faultParameterNo[n, 1];
+                                            Param[n][k].ParameterIndex = k;
                                         }
                                         if (HasFaultNo + 7 < 16)
                                         {
-                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7];
+                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7];
                                             for (int k = 0; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultRequest[k] = FaultParam[n][k];
+                                                Parameter[k] = Param[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 0; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                         }
                                         if (HasFaultNo + 7 < 32 && HasFaultNo + 7 > 16)
                                         {
-                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
+                                            Parameter = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultRequest[k] = FaultParam[n][k];
+                                                Parameter[k] = Param[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
-                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 16];
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
+                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultRequest[k - 16] = FaultParam[n][k];
+                                                Parameter[k - 16] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 16; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
                                         }
                                         if (HasFaultNo + 7 < 48 && HasFaultNo + 7 > 32)
                                         {
-                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
+                                            Parameter = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultRequest[k] = FaultParam[n][k];
+                                                Parameter[k] = Param[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                FaultRequest[k - 16] = FaultParam[n][k];
+                                                Parameter[k - 16] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
-                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 32];
+                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 32];
                                             for (int k = 32; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultRequest[k - 32] = FaultParam[n][k];
+                                                Parameter[k - 32] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 32; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
                                             }
                                         }
                                         if (HasFaultNo + 7 > 48)
                                         {
-                                            FaultRequest = new MethodLibrary.ParameterStruct[16];
+                                            Parameter = new MethodLibrary.ParameterStruct[16];
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultRequest[k] = FaultParam[n][k];
+                                                Parameter[k] = Param[n][k];
                                             }
-                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            MethodLibrary.ReadWriteResult ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 0; k < 16; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k];
                                             }
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                FaultRequest[k - 16] = FaultParam[n][k];
+                                                Parameter[k - 16] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 16; k < 32; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 16];
                                             }
                                             for (int k = 32; k < 48; k++)
                                             {
-                                                FaultRequest[k - 32] = FaultParam[n][k];
+                                                Parameter[k - 32] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 32; k < 48; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 32];
                                             }
-                                            FaultRequest = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 48];
+                                            Parameter = new MethodLibrary.ParameterStruct[HasFaultNo + 7 - 48];
                                             for (int k = 48; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultRequest[k - 48] = FaultParam[n][k];
+                                                Parameter[k - 48] = Param[n][k];
                                             }
-                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, FaultRequest);
+                                            ChunkResult = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter);
                                             for (int k = 48; k < HasFaultNo + 7; k++)
                                             {
-                                                FaultParam[n][k].ParameterValue = ChunkResult.Readresult[k - 48];
+                                                Param[n][k].ParameterValue = ChunkResult.Readresult[k - 48];
                                             }
                                         }
 
@@ -452,7 +452,7 @@ namespace InverterEdgeV32netcore
                                     // The code is prefixed with "F" to mark it as a fault.
                                     for (int k = 0; k < HasFaultNo + 7; k++)
                                     {
-                                        if (FaultParam[1][k].ParameterValue != "0")
+                                        if (Param[1][k].ParameterValue != "0")
                                         {
 
                                             FaultRecord.Add(Fault[i][j].DeviceName);
@@ -462,13 +462,13 @@ namespace InverterEdgeV32netcore
                                             // "14:03:27 512ms". The milliseconds are not
                                             // zero-padded.
                                             FaultRecord.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString()+ "ms");
-                                            FaultRecord.Add("F" + FaultParam[1][k].ParameterValue);
-                                            FaultRecord.Add(FaultParam[2][k].ParameterValue);
+                                            FaultRecord.Add("F" + Param[1][k].ParameterValue);
+                                            FaultRecord.Add(Param[2][k].ParameterValue);
                                             // FaultTime turns the raw time parameters into entries
                                             // 0 and 1 plus the value stored in entry 2. An entry 1
                                             // of "0" means no usable time, and the fault is not
                                             // recorded.
-                                            string[] FaultTimes = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, FaultParam[7][k].ParameterValue, FaultParam[8][k].ParameterValue, FaultParam[3][k].ParameterValue, FaultParam[4][k].ParameterValue);
+                                            string[] FaultTimes = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, Param[7][k].ParameterValue, Param[8][k].ParameterValue, Param[3][k].ParameterValue, Param[4][k].ParameterValue);
                                             if (FaultTimes[1] != "0")
                                             {
                                                 FaultRecord.Add(FaultTimes[0]);
@@ -482,19 +482,19 @@ namespace InverterEdgeV32netcore
                                                 }
                                                 else
                                                 {
-                                                    FaultRecord.Add(FaultParam[5][k].ParameterValue);
+                                                    FaultRecord.Add(Param[5][k].ParameterValue);
 
                                                 }
-                                                FaultRecord.Add(FaultParam[6][k].ParameterValue);
+                                                FaultRecord.Add(Param[6][k].ParameterValue);
                                                 FaultRecord.Add(FaultTimes[2]);
                                                 // Records end with "-" in the last column, the same
                                                 // as alarm records.
                                                 FaultRecord.Add("-");
-                                                faultTable.SQLname = SQLname;
-                                                faultTable.SQLTableName = SQLFaultSheetName;
-                                                faultTable.DatatoMySQL = FaultRecord;
-                                                faultTable.Update = false;
-                                                EventPublish.DataToProtocols(faultTable);
+                                                structObj1.SQLname = SQLname;
+                                                structObj1.SQLTableName = SQLFaultSheetName;
+                                                structObj1.DatatoMySQL = FaultRecord;
+                                                structObj1.Update = false;
+                                                EventPublish.DataToProtocols(structObj1);
                                                 FaultRecord.Clear();
                                             }
                                         }
@@ -519,45 +519,45 @@ namespace InverterEdgeV32netcore
                             {
                                 int AlarmNo = 0;
                                 bool knownAlarm = false;
-                                AlarmParam[0] = new MethodLibrary.ParameterStruct[1];
-                                AlarmRequest = new MethodLibrary.ParameterStruct[1];
-                                AlarmParam[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                AlarmParam[0][0].ParameterNo = alarmParameterNo[0, 0];
-                                AlarmParam[0][0].ParameterIndex = 0;
-                                AlarmParam[0][0].ParameterDataType = alarmParameterNo[0, 1];
-                                AlarmRequest[0] = AlarmParam[0][0];
+                                Param1[0] = new MethodLibrary.ParameterStruct[1];
+                                Parameter1 = new MethodLibrary.ParameterStruct[1];
+                                Param1[0][0].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                Param1[0][0].ParameterNo = alarmParameterNo[0, 0];
+                                Param1[0][0].ParameterIndex = 0;
+                                Param1[0][0].ParameterDataType = alarmParameterNo[0, 1];
+                                Parameter1[0] = Param1[0][0];
                                 // The value at index 0 of alarm parameter row 0 decides whether
                                 // any alarm history is read; "0" skips the drive.
-                                AlarmParam[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmRequest).Readresult[0];
+                                Param1[0][0].ParameterValue = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter1).Readresult[0];
 
-                                AlarmRequest = new MethodLibrary.ParameterStruct[8];
+                                Parameter1 = new MethodLibrary.ParameterStruct[8];
                                 //通过参数索引获取     
-                                if (AlarmParam[0][0].ParameterValue != "0")
+                                if (Param1[0][0].ParameterValue != "0")
                                 {
-                                    AlarmParam[1] = new MethodLibrary.ParameterStruct[8];
+                                    Param1[1] = new MethodLibrary.ParameterStruct[8];
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        AlarmParam[1][k] = new MethodLibrary.ParameterStruct();
-                                        AlarmParam[1][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
-                                        AlarmParam[1][k].ParameterNo = alarmParameterNo[1, 0];
-                                        AlarmParam[1][k].ParameterDataType = alarmParameterNo[1, 1];
+                                        Param1[1][k] = new MethodLibrary.ParameterStruct();
+                                        Param1[1][k].InverterNo = Fault[i][j].parameters[0].InverterNo;
+                                        Param1[1][k].ParameterNo = alarmParameterNo[1, 0];
+                                        Param1[1][k].ParameterDataType = alarmParameterNo[1, 1];
                                         // Sample alarm codes at indices 0, 8, ..., 56, as in the
                                         // fault pass.
-                                        AlarmParam[1][k].ParameterIndex = k * 8;
-                                        AlarmRequest[k] = AlarmParam[1][k];
+                                        Param1[1][k].ParameterIndex = k * 8;
+                                        Parameter1[k] = Param1[1][k];
                                     }
-                                    AlarmReadresult[1] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, AlarmRequest);
+                                    AlarmReadresult[1] = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fault[i][0].Client, Parameter1);
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        AlarmParam[1][k].ParameterValue = AlarmReadresult[1].Readresult[k];
+                                        Param1[1][k].ParameterValue = AlarmReadresult[1].Readresult[k];
                                     }
                                     for (int k = 0; k < 8; k++)
                                     {
-                                        if (AlarmParam[1][k].ParameterValue != "0")
+                                        if (Param1[1][k].ParameterValue != "0")
                                         {
                                             AlarmNo++;
                                         }
-                                        AlarmParam[k] = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
+                                        Param1[k] = new MethodLibrary.ParameterStruct[alarmParameterNo.Length / 2];
                                     }
                                     bool knownAlarmFound = false;
                                     bool summaryUpdated = false;
@@ -630,13 +630,13 @@ namespace InverterEdgeV32netcore
                                                 }
                                                 OpenRecord.Add("0");
                                                 OpenRecord.Add("0");
-                                                lastFaultTable.SQLname = SQLname;
-                                                lastFaultTable.SQLTableName = SQLLastFaultSheetName;
-                                                lastFaultTable.DatatoMySQL = OpenRecord;
-                                                lastFaultTable.DeviceName = Fault[i][j].DeviceName;
-                                                lastFaultTable.InverterName = Fault[i][j].VectorName;
-                                                lastFaultTable.Update = true;
-                                                EventPublish.DataToProtocols(lastFaultTable);
+                                                structObj.SQLname = SQLname;
+                                                structObj.SQLTableName = SQLLastFaultSheetName;
+                                                structObj.DatatoMySQL = OpenRecord;
+                                                structObj.DeviceName = Fault[i][j].DeviceName;
+                                                structObj.InverterName = Fault[i][j].VectorName;
+                                                structObj.Update = true;
+                                                EventPublish.DataToProtocols(structObj);
                                                 OpenRecord.Clear();
                                             }
                                         }
@@ -666,11 +666,11 @@ namespace InverterEdgeV32netcore
                                                 // the whole run, not only this drive.
                                                 CloseRecord.Add(decimal.Parse(AlarmTimes[2]).ToString("0.00"));
                                                 CloseRecord.Add("-");
-                                                faultTable.SQLname = SQLname;
-                                                faultTable.SQLTableName = SQLFaultSheetName;
-                                                faultTable.DatatoMySQL = CloseRecord;
-                                                faultTable.Update = false;
-                                                EventPublish.DataToProtocols(faultTable);
+                                                structObj1.SQLname = SQLname;
+                                                structObj1.SQLTableName = SQLFaultSheetName;
+                                                structObj1.DatatoMySQL = CloseRecord;
+                                                structObj1.Update = false;
+                                                EventPublish.DataToProtocols(structObj1);
                                                 CloseRecord.Clear();
                                             }
                                         }
@@ -737,11 +737,11 @@ namespace InverterEdgeV32netcore
                                                     CloseRecord.Add(alarmEntry.Readresult[6]);
                                                     CloseRecord.Add(decimal.Parse(AlarmTimes[2]).ToString("0.00"));
                                                     CloseRecord.Add("-");
-                                                    faultTable.SQLname = SQLname;
-                                                    faultTable.SQLTableName = SQLFaultSheetName;
-                                                    faultTable.DatatoMySQL = CloseRecord;
-                                                    faultTable.Update = false;
-                                                    EventPublish.DataToProtocols(faultTable);
+                                                    structObj1.SQLname = SQLname;
+                                                    structObj1.SQLTableName = SQLFaultSheetName;
+                                                    structObj1.DatatoMySQL = CloseRecord;
+                                                    structObj1.Update = false;
+                                                    EventPublish.DataToProtocols(structObj1);
                                                     CloseRecord.Clear();
                                                 }
                                                 else
@@ -781,13 +781,13 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     OpenRecord.Add("0");
                                                     OpenRecord.Add("0");
-                                                    lastFaultTable.SQLname = SQLname;
-                                                    lastFaultTable.SQLTableName = SQLLastFaultSheetName;
-                                                    lastFaultTable.DatatoMySQL = OpenRecord;
-                                                    lastFaultTable.DeviceName = Fault[i][j].DeviceName;
-                                                    lastFaultTable.InverterName = Fault[i][j].VectorName;
-                                                    lastFaultTable.Update = true;
-                                                    EventPublish.DataToProtocols(lastFaultTable);
+                                                    structObj.SQLname = SQLname;
+                                                    structObj.SQLTableName = SQLLastFaultSheetName;
+                                                    structObj.DatatoMySQL = OpenRecord;
+                                                    structObj.DeviceName = Fault[i][j].DeviceName;
+                                                    structObj.InverterName = Fault[i][j].VectorName;
+                                                    structObj.Update = true;
+                                                    EventPublish.DataToProtocols(structObj);
                                                     OpenRecord.Clear();
                                                 }
                                             }

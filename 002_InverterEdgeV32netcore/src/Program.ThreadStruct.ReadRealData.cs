@@ -110,7 +110,7 @@ namespace InverterEdgeV32netcore
                         // first pass runs at once.
                         envent.WaitOne();
                         ArrayList dataRow = new ArrayList { };
-                        EventPublish.DataToProtocolStruct protocolData = new EventPublish.DataToProtocolStruct { } ;
+                        EventPublish.DataToProtocolStruct data1 = new EventPublish.DataToProtocolStruct { } ;
                         try
                         {
                             for (int a = 0; a < parameter.Count(); a++)
@@ -244,11 +244,11 @@ namespace InverterEdgeV32netcore
                                                 // parameters.
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
-                                                protocolData.SQLname = SQLname;
-                                                protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                protocolData.DatatoMySQL = dataRow;
-                                                protocolData.Update = false;
-                                                EventPublish.DataToProtocols(protocolData);
+                                                data1.SQLname = SQLname;
+                                                data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                                data1.DatatoMySQL = dataRow;
+                                                data1.Update = false;
+                                                EventPublish.DataToProtocols(data1);
                                                 // This compares slot 6 after it has already been
                                                 // prefixed, because dataRow and formattedRow share
                                                 // storage.
@@ -483,11 +483,11 @@ namespace InverterEdgeV32netcore
                                                 FaultClassCU.r2Data = faultParameters;
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
-                                                protocolData.SQLname = SQLname;
-                                                protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                                protocolData.DatatoMySQL = dataRow;
-                                                protocolData.Update = false;
-                                                EventPublish.DataToProtocols(protocolData);
+                                                data1.SQLname = SQLname;
+                                                data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                                data1.DatatoMySQL = dataRow;
+                                                data1.Update = false;
+                                                EventPublish.DataToProtocols(data1);
                                                 dataRow.Clear();
                                             }
                                         }
@@ -572,11 +572,11 @@ namespace InverterEdgeV32netcore
                                             // sees the DataToSQL and VectorType set just above.
                                             statusClass_MM.MyValue = dataRow[4].ToString();
                                             //形成文件结果
-                                            protocolData.SQLname = SQLname;
-                                            protocolData.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
-                                            protocolData.DatatoMySQL = dataRow;
-                                            protocolData.Update = false;
-                                            EventPublish.DataToProtocols(protocolData);
+                                            data1.SQLname = SQLname;
+                                            data1.SQLTableName = SQLRealData_CUSheetName + ToDatebaseMuch;
+                                            data1.DatatoMySQL = dataRow;
+                                            data1.Update = false;
+                                            EventPublish.DataToProtocols(data1);
                                             dataRow.Clear();
                                         }
                                         catch (Exception ex)
@@ -661,28 +661,28 @@ namespace InverterEdgeV32netcore
                                             FaultClassBLM.r2Data = faultParameters;
                                             FaultClassBLM.MyValue = dataRow[5].ToString();
                                         }
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLRealData_BLMSheetName + ToDatebaseMuch;
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLRealData_BLMSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             // When P505 is "2", slot 9 is converted from percent
                                             // to a physical value using P2000[1]. For example, 80
                                             // with P2000[1]=600 gives "480.00".
                                             dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
-                                        protocolData.Update = false;
+                                        data1.Update = false;
                                         // DCvoltage is taken after scaling. The trace-arming
                                         // checks compare it with 500, so the P505 setting changes
                                         // whether a trace is armed.
                                         DCvoltage = dataRow[9].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(protocolData);
+                                            EventPublish.DataToProtocols(data1);
                                         }
                                         dataRow.Clear();
                                     }
@@ -754,8 +754,8 @@ namespace InverterEdgeV32netcore
                                             FaultClassSLM.r2Data = faultParameters;
                                             FaultClassSLM.MyValue = dataRow[5].ToString();
                                         }
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLRealData_SLMSheetName + ToDatebaseMuch;
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLRealData_SLMSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             // Each measured slot is scaled by its matching
@@ -768,22 +768,22 @@ namespace InverterEdgeV32netcore
                                             dataRow[12] = (Convert.ToSingle(dataRow[12]) * Convert.ToSingle(parameter[a].P2000[4]) / 100f).ToString("0.00");
                                             dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                             dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
-                                        protocolData.Update = false;
+                                        data1.Update = false;
                                         // DeviceName and InverterName are read from the first two
                                         // slots, which this method filled at the start of the
                                         // pass.
-                                        protocolData.DeviceName = dataRow[0].ToString();
-                                        protocolData.InverterName = dataRow[1].ToString();
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
                                         DCvoltage = dataRow[9].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(protocolData);
+                                            EventPublish.DataToProtocols(data1);
                                         }
                                         dataRow.Clear();
                                     }
@@ -856,8 +856,8 @@ namespace InverterEdgeV32netcore
                                                 FaultClassAlm.r2Data = faultParameters;
                                                 FaultClassAlm.MyValue = dataRow[5].ToString();
                                             }
-                                            protocolData.SQLname = SQLname;
-                                            protocolData.SQLTableName = SQLRealData_ALMSheetName + ToDatebaseMuch;
+                                            data1.SQLname = SQLname;
+                                            data1.SQLTableName = SQLRealData_ALMSheetName + ToDatebaseMuch;
                                             if (parameter[a].P505 == "2")
                                             {
                                                 // ALM uses the same scaling as SLM, plus slot 17
@@ -871,23 +871,23 @@ namespace InverterEdgeV32netcore
                                                 dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                                 dataRow[15] = (Convert.ToSingle(dataRow[15]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
                                                 dataRow[17] = (Convert.ToSingle(dataRow[17]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
-                                                protocolData.DatatoMySQL = dataRow;
+                                                data1.DatatoMySQL = dataRow;
                                             }
                                             else
                                             {
-                                                protocolData.DatatoMySQL = dataRow;                  
+                                                data1.DatatoMySQL = dataRow;                  
                                             }
-                                            protocolData.Update = false;
-                                            protocolData.DeviceName = dataRow[0].ToString();
-                                            protocolData.InverterName = dataRow[1].ToString();
+                                            data1.Update = false;
+                                            data1.DeviceName = dataRow[0].ToString();
+                                            data1.InverterName = dataRow[1].ToString();
                                             DCvoltage = dataRow[9].ToString();
-                                            // Only ALM records set an MQTT topic here. protocolData is
+                                            // Only ALM records set an MQTT topic here. data1 is
                                             // created once per pass and never reset, so later
                                             // records from this pass keep this topic.
-                                            protocolData.MQTTtopic = "Realdata_ALM";
+                                            data1.MQTTtopic = "Realdata_ALM";
                                             if (dataRow[7].ToString() != "0")
                                             {
-                                                EventPublish.DataToProtocols(protocolData);
+                                                EventPublish.DataToProtocols(data1);
                                             }
                                             dataRow.Clear();
                                         }
@@ -1106,8 +1106,8 @@ namespace InverterEdgeV32netcore
                                         dataRow.Add(result1.Readresult[5]);
                                         dataRow.Add(result1.Readresult[6]);
                                         dataRow.Add(result1.Readresult[7]);
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         if (parameter[a].P505 == "2")
                                         {
                                             dataRow[9] = (Convert.ToSingle(dataRow[9]) * Convert.ToSingle(parameter[a].P2000[1]) / 100f).ToString("0.00");
@@ -1117,15 +1117,15 @@ namespace InverterEdgeV32netcore
                                             dataRow[14] = (Convert.ToSingle(dataRow[14]) * Convert.ToSingle(parameter[a].P2000[3]) / 100f).ToString("0.00");
                                             dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                             dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
                                         else
                                         {
-                                            protocolData.DatatoMySQL = dataRow;
+                                            data1.DatatoMySQL = dataRow;
                                         }
-                                        protocolData.Update = false;
-                                        protocolData.DeviceName = dataRow[0].ToString();
-                                        protocolData.InverterName = dataRow[1].ToString();
+                                        data1.Update = false;
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
                                         DCvoltage = dataRow[9].ToString();
 
 
@@ -1145,7 +1145,7 @@ namespace InverterEdgeV32netcore
                                         }
                                             // Unlike the other branches, MM records are published
                                             // even when slot 7 is "0".
-                                            EventPublish.DataToProtocols(protocolData);
+                                            EventPublish.DataToProtocols(data1);
                                         dataRow.Clear();
                                     }
 
@@ -1310,8 +1310,8 @@ namespace InverterEdgeV32netcore
                                         sourceCU1[3].ParameterDataType = "float";
                                         sourceCU1[3].ParameterIndex = 0;
                                         ReadWriteResult resultCU = MethodLibrary.ReadInverterParameterwithIndexbyS7(parameter[a].Client, sourceCU1);
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
                                         // Slot 9 is overwritten with 74 after DCvoltage was
                                         // already captured above, so trace arming uses the
                                         // earlier value.
@@ -1326,13 +1326,13 @@ namespace InverterEdgeV32netcore
                                         dataRow[19] = (Convert.ToSingle(dataRow[19]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                         dataRow[20] = (Convert.ToSingle(dataRow[20]) * Convert.ToSingle(parameter[a].P2000[2]) / 100f).ToString("0.00");
                                         dataRow[19] = (Convert.ToSingle(resultCU.Readresult[2]) * Convert.ToSingle(resultCU.Readresult[3]) / 100f).ToString("0.00");
-                                        protocolData.DatatoMySQL = dataRow;
-                                        protocolData.Update = false;
-                                        protocolData.DeviceName = dataRow[0].ToString();
-                                        protocolData.InverterName = dataRow[1].ToString();
+                                        data1.DatatoMySQL = dataRow;
+                                        data1.Update = false;
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(protocolData);
+                                            EventPublish.DataToProtocols(data1);
                                         }
                                         dataRow.Clear();
                                     }
@@ -1481,15 +1481,15 @@ namespace InverterEdgeV32netcore
                                         {
                                             dataRow[4] ="0";
                                         }
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
-                                        protocolData.DatatoMySQL = dataRow;
-                                        protocolData.Update = false;
-                                        protocolData.DeviceName = dataRow[0].ToString();
-                                        protocolData.InverterName = dataRow[1].ToString();
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLRealDataSheetName + ToDatebaseMuch;
+                                        data1.DatatoMySQL = dataRow;
+                                        data1.Update = false;
+                                        data1.DeviceName = dataRow[0].ToString();
+                                        data1.InverterName = dataRow[1].ToString();
                                         if (dataRow[7].ToString() != "0")
                                         {
-                                            EventPublish.DataToProtocols(protocolData);
+                                            EventPublish.DataToProtocols(data1);
                                         }
                                         dataRow.Clear();
                                     }
@@ -1514,7 +1514,7 @@ namespace InverterEdgeV32netcore
                                         // The offline event uses the same monthly suffix as the
                                         // live data.
                                         string ToDatebaseMuchWarn = ToDatebaseWarn.Substring(0, 7);
-                                        protocolData = new EventPublish.DataToProtocolStruct { };
+                                        data1 = new EventPublish.DataToProtocolStruct { };
                                         arrwarn.Add(parameter[a].DeviceName);
                                         arrwarn.Add(parameter[a].VectorName);
                                         arrwarn.Add(ToDatebaseWarn.Replace("_", "/"));
@@ -1529,11 +1529,11 @@ namespace InverterEdgeV32netcore
                                         arrwarn.Add("-");
                                         arrwarn.Add("此变频器未上电或变频器掉线");
                                         arrwarn.Add("The converter is either not powered on or offline");
-                                        protocolData.SQLname = SQLname;
-                                        protocolData.SQLTableName = SQLEventDataSheetName + ToDatebaseMuchWarn;
-                                        protocolData.DatatoMySQL = arrwarn;
-                                        protocolData.Update = false;
-                                        EventPublish.DataToProtocols(protocolData);
+                                        data1.SQLname = SQLname;
+                                        data1.SQLTableName = SQLEventDataSheetName + ToDatebaseMuchWarn;
+                                        data1.DatatoMySQL = arrwarn;
+                                        data1.Update = false;
+                                        EventPublish.DataToProtocols(data1);
                                         arrwarn.Clear();
                                         logger.WriteLog("断线重新连接" + parameter[0].HostIP + DateTime.Now.ToString());
                                     }
@@ -1552,7 +1552,7 @@ namespace InverterEdgeV32netcore
                             // Casting to string[] throws if a non-string slot has been added.
                             // Because dataRow is cleared after the log call, the next pass still
                             // starts empty only if this call completes.
-                            logger.WriteLog(ex + "---" + ex.StackTrace + "采集数据出错表格" + protocolData.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
+                            logger.WriteLog(ex + "---" + ex.StackTrace + "采集数据出错表格" + data1.SQLTableName + string.Join(",", (string[])dataRow.ToArray(typeof(string))));
                             dataRow.Clear();
                         }
 
