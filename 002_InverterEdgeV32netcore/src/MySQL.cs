@@ -1110,22 +1110,22 @@ namespace InverterEdgeV32netcore
 
                 // The adapters are given the connection string, so each opens and closes a
                 // connection of its own.
-                MySqlDataAdapter lastDayAdapter = new MySqlDataAdapter(mySC, mysqlConn);
-                DataSet ds = new DataSet();
-                lastDayAdapter.Fill(ds);
-                if (ds.Tables[0].Rows.Count > 0)
+                MySqlDataAdapter sda2 = new MySqlDataAdapter(mySC, mysqlConn);
+                DataSet ds2 = new DataSet();
+                sda2.Fill(ds2);
+                if (ds2.Tables[0].Rows.Count > 0)
                 {
-                    var lastDay = ds.Tables[0].Rows[0][0].ToString();
+                    var lastDay = ds2.Tables[0].Rows[0][0].ToString();
 
-                    MySqlDataAdapter firstDayAdapter = new MySqlDataAdapter(mySB, mysqlConn);
+                    MySqlDataAdapter sda1 = new MySqlDataAdapter(mySB, mysqlConn);
 
-                    firstDayAdapter.Fill(ds);
+                    sda1.Fill(ds2);
                     // The second Fill appends to the same Tables[0], so row 1 is the oldest row
                     // and row 0 the newest. A table with one row yields two copies of it and a
                     // DateDiff of 0.
-                    if (ds.Tables[0].Rows.Count > 1)
+                    if (ds2.Tables[0].Rows.Count > 1)
                     {
-                        var firstDay = ds.Tables[0].Rows[1][0].ToString();
+                        var firstDay = ds2.Tables[0].Rows[1][0].ToString();
 
                         DateTime lastDate = Convert.ToDateTime(lastDay);
                         DateTime firstDate = Convert.ToDateTime(firstDay);
@@ -1379,12 +1379,12 @@ namespace InverterEdgeV32netcore
             {
                 mySqlConnection.Open();
 
-                MySqlDataAdapter sda = new MySqlDataAdapter(mySC, mysqlConn);
-                DataSet ds = new DataSet();
-                sda.Fill(ds);
+                MySqlDataAdapter sda2 = new MySqlDataAdapter(mySC, mysqlConn);
+                DataSet ds2 = new DataSet();
+                sda2.Fill(ds2);
                 // An empty table fails at Rows[0]. That error is logged and the empty string
                 // returned.
-                date = ds.Tables[0].Rows[0][0].ToString();
+                date = ds2.Tables[0].Rows[0][0].ToString();
                 mySqlConnection.Close();
 
 
@@ -1417,13 +1417,13 @@ namespace InverterEdgeV32netcore
             {
                 mySqlConnection.Open();
 
-                MySqlDataAdapter sda = new MySqlDataAdapter(mySC, mysqlConn);
-                DataSet ds = new DataSet();
-                sda.Fill(ds);
+                MySqlDataAdapter sda2 = new MySqlDataAdapter(mySC, mysqlConn);
+                DataSet ds2 = new DataSet();
+                sda2.Fill(ds2);
                 // The oldest row by id supplies the date; an empty table returns the empty string.
-                if (ds.Tables[0].Rows.Count > 0)
+                if (ds2.Tables[0].Rows.Count > 0)
                 {
-                    date = ds.Tables[0].Rows[0][0].ToString();
+                    date = ds2.Tables[0].Rows[0][0].ToString();
                  
                 }
                 else
@@ -1460,18 +1460,18 @@ namespace InverterEdgeV32netcore
 
             try
             {
-                MySqlDataAdapter sda = new MySqlDataAdapter(mySC, mySqlConnection);
-                sda.SelectCommand.Parameters.AddWithValue("@date", date);
-                DataSet ds = new DataSet();
+                MySqlDataAdapter sda2 = new MySqlDataAdapter(mySC, mySqlConnection);
+                sda2.SelectCommand.Parameters.AddWithValue("@date", date);
+                DataSet ds2 = new DataSet();
                 // Fill opens the closed connection itself and closes it again. An error leaves an
                 // empty DataTable.
-                sda.Fill(ds, Sheetname);
-                string[] myarrary = new string[ds.Tables[Sheetname].Rows.Count];
-                for (int i = 0; i < ds.Tables[Sheetname].Rows.Count; i++)
+                sda2.Fill(ds2, Sheetname);
+                string[] myarrary = new string[ds2.Tables[Sheetname].Rows.Count];
+                for (int i = 0; i < ds2.Tables[Sheetname].Rows.Count; i++)
                 {
-                    myarrary[i] = ds.Tables[Sheetname].Rows[i][2].ToString();
+                    myarrary[i] = ds2.Tables[Sheetname].Rows[i][2].ToString();
                 }
-                dt = ds.Tables[0];
+                dt = ds2.Tables[0];
                 mySqlConnection.Close();
             }
             catch (Exception ex)
