@@ -209,8 +209,8 @@ namespace InverterEdgeV4Core.Controllers
 			StringBuilder sb = new StringBuilder();
 			string sql = "";      //实时刷新最大正反转转速和最大温度，最大电机转速给View显示
 			string sql_p1 = "SELECT MAX(data1),MIN(data4),MAX(data9),MAX(data21),MIN(data24),MAX(data29) FROM datarecord ";
-			string sql_current = "";   //实时刷新当前正反转转速和当前温度， 及当前电机转速给View显示
-			string sql_heatsink = "";   //实时刷新逆变单元散热器温度
+			string sql_p2 = "";   //实时刷新当前正反转转速和当前温度， 及当前电机转速给View显示
+			string sql_p3 = "";   //实时刷新逆变单元散热器温度
 			String myConnStr = WebConStr.GetConnStr();
 			using MySqlConnection myConn = new MySqlConnection(myConnStr);
 			Dictionary<string, string> sqlParams = new Dictionary<string, string>();
@@ -222,10 +222,10 @@ namespace InverterEdgeV4Core.Controllers
 			sqlParams.Add("@inverterName", str_inverterName);
 			// The latest record alone (highest ID) gives the current values, whatever the date
 			// filter.
-			sql_current = "SELECT data60,data59,data62 FROM datarecord WHERE 设备名称=@deviceName AND 变频器名称=@inverterName  ORDER BY ID DESC LIMIT 1";
+			sql_p2 = "SELECT data60,data59,data62 FROM datarecord WHERE 设备名称=@deviceName AND 变频器名称=@inverterName  ORDER BY ID DESC LIMIT 1";
 			// The heatsink temperature comes from another table, again taken from the newest row
 			// only.
-			sql_heatsink = "SELECT data4 FROM inverterparameter WHERE 设备名称=@deviceName AND 变频器名称=@inverterName  ORDER BY ID DESC LIMIT 1";
+			sql_p3 = "SELECT data4 FROM inverterparameter WHERE 设备名称=@deviceName AND 变频器名称=@inverterName  ORDER BY ID DESC LIMIT 1";
 			// Same filter rules as readGaugeData: "0" means not chosen, and '^' separates multiple
 			// values.
 			if (tyear == "0")
@@ -299,46 +299,46 @@ namespace InverterEdgeV4Core.Controllers
 			{
 				// One connection is opened once and serves all three queries in turn.
 				myConn.Open();
-				MySqlDataAdapter currentAdapter = new MySqlDataAdapter(sql_current, myConn);
-				currentAdapter.SelectCommand.Parameters.AddWithValue("@deviceName", str_deviceName);
-				currentAdapter.SelectCommand.Parameters.AddWithValue("@inverterName", str_inverterName);
-				DataSet currentDataset = new DataSet();
-				currentAdapter.Fill(currentDataset);
+				MySqlDataAdapter mysqldataadapter = new MySqlDataAdapter(sql_p2, myConn);
+				mysqldataadapter.SelectCommand.Parameters.AddWithValue("@deviceName", str_deviceName);
+				mysqldataadapter.SelectCommand.Parameters.AddWithValue("@inverterName", str_inverterName);
+				DataSet dataset = new DataSet();
+				mysqldataadapter.Fill(dataset);
 
-				MySqlDataAdapter heatsinkAdapter = new MySqlDataAdapter(sql_heatsink, myConn);
-				heatsinkAdapter.SelectCommand.Parameters.AddWithValue("@deviceName", str_deviceName);
-				heatsinkAdapter.SelectCommand.Parameters.AddWithValue("@inverterName", str_inverterName);
-				DataSet heatsinkDataset = new DataSet();
-				heatsinkAdapter.Fill(heatsinkDataset);
+				MySqlDataAdapter mysqldataadapter2 = new MySqlDataAdapter(sql_p3, myConn);
+				mysqldataadapter2.SelectCommand.Parameters.AddWithValue("@deviceName", str_deviceName);
+				mysqldataadapter2.SelectCommand.Parameters.AddWithValue("@inverterName", str_inverterName);
+				DataSet dataset2 = new DataSet();
+				mysqldataadapter2.Fill(dataset2);
 
-				MySqlDataAdapter extremesAdapter = new MySqlDataAdapter(sql, myConn);
-				AddParams(extremesAdapter, sqlParams);
-				DataSet extremesDataset = new DataSet();
-				extremesAdapter.Fill(extremesDataset);
+				MySqlDataAdapter mysqldataadapter3 = new MySqlDataAdapter(sql, myConn);
+				AddParams(mysqldataadapter3, sqlParams);
+				DataSet dataset3 = new DataSet();
+				mysqldataadapter3.Fill(dataset3);
 				myConn.Close();
 
 
 				int k;
-				int currentColumns = currentDataset.Tables[0].Columns.Count;
-				int currentRows = currentDataset.Tables[0].Rows.Count;
+				int column = dataset.Tables[0].Columns.Count;
+				int row = dataset.Tables[0].Rows.Count;
 
 				// Fewer than 3 columns is treated like an empty result, so the block always takes
 				// 3 slots.
-				if (currentRows == 0 || currentColumns<3)
+				if (row == 0 || column<3)
 				{
 					for (k = 0; k < 3; k++) { sb.Append("-"); sb.Append(";"); }
 				}
 				else
 				{
-					for (k = 0; k < currentColumns; k++)
+					for (k = 0; k < column; k++)
 					{
-						if (currentDataset.Tables[0].Rows[0][k].ToString() == "")
+						if (dataset.Tables[0].Rows[0][k].ToString() == "")
 						{
 							sb.Append("-");
 						}
 						else
 						{
-							double value = double.Parse(currentDataset.Tables[0].Rows[0][k].ToString());
+							double value = double.Parse(dataset.Tables[0].Rows[0][k].ToString());
 							value = Math.Round(value, 2);
 							sb.Append(value.ToString());
 						}
@@ -350,21 +350,21 @@ namespace InverterEdgeV4Core.Controllers
 
 				// 逆变散热器
 
-				int heatsinkColumns = heatsinkDataset.Tables[0].Columns.Count;
-				int heatsinkRows = heatsinkDataset.Tables[0].Rows.Count;
-				if (heatsinkRows == 0 || heatsinkColumns < 1)
+				int column2 = dataset2.Tables[0].Columns.Count;
+				int row2 = dataset2.Tables[0].Rows.Count;
+				if (row2 == 0 || column2 < 1)
 				{
 					sb.Append("-"); sb.Append(";");
 				}
 				else
 				{
-					if (heatsinkDataset.Tables[0].Rows[0][0].ToString() == "")
+					if (dataset2.Tables[0].Rows[0][0].ToString() == "")
 					{
 						sb.Append("-");
 					}
 					else
 					{
-						double value = double.Parse(heatsinkDataset.Tables[0].Rows[0][0].ToString());
+						double value = double.Parse(dataset2.Tables[0].Rows[0][0].ToString());
 						value = Math.Round(value, 2);
 						sb.Append(value.ToString());
 					}
@@ -373,11 +373,11 @@ namespace InverterEdgeV4Core.Controllers
 
 				//最大转速读取
 
-				int extremesColumns = extremesDataset.Tables[0].Columns.Count;
-				int extremesRows = extremesDataset.Tables[0].Rows.Count;
+				int column3 = dataset3.Tables[0].Columns.Count;
+				int row3 = dataset3.Tables[0].Rows.Count;
 				// The placeholder writes six '-' joined without a trailing ';', matching the data
 				// branch below.
-				if (extremesRows == 0 || extremesColumns < 6)
+				if (row3 == 0 || column3 < 6)
 				{
 
 					for (k = 0; k < 6; k++) { sb.Append("-");
@@ -388,19 +388,19 @@ namespace InverterEdgeV4Core.Controllers
 				}
 				else
 				{
-					for (k = 0; k < extremesColumns; k++)
+					for (k = 0; k < column3; k++)
 					{
-						if (extremesDataset.Tables[0].Rows[0][k].ToString() == "")
+						if (dataset3.Tables[0].Rows[0][k].ToString() == "")
 						{
 							sb.Append("-");
 						}
 						else
 						{
-							double value = double.Parse(extremesDataset.Tables[0].Rows[0][k].ToString());
+							double value = double.Parse(dataset3.Tables[0].Rows[0][k].ToString());
 							value = Math.Round(value, 2);
 							sb.Append(value.ToString());
 						}
-						if (k != extremesColumns - 1) { sb.Append(";"); }
+						if (k != column3 - 1) { sb.Append(";"); }
 					}
 				}
 			}

@@ -56,7 +56,7 @@ namespace InverterEdgeV32netcore
                     // is removed and no placeholders are written.
                     if (Deviceinfo[0][0].OfflineNO.Count != 0)//2024.1.20修改 离线装置就将configuration对应数据行清除
                     {
-                        EventPublish.DataToProtocolStruct PlaceholderProtocolStruct = new EventPublish.DataToProtocolStruct();
+                        EventPublish.DataToProtocolStruct DataToProtocolStruct3 = new EventPublish.DataToProtocolStruct();
                         ArrayList ValueList = new ArrayList();
                         for (int i = 0; i < Deviceinfo[0][0].OfflineNO.Count; i++)
                         {
@@ -101,11 +101,11 @@ namespace InverterEdgeV32netcore
                                     }
                                     if (HaveData == false)
                                     {
-                                        PlaceholderProtocolStruct.SQLname = SQLname;
-                                        PlaceholderProtocolStruct.SQLTableName = SQLAsset;
-                                        PlaceholderProtocolStruct.DatatoMySQL = ValueList;
-                                        PlaceholderProtocolStruct.Update = false;
-                                        EventPublish.DataToProtocols(PlaceholderProtocolStruct);
+                                        DataToProtocolStruct3.SQLname = SQLname;
+                                        DataToProtocolStruct3.SQLTableName = SQLAsset;
+                                        DataToProtocolStruct3.DatatoMySQL = ValueList;
+                                        DataToProtocolStruct3.Update = false;
+                                        EventPublish.DataToProtocols(DataToProtocolStruct3);
                                     }
                                     HaveData = false;
                                     // ValueList is reused for the next name column, so it is
@@ -223,7 +223,7 @@ namespace InverterEdgeV32netcore
                     // P107 has two columns (parameter number and data type), so Length / 2 is its
                     // row count. There is one read batch per row.
                     ParameterStruct[][] ParameterInf = new ParameterStruct[P107.Length / 2][];
-                    ReadWriteResult[] P107Results = new ReadWriteResult[2];
+                    ReadWriteResult[] ReadWriteResult1 = new ReadWriteResult[2];
                     ArrayList DataMySQL = new ArrayList();
                     EventPublish.DataToProtocolStruct DataToProtocolStruct = new EventPublish.DataToProtocolStruct();
                     ArrayList Numberlist = new ArrayList();
@@ -553,8 +553,8 @@ namespace InverterEdgeV32netcore
                             }
                             for (int j = 0; j < 2; j++)
                             {
-                                P107Results[j] = new ReadWriteResult();
-                                P107Results[j] = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf[j]);
+                                ReadWriteResult1[j] = new ReadWriteResult();
+                                ReadWriteResult1[j] = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf[j]);
                             }
                             int NumberofMotor = 0;
                             ArrayList DO = new ArrayList();
@@ -564,10 +564,10 @@ namespace InverterEdgeV32netcore
                                 // the value from the second P107 read at the same slot, and this
                                 // value later serves as InverterNo. Numberlist records the slot
                                 // index.
-                                if (P107Results[0].Readresult[j] == "11" || P107Results[0].Readresult[j] == "600")
+                                if (ReadWriteResult1[0].Readresult[j] == "11" || ReadWriteResult1[0].Readresult[j] == "600")
                                 {
                                     NumberofMotor++;
-                                    DO.Add(P107Results[1].Readresult[j]);
+                                    DO.Add(ReadWriteResult1[1].Readresult[j]);
                                     Numberlist.Add(j);
                                 }
                             }
@@ -607,16 +607,16 @@ namespace InverterEdgeV32netcore
                             string[] NumberSN = new string[NumberofMotor];
                             //2024.10.10
                             //查询驱动的的模块信息 方法如下：
-                            ParameterStruct[] OrderParameters = new ParameterStruct[2];//增加S120支持 2024.9.17
+                            ParameterStruct[] Parameter1_S = new ParameterStruct[2];//增加S120支持 2024.9.17
                             for (int m = 0; m < 2; m++)
                             {
-                                OrderParameters[m].ParameterNo = asset[m, 0];
-                                OrderParameters[m].ParameterDataType = asset[m, 1];
-                                OrderParameters[m].ParameterIndex = 0;
+                                Parameter1_S[m].ParameterNo = asset[m, 0];
+                                Parameter1_S[m].ParameterDataType = asset[m, 1];
+                                Parameter1_S[m].ParameterIndex = 0;
                                 // This order-number read addresses drive object 2, not 1.
-                                OrderParameters[m].InverterNo = 2;
+                                Parameter1_S[m].InverterNo = 2;
                             }
-                            ReadWriteResult OrderResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, OrderParameters);
+                            ReadWriteResult OrderResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, Parameter1_S);
                             string[] Answer1 = V90OrderNumber(new string[3]{OrderResult.Readresult[0], OrderResult.Readresult[1],AssetTypeResult.Readresult[1]});//名称 物料编码 SN
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[16];
                             for (int m = 0; m < 16; m++)
@@ -631,20 +631,20 @@ namespace InverterEdgeV32netcore
                             // branch; every type-11 unit takes NumberTemplate[0].
                             NumberTemplate[0] = Answer2;
                             NumberSN[0] = Answer1[1];
-                            int MotorNameIndex = 0;
+                            int Num = 0;
                             for (int j = 0; j < NumberofMotor; j++)
                             {
                                 // In this branch only slots of type "11" are written to the asset
                                 // table.
-                                if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11")
+                                if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11")
                                 {
                                     AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     string Identify = configuration.Rows[i][4].ToString().Trim();
                                     // Columns 5 onward name the motor units in the order they are
-                                    // found. MotorNameIndex advances once per unit written, so the first unit
+                                    // found. Num advances once per unit written, so the first unit
                                     // takes column 5, the next column 6, and so on.
-                                    AssetRow[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
-                                    MotorNameIndex++;
+                                    AssetRow[1] = configuration.Rows[i][Num + 5].ToString().Trim();
+                                    Num++;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
                                     AssetRow[11] = Answer1[0];
                                     AssetRow[12] = Answer1[1];
@@ -662,7 +662,7 @@ namespace InverterEdgeV32netcore
 
                                     AssetRow[13] = NumberTemplate[0];
 
-                                    if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
+                                    if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                     {
                                         AssetRow[13] = NumberSN[j];
                                     }
@@ -748,15 +748,15 @@ namespace InverterEdgeV32netcore
                             AssetRow[5] = "-";
                             AssetRow[6] = "DCM";
 
-                            ParameterStruct[] ReadParameters = new ParameterStruct[7];
+                            ParameterStruct[] ParameterInf1 = new ParameterStruct[7];
                             for (int m = 0; m < 7; m++)
                             {
-                                ReadParameters[m].ParameterNo = "964";
-                                ReadParameters[m].ParameterDataType = "u16";
-                                ReadParameters[m].ParameterIndex = m;
-                                ReadParameters[m].InverterNo = 1;
+                                ParameterInf1[m].ParameterNo = "964";
+                                ParameterInf1[m].ParameterDataType = "u16";
+                                ParameterInf1[m].ParameterIndex = m;
+                                ParameterInf1[m].InverterNo = 1;
                             }
-                            ReadWriteResult DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
+                            ReadWriteResult DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
                             string[] Answer = new string[4];
                             Answer = AessetType(DCMResult.Readresult);
                             for (int m = 0; m < 4; m++)
@@ -764,58 +764,58 @@ namespace InverterEdgeV32netcore
                                 AssetRow[7 + m] = Answer[m];
                             }
                             AssetRow[11] = "DCM";
-                            ParameterStruct[] SelectorParameters = new ParameterStruct[2];
+                            ParameterStruct[] ParametersInf1 = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
                             {
                                 // Index 1 and 2 of 9206 are written first, and 9208 is read 30 ms
                                 // later. The read depends on this selection, so the write and the
                                 // delay must come before it. ParameterValue is set by absolute
                                 // index, so each pass of the loop writes the same two values.
-                                SelectorParameters[m].ParameterNo = "9206";
-                                SelectorParameters[m].ParameterDataType = "u32";
-                                SelectorParameters[m].ParameterIndex = m + 1;
-                                SelectorParameters[m].InverterNo = 1;
-                                SelectorParameters[0].ParameterValue = "2";
-                                SelectorParameters[1].ParameterValue = "24";
+                                ParametersInf1[m].ParameterNo = "9206";
+                                ParametersInf1[m].ParameterDataType = "u32";
+                                ParametersInf1[m].ParameterIndex = m + 1;
+                                ParametersInf1[m].InverterNo = 1;
+                                ParametersInf1[0].ParameterValue = "2";
+                                ParametersInf1[1].ParameterValue = "24";
                             }
-                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SelectorParameters);
+                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
                             Delayms(30);
-                            ReadParameters = new ParameterStruct[16];
+                            ParameterInf1 = new ParameterStruct[16];
                             for (int m = 0; m < 16; m++)
                             {
-                                ReadParameters[m].ParameterNo = "9208";
-                                ReadParameters[m].ParameterDataType = "i16";
-                                ReadParameters[m].ParameterIndex = m;
-                                ReadParameters[m].InverterNo = 1;
+                                ParameterInf1[m].ParameterNo = "9208";
+                                ParameterInf1[m].ParameterDataType = "i16";
+                                ParameterInf1[m].ParameterIndex = m;
+                                ParameterInf1[m].InverterNo = 1;
                             }
                             // After selector 24, 16 values are read and stored in column 13. After
                             // selector 23, 18 values are read and stored in column 12.
-                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
+                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
                             string[] TemplateNumber = new string[1];
                             TemplateNumber[0] = SNnumber(DCMResult.Readresult);
                             AssetRow[13] = TemplateNumber[0];
 
-                            SelectorParameters = new ParameterStruct[2];
+                            ParametersInf1 = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
                             {
-                                SelectorParameters[m].ParameterNo = "9206";
-                                SelectorParameters[m].ParameterDataType = "u32";
-                                SelectorParameters[m].ParameterIndex = m + 1;
-                                SelectorParameters[m].InverterNo = 1;
-                                SelectorParameters[0].ParameterValue = "2";
-                                SelectorParameters[1].ParameterValue = "23";
+                                ParametersInf1[m].ParameterNo = "9206";
+                                ParametersInf1[m].ParameterDataType = "u32";
+                                ParametersInf1[m].ParameterIndex = m + 1;
+                                ParametersInf1[m].InverterNo = 1;
+                                ParametersInf1[0].ParameterValue = "2";
+                                ParametersInf1[1].ParameterValue = "23";
                             }
-                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, SelectorParameters);
+                            WriteInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParametersInf1);
                             Delayms(30);
-                            ReadParameters = new ParameterStruct[18];
+                            ParameterInf1 = new ParameterStruct[18];
                             for (int m = 0; m < 18; m++)
                             {
-                                ReadParameters[m].ParameterNo = "9208";
-                                ReadParameters[m].ParameterDataType = "i16";
-                                ReadParameters[m].ParameterIndex = m;
-                                ReadParameters[m].InverterNo = 1;
+                                ParameterInf1[m].ParameterNo = "9208";
+                                ParameterInf1[m].ParameterDataType = "i16";
+                                ParameterInf1[m].ParameterIndex = m;
+                                ParameterInf1[m].InverterNo = 1;
                             }
-                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ReadParameters);
+                            DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
                             string[] SerialNumber = new string[1];
                             SerialNumber[0] = SNnumber(DCMResult.Readresult);
                             AssetRow[12] = SerialNumber[0];
@@ -903,17 +903,17 @@ namespace InverterEdgeV32netcore
                             }
                             for (int j = 0; j < 2; j++)
                             {
-                                P107Results[j] = new ReadWriteResult();
-                                P107Results[j] = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf[j]);
+                                ReadWriteResult1[j] = new ReadWriteResult();
+                                ReadWriteResult1[j] = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf[j]);
                             }
                             int NumberofMotor = 0;
                             ArrayList DO = new ArrayList();
                             for (int j = 0; j < ParameterNum; j++)
                             {
-                                if (P107Results[0].Readresult[j] == "12" || P107Results[0].Readresult[j] == "11" || P107Results[0].Readresult[j] == "10" || P107Results[0].Readresult[j] == "20" || P107Results[0].Readresult[j] == "30" || P107Results[0].Readresult[j] == "1" || P107Results[0].Readresult[j] == "2" || P107Results[0].Readresult[j]=="102" || P107Results[0].Readresult[j] == "41" || P107Results[0].Readresult[j] == "16" || P107Results[0].Readresult[j] == "13" || P107Results[0].Readresult[j] == "14" || P107Results[0].Readresult[j] == "18" || P107Results[0].Readresult[j] == "40" || P107Results[0].Readresult[j] == "15")
+                                if (ReadWriteResult1[0].Readresult[j] == "12" || ReadWriteResult1[0].Readresult[j] == "11" || ReadWriteResult1[0].Readresult[j] == "10" || ReadWriteResult1[0].Readresult[j] == "20" || ReadWriteResult1[0].Readresult[j] == "30" || ReadWriteResult1[0].Readresult[j] == "1" || ReadWriteResult1[0].Readresult[j] == "2" || ReadWriteResult1[0].Readresult[j]=="102" || ReadWriteResult1[0].Readresult[j] == "41" || ReadWriteResult1[0].Readresult[j] == "16" || ReadWriteResult1[0].Readresult[j] == "13" || ReadWriteResult1[0].Readresult[j] == "14" || ReadWriteResult1[0].Readresult[j] == "18" || ReadWriteResult1[0].Readresult[j] == "40" || ReadWriteResult1[0].Readresult[j] == "15")
                                 {
                                     NumberofMotor++;
-                                    DO.Add(P107Results[1].Readresult[j]);
+                                    DO.Add(ReadWriteResult1[1].Readresult[j]);
                                     Numberlist.Add(j);
                                 }
                             }
@@ -1020,13 +1020,13 @@ namespace InverterEdgeV32netcore
 
 
                             }
-                            int MotorNameIndex = 0;
+                            int Num = 0;
                             for (int j = 0; j < NumberofMotor; j++)
                             {
                                 // Line-side types ("1", "2", "102") are named by configuration
                                 // column 3. All fields from 11 to 17 are reset to "-" before the
                                 // type-specific ones are filled.
-                                if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "1" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "102" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "2")//2025.9.23新增创建102类型 用于整流单元主动直流侧无模块
+                                if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "1" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "102" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "2")//2025.9.23新增创建102类型 用于整流单元主动直流侧无模块
                                 {
                                     AssetRow[1] = configuration.Rows[i][3].ToString().Trim();
 
@@ -1102,7 +1102,7 @@ namespace InverterEdgeV32netcore
                                 }
                                 // Types "10", "20", "30" and "40" are named by configuration
                                 // column 4 and carry no motor data.
-                                if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "10" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "20" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "30" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "40")
+                                if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "10" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "20" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "30" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "40")
                                 {
                                     AssetRow[1] = configuration.Rows[i][4].ToString().Trim();
                                     AssetRow[6] = Deviceinfo[i][j].VectorType;
@@ -1200,7 +1200,7 @@ namespace InverterEdgeV32netcore
                                 }
                                 // Type "41" gets a fixed label, and every other field from 12 to
                                 // 17 is set to "-".
-                                if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "41")
+                                if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "41")
                                 {
                                     AssetRow[1] = configuration.Rows[i][4].ToString().Trim();
                                     AssetRow[6] = Deviceinfo[i][j].VectorType;
@@ -1278,14 +1278,14 @@ namespace InverterEdgeV32netcore
                                     DataMySQL.Clear();
 
                                 }
-                                // Motor-side types take their name from column MotorNameIndex + 5 in the
+                                // Motor-side types take their name from column Num + 5 in the
                                 // order they are found, just as in the V90 branch.
-                                if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "12" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "15" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
+                                if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "12" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "11" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "15" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                 {
                                     AssetRow[6] = Deviceinfo[i][j].VectorType;
                                     string Identify = configuration.Rows[i][4].ToString().Trim();
-                                    AssetRow[1] = configuration.Rows[i][MotorNameIndex + 5].ToString().Trim();
-                                    MotorNameIndex++;
+                                    AssetRow[1] = configuration.Rows[i][Num + 5].ToString().Trim();
+                                    Num++;
                                     ParameterStruct[] Parameter = new ParameterStruct[2];
                                     for (int m = 0; m < 2; m++)
                                     {
@@ -1316,7 +1316,7 @@ namespace InverterEdgeV32netcore
 
                                     // For types "16", "13", "14" and "18", the serial number read
                                     // under selector 23 replaces the template number.
-                                    if (P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || P107Results[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
+                                    if (ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "16" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "13" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "14" || ReadWriteResult1[0].Readresult[System.Convert.ToInt16(Numberlist[j])] == "18")
                                     {
                                         AssetRow[13] = NumberSN[j];
                                     }

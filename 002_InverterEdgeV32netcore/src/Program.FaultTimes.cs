@@ -172,22 +172,22 @@ namespace InverterEdgeV32netcore
                 try
                 {
                     string[] Nowtime = new string[2];
-                    MethodLibrary.ParameterStruct[] S120TimeRequest = new MethodLibrary.ParameterStruct[2];
-                    MethodLibrary.ReadWriteResult[] S120TimeResult = new MethodLibrary.ReadWriteResult[2];
-                    MethodLibrary.ParameterStruct[] G120TimeRequest = new MethodLibrary.ParameterStruct[2];
-                    MethodLibrary.ReadWriteResult[] G120TimeResult = new MethodLibrary.ReadWriteResult[2];
+                    MethodLibrary.ParameterStruct[] GetNowTime = new MethodLibrary.ParameterStruct[2];
+                    MethodLibrary.ReadWriteResult[] GetNowTime1 = new MethodLibrary.ReadWriteResult[2];
+                    MethodLibrary.ParameterStruct[] GetNowTime2 = new MethodLibrary.ParameterStruct[2];
+                    MethodLibrary.ReadWriteResult[] GetNowTime3 = new MethodLibrary.ReadWriteResult[2];
                     // Both the 3102 and 2114 requests read index 0 and index 1 in one batch, and
                     // always address inverter 1.
                     for (int i = 0; i < 2; i++)
                     {
-                        S120TimeRequest[i].InverterNo = 1;
-                        S120TimeRequest[i].ParameterNo = "3102";
-                        S120TimeRequest[i].ParameterDataType = "u32";
-                        S120TimeRequest[i].ParameterIndex = i;
-                        G120TimeRequest[i].InverterNo = 1;
-                        G120TimeRequest[i].ParameterNo = "2114";
-                        G120TimeRequest[i].ParameterDataType = "u32";
-                        G120TimeRequest[i].ParameterIndex = i;
+                        GetNowTime[i].InverterNo = 1;
+                        GetNowTime[i].ParameterNo = "3102";
+                        GetNowTime[i].ParameterDataType = "u32";
+                        GetNowTime[i].ParameterIndex = i;
+                        GetNowTime2[i].InverterNo = 1;
+                        GetNowTime2[i].ParameterNo = "2114";
+                        GetNowTime2[i].ParameterDataType = "u32";
+                        GetNowTime2[i].ParameterIndex = i;
                     }
                     switch (cutype)
                     {
@@ -196,22 +196,22 @@ namespace InverterEdgeV32netcore
                             // and index 1 holds the day, as used in spanMs.
                             for (int i = 0; i < 1; i++)
                             {
-                                G120TimeResult[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, G120TimeRequest);
-                                Nowtime[i] = G120TimeResult[i].Readresult[i];
+                                GetNowTime3[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetNowTime2);
+                                Nowtime[i] = GetNowTime3[i].Readresult[i];
                             }
-                            uint g120Day = Convert.ToUInt32(G120TimeResult[0].Readresult[1]);
-                            uint g120Ms = Convert.ToUInt32(G120TimeResult[0].Readresult[0]);
+                            uint g120Day = Convert.ToUInt32(GetNowTime3[0].Readresult[1]);
+                            uint g120Ms = Convert.ToUInt32(GetNowTime3[0].Readresult[0]);
                             Nowtime[0] = g120Ms.ToString();
                             Nowtime[1] = g120Day.ToString();
-                            logger.WriteLog(g120Day.ToString() + ":" + G120TimeResult[0].Readresult[1].ToString());
+                            logger.WriteLog(g120Day.ToString() + ":" + GetNowTime3[0].Readresult[1].ToString());
                             break;
                         case "S120":
                             // Each pass repeats the full read and keeps only element i. Nowtime[0]
                             // therefore ends up as milliseconds and Nowtime[1] as the day.
                             for (int i = 0; i < 2; i++)
                             {
-                                S120TimeResult[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, S120TimeRequest);
-                                Nowtime[i] = S120TimeResult[i].Readresult[i];
+                                GetNowTime1[i] = MethodLibrary.ReadInverterParameterwithIndexbyS7(client, GetNowTime);
+                                Nowtime[i] = GetNowTime1[i].Readresult[i];
                             }
                             break;
                         default:

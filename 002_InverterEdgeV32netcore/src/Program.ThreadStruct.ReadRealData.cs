@@ -233,11 +233,11 @@ namespace InverterEdgeV32netcore
                                                 statusClass.r2Data.DataToSQL = formattedRow;
                                                 statusClass.r2Data.VectorType = parameter[a].VectorType;
                                                 statusClass.MyValue = dataRow[4].ToString();
-                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                // faultParameters[0] references the live parameter
+                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                                // temp[0] references the live parameter
                                                 // array itself.
-                                                faultParameters[0] = parameter;
-                                                FaultClassCU.r2Data = faultParameters;
+                                                temp[0] = parameter;
+                                                FaultClassCU.r2Data = temp;
                                                 // Setting MyValue triggers FaultAlarmRecord through
                                                 // the FaultClass event. The r2Data snapshot has to
                                                 // be assigned first so the handler sees this group's
@@ -478,9 +478,9 @@ namespace InverterEdgeV32netcore
                                                 statusClass.r2Data.DataToSQL = formattedRow;
                                                 statusClass.r2Data.VectorType = parameter[a].VectorType;
                                                 statusClass.MyValue = dataRow[4].ToString();
-                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                faultParameters[0] = parameter;
-                                                FaultClassCU.r2Data = faultParameters;
+                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                                temp[0] = parameter;
+                                                FaultClassCU.r2Data = temp;
                                                 FaultClassCU.MyValue = dataRow[5].ToString();
                                                 //形成文件结果
                                                 data1.SQLname = SQLname;
@@ -656,9 +656,9 @@ namespace InverterEdgeV32netcore
                                             statusClass_BLM.r2Data.r2status = dataRow[4].ToString();
                                             statusClass_BLM.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = parameter;
-                                            FaultClassBLM.r2Data = faultParameters;
+                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                            temp[0] = parameter;
+                                            FaultClassBLM.r2Data = temp;
                                             FaultClassBLM.MyValue = dataRow[5].ToString();
                                         }
                                         data1.SQLname = SQLname;
@@ -749,9 +749,9 @@ namespace InverterEdgeV32netcore
                                             statusClass_SLM.r2Data.r2status = dataRow[4].ToString();
                                             statusClass_SLM.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = parameter;
-                                            FaultClassSLM.r2Data = faultParameters;
+                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                            temp[0] = parameter;
+                                            FaultClassSLM.r2Data = temp;
                                             FaultClassSLM.MyValue = dataRow[5].ToString();
                                         }
                                         data1.SQLname = SQLname;
@@ -851,9 +851,9 @@ namespace InverterEdgeV32netcore
                                                 statusClass_ALM.r2Data.r2status = dataRow[4].ToString();
                                                 statusClass_ALM.MyValue = dataRow[4].ToString();
                                                 //错误1
-                                                ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                                faultParameters[0] = parameter;
-                                                FaultClassAlm.r2Data = faultParameters;
+                                                ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                                temp[0] = parameter;
+                                                FaultClassAlm.r2Data = temp;
                                                 FaultClassAlm.MyValue = dataRow[5].ToString();
                                             }
                                             data1.SQLname = SQLname;
@@ -1048,9 +1048,9 @@ namespace InverterEdgeV32netcore
                                             statusClass_MM2[a].r2Data.VectorType = parameter[a].VectorType;
                                             statusClass_MM2[a].MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = parameter;
-                                            FaultClassMM1[a].r2Data = faultParameters;
+                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                            temp[0] = parameter;
+                                            FaultClassMM1[a].r2Data = temp;
                                             FaultClassMM1[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
@@ -1242,9 +1242,9 @@ namespace InverterEdgeV32netcore
                                             statusClass_MM1[a].r2Data.VectorType = parameter[a].VectorType;
                                             statusClass_MM1[a].MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = parameter;
-                                            FaultClassMM2[a].r2Data = faultParameters;
+                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                            temp[0] = parameter;
+                                            FaultClassMM2[a].r2Data = temp;
                                             FaultClassMM2[a].MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
@@ -1450,9 +1450,9 @@ namespace InverterEdgeV32netcore
                                             statusClass_MM1FF.r2Data.VectorType = parameter[a].VectorType;
                                             statusClass_MM1FF.MyValue = dataRow[4].ToString();
                                             //错误1
-                                            ThreadParameterStruct[][] faultParameters = new ThreadParameterStruct[1][];
-                                            faultParameters[0] = parameter;
-                                            FaultClassMM1FF.r2Data = faultParameters;
+                                            ThreadParameterStruct[][] temp = new ThreadParameterStruct[1][];
+                                            temp[0] = parameter;
+                                            FaultClassMM1FF.r2Data = temp;
                                             FaultClassMM1FF.MyValue = dataRow[5].ToString();
                                         }
                                         //moment比值
