@@ -382,12 +382,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterNoList = new ArrayList();
+                    ArrayList parameterno2 = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterNoList.Add(Paramters[i].ParameterNo);
+                        parameterno2.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
@@ -485,12 +485,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterNoList = new ArrayList();
+                    ArrayList parameterno2 = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterNoList.Add(Paramters[i].ParameterNo);
+                        parameterno2.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
@@ -610,12 +610,12 @@ namespace InverterEdgeV32netcore
                 else
                 {
                     success = false;
-                    ArrayList parameterNoList = new ArrayList();
+                    ArrayList parameterno2 = new ArrayList();
                     for (int i = 0; i < Paramters.Count(); i++)
                     {
-                        parameterNoList.Add(Paramters[i].ParameterNo);
+                        parameterno2.Add(Paramters[i].ParameterNo);
                     }
-                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterNoList.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
+                    info = @$"{ClientName.client.Connected.ToString()},{status},参数号：{string.Join("---", (string[])parameterno2.ToArray(typeof(string)))},最后一个参数InverterNO:{Paramters[Paramters.Count() - 1].InverterNo}";
                     result = 1;
                     RWresult.log = info;
                     Program.logger.WriteLog(RWresult.log + @$"S7client连接状态=" + ClientName.client.Connected.ToString() + @$",S7result=" + s7Result);
