@@ -1161,10 +1161,9 @@ namespace InverterEdgeV32netcore
             bool ret = false;
             MySqlConnection mySqlConnection = new MySqlConnection($"server={SQLhost};port=3306;user={user};password={SQLpassword};database={SQLname};");
             DateTime firstDate = Convert.ToDateTime(date.FirstDay);
-            // The slash in this format is the current culture's date separator, not a literal
-            // slash. So the upper bound text matches the stored 日期 text only when that separator
-            // is "/". FirstDay is converted outside the try, so a value that does not parse throws
-            // to the caller.
+            // The invariant culture makes the slash in this format a literal slash, as in the
+            // stored 日期 text. FirstDay is converted outside the try, so a value that does not
+            // parse throws to the caller.
             var lastDay = firstDate.AddDays(date.DelDays).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 
             try

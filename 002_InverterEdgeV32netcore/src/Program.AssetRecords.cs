@@ -791,9 +791,9 @@ namespace InverterEdgeV32netcore
                             // After selector 24, 16 values are read and stored in column 13. After
                             // selector 23, 18 values are read and stored in column 12.
                             DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
-                            string[] TemplateNumber = new string[1];
-                            TemplateNumber[0] = SNnumber(DCMResult.Readresult);
-                            AssetRow[13] = TemplateNumber[0];
+                            string[] Answer1 = new string[1];
+                            Answer1[0] = SNnumber(DCMResult.Readresult);
+                            AssetRow[13] = Answer1[0];
 
                             ParametersInf1 = new ParameterStruct[2];
                             for (int m = 0; m < 2; m++)
@@ -816,9 +816,9 @@ namespace InverterEdgeV32netcore
                                 ParameterInf1[m].InverterNo = 1;
                             }
                             DCMResult = ReadInverterParameterwithIndexbyS7(Deviceinfo[i][0].Client, ParameterInf1);
-                            string[] SerialNumber = new string[1];
-                            SerialNumber[0] = SNnumber(DCMResult.Readresult);
-                            AssetRow[12] = SerialNumber[0];
+                            string[] Answer2 = new string[1];
+                            Answer2[0] = SNnumber(DCMResult.Readresult);
+                            AssetRow[12] = Answer2[0];
 
 
                             ParameterStruct[] ParameterInf2 = new ParameterStruct[DCMasset.Length / 2];

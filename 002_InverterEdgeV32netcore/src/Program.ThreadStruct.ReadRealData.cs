@@ -106,7 +106,7 @@ namespace InverterEdgeV32netcore
                             passCount = 0;
                         }
                         
-                        // Each pass waits on envent. It is set once at startup, before the loop, so the
+                        // Each pass waits on envent. It is set at startup, before the loop, so the
                         // first pass runs at once.
                         envent.WaitOne();
                         ArrayList dataRow = new ArrayList { };

@@ -793,8 +793,8 @@ namespace InverterEdgeV32netcore
 
 
                     }
-                    // These assignments sit inside the try, so after an exception success and
-                    // result keep their defaults.
+                    // These assignments sit inside the try, so after an exception result.success and
+                    // result.result keep their defaults.
                     result.success = success;
                     result.result = resultCode;
 
